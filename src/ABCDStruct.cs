@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Four unsigned 32-bit fields. As a struct it is copied on assignment, so changing a copy leaves
+/// the source unchanged.
+/// </summary>
+internal struct ABCDStruct {
+	public uint A;
+	public uint B;
+	public uint C;
+	public uint D;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BootUpAdvertisement : MonoBehaviour {
+	#region Exposed inspector
+	#endregion
+
+	#region Unity API
+	#endregion
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty marker added to whichever object carries a CarriedTransferrable.
+/// </summary>
+public class CarryTag : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// EASY is 0, so an unset difficulty is the easiest one.
+/// </summary>
+public enum Difficulty {
+    EASY,
+    NORMAL,
+    HARD
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DoNotDestroyOnLoad : MonoBehaviour {
+	#region MonoBehaviour
+	void Awake() {
+		DontDestroyOnLoad(gameObject);
+	}
+	#endregion MonoBehaviour
+}

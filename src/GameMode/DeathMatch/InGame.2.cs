@@ -1,0 +1,248 @@
+using UnityEngine;
+
+namespace GameMode.DeathMatch
+{
+	/// <summary>
+	/// ROUND_ON is true only between "start game" and the next end, exit or round end.
+	/// </summary>
+	public class Params
+	{
+		public Params()
+		{
+		}
+
+		public static bool ROUND_ON = false;
+	}
+
+	/// <summary>
+	/// Parent state that routes State events to its child states. Every match enters through the
+	/// countdown.
+	/// </summary>
+	public class InGame : IListenerDispatcher, IState, IStatedObject
+	{
+		public StateMachine m_stateMachine;
+		private IState m_pausedState;
+
+		private IState m_playState = new Play();
+		private IState m_pauseState = new Pause();
+		private IState m_roundEndState = new RoundEnd();
+		private IState m_countdownState = new Countdown();
+		private IState m_gameEndState = new GameEnd();
+
+		public InGame()
+		{
+			this.m_stateMachine = new StateMachine(this);
+			this.m_pausedState = null;
+		}
+
+		public void enter(IStatedObject _parent)
+		{
+			EventManager.addEventListener(this, TLEventType.State);
+			this.m_stateMachine.changeState(this.m_countdownState);
+		}
+
+		public void execute()
+		{
+			this.m_stateMachine.update();
+		}
+
+		private static void hidePlayers()
+		{
+			for (int i = 0; i < BattleScene.m_players.Length; i++)
+			{
+				if (BattleScene.m_players[i] != null)
+				{
+					BattleScene.m_players[i].hide();
+				}
+			}
+		}
+
+		public void exit()
+		{
+			EventManager.removeEventListeners(this);
+			InGame.hidePlayers();
+			BattleScene.doForAllPlayers(new BattleScene.PlayerMethod(BattleScene.hidePlayerControllers));
+		}
+
+		public void handleEvent(int eventIndex)
+        {
+            CEvent newEvent = EventManager.m_events[eventIndex];
+
+            switch (newEvent.m_message) {
+
+                case "exit game":
+
+                    // The flag is cleared before the child state is left, so nothing reads a
+                    // running round while the scene changes.
+                    Params.ROUND_ON = false;
+
+                    this.m_stateMachine.changeState(null);
+                    EventManager.dispatchEvent(TLEventType.Scene, "to setup");
+
+                    break;
+
+                case "exit game to menu":
+
+                    Params.ROUND_ON = false;
+
+                    this.m_stateMachine.changeState(null);
+
+                    EventManager.dispatchEvent(TLEventType.Scene, "to menu");
+                    break;
+                case "resume game":
+                    // Returns to whichever state was active at pause time. Only Play needs an
+                    // explicit resume call.
+                    this.m_stateMachine.changeState(this.m_pausedState);
+                    if (this.m_pausedState is Play)
+                    {
+                        (this.m_pausedState as Play).resume();
+                    }
+                    break;
+                case "pause game":
+                    // Saved so that "resume game" can return to the state that was interrupted.
+                    this.m_pausedState = this.m_stateMachine.getCurrentState();
+                    this.m_stateMachine.changeState(this.m_pauseState);
+                    break;
+                case "round ends":
+                    Params.ROUND_ON = false;
+                    this.m_stateMachine.changeState(this.m_roundEndState);
+                    break;
+                case "game ends":
+                    Params.ROUND_ON = false;
+                    this.m_stateMachine.changeState(this.m_gameEndState);
+                    break;
+                case "continue game":
+                    this.m_stateMachine.changeState(this.m_countdownState);
+                    break;
+                case "start game":
+                    Params.ROUND_ON = true;
+                    this.m_stateMachine.changeState(this.m_playState);
+                    (this.m_playState as Play).start(newEvent.m_vector3);
+                    break;
+                case "application pause":
+                    // Forwarded as a Level "pause", which Countdown also listens for. During the
+                    // countdown an app pause therefore goes through the same path as the pause
+                    // button.
+                    EventManager.dispatchEvent(TLEventType.Level, "pause", Vector3.zero);
+                    break;
+                case "application resume":
+                    break;
+                }
+		}
+	}
+
+	/// <summary>
+	/// Pause menu. The first Level event it receives locks it, and every later event is ignored.
+	/// </summary>
+	public class Pause : IListenerDispatcher, IState {
+        private BasicButton m_quit1;
+        private BasicButton m_quit2;
+        private int m_countAnchor;
+        public PlayButtonCluster m_playButtonCluster;
+        private bool m_exiting;
+
+        public Pause() {
+        }
+
+		public void enter(IStatedObject parent) {
+            m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+            BattleScene.m_uiEE.setEntityRotation(m_quit1.entityId, new Vector3(0f, 0f, -90f));
+            BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
+            BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
+
+            m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+            // This rotation is replaced by the next line. The final angle is 90°.
+            BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0f, 0f, 180f));
+
+            BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0f, 0f, 90f));
+            BattleScene.m_uiEE.setEntityPosition(m_quit2.entityId, new Vector3(BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
+            BattleScene.m_uiEE.addEntityTween(m_quit2.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
+
+            m_playButtonCluster = new PlayButtonCluster(null, BattleScene.m_uiEE, BattleScene.p_uiSE, PlayButtonClusterType.BattleModePause, BattleScene.m_roundNumber);
+            m_playButtonCluster.show();
+
+            EventManager.addEventListener(this, TLEventType.Level);
+
+            for (int i = 0; i < BattleScene.m_players.Length; i++) {
+                if (BattleScene.m_players[i] != null) {
+                    BattleScene.m_players[i].stopAnimation();
+                }
+            }
+
+            BattleScene.m_cameraLogic.m_cameraState = CameraState.Pause;
+
+            m_exiting = false;
+
+            // The back button acts like the first quit button, which sends "quit".
+            AndroidBackButton.pressedEvent += m_quit1.tapped;
+		}
+
+		public void execute () {
+			
+		}
+
+		public void exit() {
+            AndroidBackButton.pressedEvent -= m_quit1.tapped;
+			EventManager.removeEventListeners(this);
+            BattleScene.m_uiEE.removeEntity(m_quit1.entityId);
+            BattleScene.m_uiEE.removeEntity(m_quit2.entityId);
+            BattleScene.m_uiEE.removeEntity(m_playButtonCluster.entityId);
+		}
+
+		public void handleEvent(int _eventIndex) {
+            // Any Level event sets the lock, including ones that are neither "quit" nor "play".
+            // Both buttons then shrink away after 0.3 s.
+            if (m_exiting) {
+              return;
+            }
+            AndroidBackButton.pressedEvent -= m_quit1.tapped;
+            m_exiting = true;
+
+            CEvent newEvent = EventManager.m_events[_eventIndex];
+
+            BattleScene.m_uiEE.removeEntityTweens(m_quit1.entityId);
+            BattleScene.m_uiEE.removeEntityTweens(m_quit2.entityId);
+            BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0.3f);
+            BattleScene.m_uiEE.addEntityTween(m_quit2.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0.3f);
+
+            switch (newEvent.m_message) {
+
+                case "quit":
+                    handleQuitEvent();
+                    break;
+
+                case "play":
+                    handlePlayEvent();
+                    break;
+            }
+		}
+
+        private void handleQuitEvent() {
+            EventManager.dispatchEvent(TLEventType.Item, "hide item");
+            EventManager.dispatchEvent(TLEventType.Item, "flicker item");
+            EventManager.dispatchEvent(TLEventType.Spotlight, "enlighten room");
+
+            BattleScene.lightsOff();
+
+            if (m_playButtonCluster.m_isVisible) {
+                m_playButtonCluster.hide();
+            }
+
+            // The delay lets lights-off and the cluster hide begin before the scene switches to
+            // the menu.
+            EventManager.dispatchDelayedEvent(TLEventType.State, "exit game to menu", -1, -1f, Vector3.zero, 0.5f);
+
+            BattleScene.hideControllers();
+            BattleScene.m_mainSpotlight.disablePhantomModes();
+        }
+
+        private void handlePlayEvent() {
+            AudioManager.playEffect(BattleScene.m_sound_gui1, 1f);
+
+            // The delay gives the buttons time to shrink and the sound time to play before play
+            // resumes.
+            EventManager.dispatchDelayedEvent(TLEventType.State, "resume game", -1, -1f, Vector2.zero, 1.5f);
+
+        }
+    }
+}

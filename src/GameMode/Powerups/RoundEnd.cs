@@ -1,0 +1,211 @@
+using UnityEngine;
+using System.Collections;
+
+namespace GameMode.Powerups
+{
+    /// <summary>
+    /// RoundEnd state: players disappear one at a time in puffs, then continue or quit buttons
+    /// appear.
+    /// </summary>
+    public class RoundEnd : IListenerDispatcher, IState
+    {
+        #region Properties
+
+        private float m_stateEntered;
+
+        private FullScreenSensor m_fullScreenSensor;
+
+        private BasicButton m_quit1;
+
+        private BasicButton m_quit2;
+
+        private int m_touchToResumeSprite;
+
+        public PlayButtonCluster m_playButtonCluster;
+
+        private int m_countAnchor;
+
+        private ArrayList m_results;
+
+        private bool m_exiting;
+
+        private float m_nextBow;
+
+        private int m_bowCount;
+
+        private int m_disappearLoop;
+
+        #endregion
+
+        #region Constructors
+        #endregion
+
+        #region Methods
+
+        public void enter(IStatedObject _parent)
+        {
+            m_stateEntered = BattleScene.m_gameTime;
+            BattleScene.m_mainSpotlight.m_active = false;
+            EventManager.dispatchEvent(TLEventType.Spotlight, "enlighten room");
+            EventManager.addEventListener(this, TLEventType.Level);
+            // The round number rises here, so the cluster type and the Play state's round checks
+            // see the next round.
+            BattleScene.m_roundNumber++;
+            m_results = BattleScene.calculateResults();
+            m_playButtonCluster = new PlayButtonCluster(null, BattleScene.m_uiEE, BattleScene.p_uiSE, 
+                                                        BattleScene.m_roundNumber == 2 ?
+                                                        PlayButtonClusterType.BattleModeRoundEndFinal:
+                                                        PlayButtonClusterType.BattleModeRoundEndContinue, 
+                                                          BattleScene.m_roundNumber);
+            BattleScene.m_cameraLogic.m_cameraState = CameraState.RoundEnd;
+            // Bows run from index Count-1 down to 0, one every 0.5 seconds.
+            m_bowCount = BattleScene.m_activePlayers.Count - 1;
+            // Spacing is chosen so the last bow lands at 4.5 seconds after entry; e.g. 4 active
+            // players gives a first bow at 3.0 seconds.
+            m_nextBow = m_stateEntered + 3f + 1.5f - m_bowCount * 0.5f;
+            BattleScene.disableControllers();
+            for (int i = 0; i < BattleScene.m_players.Length; i++)
+            {
+                if (BattleScene.m_players[i] != null && BattleScene.m_players[i].isShown())
+                {
+                    BattleScene.m_players[i].perform(AnimationType.STANDING);
+                }
+            }
+            BattleScene.m_mainSpotlight.hide();
+            EventManager.dispatchEvent(TLEventType.Item, "hide item");
+            EventManager.dispatchEvent(TLEventType.Item, "flicker item");
+            BattleScene.playSound();
+            AudioManager.play("music2", BattleScene.m_sound_audienceMurmur, true, 1f);
+            if (!BattleScene.m_activeTwists[1])
+            {
+                EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0f, Vector3.zero, 6f);
+            }
+            BattleScene.stopChants();
+            m_exiting = false;
+            BattleScene.m_mainSpotlight.disablePhantomModes();
+        }
+
+        public void execute()
+        {
+            // Once m_bowCount drops below 0, nothing more happens here.
+            if (BattleScene.m_gameTime > m_nextBow && m_bowCount >= 0)
+            {
+                // Indices 0 to 3 look up the results order; a higher index puffs the ComputerBonus
+                // character instead.
+                if (m_bowCount < 4)
+                {
+                    if (m_results.Count >= m_bowCount)
+                    {
+                        int puffID = (int)m_results[m_bowCount];
+                        ICharacter puffee = BattleScene.m_players[puffID];
+                        if (puffee != null)
+                        {
+                            new ParticleBurst(BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, puffee.getPosition() + Vector3.up * 1.25f, 0.9f);
+                            puffee.hide();
+                            puffee.setCrown(false, false);
+                        }
+                    }
+                }
+                else
+                {
+                    ICharacter puffee = BattleScene.m_players[(int)PlayerNumber.ComputerBonus];
+                    if (puffee != null)
+                    {
+                        new ParticleBurst(BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, puffee.getPosition() + Vector3.up * 1.25f, 0.9f);
+                        puffee.hide();
+                    }
+                }
+                m_bowCount--;
+                if ( !BattleParams.LOW_END)
+                {
+                    BattleScene.m_rays.pulse(1f, 0.5f);
+                }
+                // Alternates between two disappear sounds.
+                if (m_disappearLoop == 0)
+                {
+                    AudioManager.playEffect(BattleScene.m_sound_tenor_disappear1, 1f);
+                    m_disappearLoop++;
+                }
+                else
+                {
+                    AudioManager.playEffect(BattleScene.m_sound_tenor_disappear2, 1f);
+                    m_disappearLoop = 0;
+                }
+                m_nextBow += 0.5f;
+                // After the last bow, the buttons are requested with a 0.5 second delay.
+                if (m_bowCount < 0)
+                {
+                    EventManager.dispatchEvent(TLEventType.Level, "create buttons", -1, 0.5f);
+                }
+            }
+        }
+
+        /// <summary>
+        /// m_quit1 and m_quit2 are set only by "create buttons", so exit assumes that event has
+        /// already run.
+        /// </summary>
+        public void exit()
+        {
+            AndroidBackButton.pressedEvent -= m_quit1.tapped;
+            EventManager.removeEventListeners(this);
+            BattleScene.m_uiEE.removeEntity(m_quit1.entityId);
+            BattleScene.m_uiEE.removeEntity(m_quit2.entityId);
+            BattleScene.m_uiEE.removeEntity(m_playButtonCluster.entityId);
+        }
+
+        public void handleEvent(int _eventIndex)
+        {
+            CEvent ev = EventManager.m_events[_eventIndex];
+            // Quit and play act only once; m_exiting guards against a second tap or the back
+            // button.
+            if (ev.m_message == "quit" && !m_exiting)
+            {
+                m_exiting = true;
+                AndroidBackButton.pressedEvent -= m_quit1.tapped;
+                BattleScene.m_uiEE.removeEntityTweens(m_quit1.entityId);
+                BattleScene.m_uiEE.removeEntityTweens(m_quit2.entityId);
+                BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0.3f);
+                BattleScene.m_uiEE.addEntityTween(m_quit2.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0.3f);
+                BattleScene.lightsOff();
+                if (m_playButtonCluster.m_isVisible)
+                {
+                    m_playButtonCluster.hide();
+                }
+                EventManager.dispatchDelayedEvent(TLEventType.State, "exit game to menu", -1, -1f, Vector3.zero, 0.5f);
+                BattleScene.hideControllers();
+            }
+            if (ev.m_message == "play" && !m_exiting)
+            {
+                m_exiting = true;
+                AndroidBackButton.pressedEvent -= m_quit1.tapped;
+                AudioManager.playEffect(BattleScene.m_sound_gui1, 1f);
+                BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0f);
+                BattleScene.m_uiEE.addEntityTween(m_quit2.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0f);
+                EventManager.dispatchDelayedEvent(TLEventType.State, "continue game", -1, -1f, Vector3.zero, 0.5f);
+            }
+            // Buttons are created here rather than in enter so they appear only after every player
+            // has vanished.
+            if (ev.m_message == "create buttons" && !m_exiting)
+            {
+                ExtraStatistics.signalCommonRoundEnd();
+
+                m_playButtonCluster.show();
+                m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+                BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new Vector3(0f, -BattleParams.SECONDARY_BUTTON_POSITION, 0f));
+                BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
+                m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+                BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0f, 0f, 180f));
+                BattleScene.m_uiEE.setEntityPosition(m_quit2.entityId, new Vector3(0f, BattleParams.SECONDARY_BUTTON_POSITION, 0f));
+                BattleScene.m_uiEE.addEntityTween(m_quit2.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
+                AndroidBackButton.pressedEvent += m_quit1.tapped;
+            }
+            // Sent from enter only when twist index 1 is off, six seconds in.
+            if (ev.m_message == "stop outro music")
+            {
+                AudioManager.stop("music1");
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Events are identified only by an int index.
+/// </summary>
+public interface IListenerDispatcher {
+	void handleEvent(int _index);
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class KeepBetweenScenes : MonoBehaviour {
+
+	public void Awake() {
+        DontDestroyOnLoad(this);
+    }
+}

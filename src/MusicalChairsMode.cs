@@ -1,0 +1,9 @@
+/// <summary>
+/// Default is 0 and the initial mode.
+/// </summary>
+public enum MusicalChairsMode {
+    Default,
+    Hiding,
+    Rotating,
+    Stopped
+}

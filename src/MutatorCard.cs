@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Card that toggles the active mutator on each release, so a double tap toggles it back.
+/// </summary>
+public class MutatorCard : ScrollableItem
+{
+	private const int atlasFrameID = 76;
+	
+	public MutatorCard(ScrollableList list) : base(list)
+	{
+		draw();
+	}
+	
+	public override void draw()
+	{
+		m_entityId = p_ee.addEntity(EntityType.Button);
+		p_ee.setEntityPosition(m_entityId, MenuUILayout.scrollableItemStartPosition);
+		
+		int sprite = p_ee.createEntitySprite(m_entityId, p_se, MenuUILayout.promoCardPosition, MenuUIFrames.getFrame(atlasFrameID));
+		p_se.setSpriteOrder(sprite, 1, false);
+	}
+	
+	public override Vector2 getItemDimensions()
+	{
+		return new Vector2(MenuUIFrames.getFrameWidthScaled(atlasFrameID), MenuUIFrames.getFrameHeightScaled(atlasFrameID));
+	}
+	
+	public override void tapped()
+	{
+		 MutatorManager.switchMutator();
+	}
+	
+	public override void handleTouch(TouchEventType _type, bool _started, int _touchId, FTouch _touch)
+	{
+		if(_type == TouchEventType.release){
+			tapped();
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PerPlatformStoreSelector : MonoBehaviour {
+	#region MonoBehaviour
+	void Awake() {
+		gameObject.AddComponent<StoreGooglePlay>();
+	}
+	#endregion
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+public class WinSoloGameInMode : Achievement, IListenerDispatcher
+{
+	public Modes requiredMode;
+	
+	public void Awake()
+	{
+		EventManager.addEventListener( this, TLEventType.Achievement );
+	}
+	
+	public override double getCurrentPercentage()
+	{
+		if ( localState == AchievementState.CompletedLocal ||
+		     localState == AchievementState.CompletedRemoteReported )
+		{
+			return 100.0;
+		}
+		
+		return 0.0;
+	}
+	
+	public void handleEvent( int _eventIndex ) {
+		CEvent e = EventManager.m_events[_eventIndex];
+		
+		switch ( e.m_message ) {
+		case "GameEnded":
+			gameEnded( e.m_int );
+			break;
+		}
+	}
+	
+	private void gameEnded( int _winningPlayerID )
+	{
+		// The count is made before the guard for a negative id, so it is done even when nobody
+		// won.
+		int humanPlayerCount = BattleScene.m_players.Where( character => character.isHuman() ).Count();
+
+		if ( _winningPlayerID < 0 )
+			return;
+		
+		// Needs a human winner, exactly one human in the game, and the given mode.
+		if ( BattleScene.m_players[_winningPlayerID].isHuman() &&
+			 humanPlayerCount == 1 &&
+		     BattleScene.m_currentMode == requiredMode ) {
+			markAsLocalComplete();
+		}
+	}
+}
