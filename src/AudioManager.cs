@@ -170,7 +170,7 @@ public class AudioManager {
 		}
 	}	
 	
-	public static void play(string _channel, AudioClip _clip, bool _loop, float _volume) {
+	public static void play(string _channel, AudioClip _clip, bool _loop, float _volume = 1) {
 		AudioSource targetChannel = new AudioSource();
 		
 		if(_channel == "music1") {

@@ -1180,7 +1180,7 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 			for (int i = 0; i < BattleScene.m_activePlayers.Count; i++)
 			{
 				int num = (int)BattleScene.m_activePlayers[i];
-				if (BattleScene.m_players[num].getCharacterType() == CharacterType.Tenor)
+				if (BattleScene.m_players[num].getCharacterType() == CharacterType.TENOR)
 				{
 					BattleScene.checkHelmetLastMan(num);
 				}
@@ -1191,7 +1191,7 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 			for (int j = 0; j < BattleScene.m_activePlayers.Count; j++)
 			{
 				int num2 = (int)BattleScene.m_activePlayers[j];
-				if (BattleScene.m_players[num2].getCharacterType() == CharacterType.Tenor)
+				if (BattleScene.m_players[num2].getCharacterType() == CharacterType.TENOR)
 				{
 					BattleScene.checkHelmet(num2);
 				}

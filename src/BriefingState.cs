@@ -192,8 +192,8 @@ public class BriefingState : IListenerDispatcher, IState {
 		
 		// The banner is placed at the boss start position plus banderollPositionAdd, so the two
 		// move as one group.
-		bossSprite = p_scene.entityEngine.createEntitySprite(bossId, p_scene.directorSpriteEngine, BriefingStateLayout.bossStartPosition + bossPositionAdjustment, MenuUIFrames.getFrame(siegetrilogy.MenuUIFrameNames.DIRECTOR));
-		banderoll1Sprite = p_scene.entityEngine.createEntitySprite(banderoll1, p_scene.directorSpriteEngine, BriefingStateLayout.banderollPositionAdd + BriefingStateLayout.bossStartPosition + bossPositionAdjustment, MenuUIFrames.getFrame(siegetrilogy.MenuUIFrameNames.INGAME_BRIEFING_INITIAL));
+		bossSprite = p_scene.entityEngine.createEntitySprite(bossId, p_scene.directorSpriteEngine, BriefingStateLayout.bossStartPosition + bossPositionAdjustment, MenuUIFrames.getFrame(MenuUIFrames.AnnouncerBoss));
+		banderoll1Sprite = p_scene.entityEngine.createEntitySprite(banderoll1, p_scene.directorSpriteEngine, BriefingStateLayout.banderollPositionAdd + BriefingStateLayout.bossStartPosition + bossPositionAdjustment, MenuUIFrames.getFrame(MenuUIFrames.BanderollTitleWelcome));
 		
 		if (BattleParams.IPHONE_ASPECT_RATIO) {
 			p_scene.entityEngine.setEntityVisualScale(bossId, 0.882f);
@@ -276,7 +276,7 @@ public class BriefingState : IListenerDispatcher, IState {
 		// The second banner is created at the first banner's start position, so it takes the same
 		// place on screen.
 		banderoll2 = p_scene.entityEngine.addEntity(EntityType.Effect);
-		banderoll2Sprite = p_scene.entityEngine.createEntitySprite(banderoll2, p_scene.directorSpriteEngine, BriefingStateLayout.banderollPositionAdd + BriefingStateLayout.bossStartPosition + bossPositionAdjustment, MenuUIFrames.getFrame(siegetrilogy.MenuUIFrameNames.INGAME_BRIEFING_DRUGS));
+		banderoll2Sprite = p_scene.entityEngine.createEntitySprite(banderoll2, p_scene.directorSpriteEngine, BriefingStateLayout.banderollPositionAdd + BriefingStateLayout.bossStartPosition + bossPositionAdjustment, MenuUIFrames.getFrame(MenuUIFrames.BanderollTitleNewPerformance));
 		p_scene.directorSpriteEngine.setSpriteOrder(banderoll2Sprite, 100, true);
 		p_scene.entityEngine.removeEntityTweens(banderoll2);
 		p_scene.entityEngine.addEntityTween(banderoll2, TweenProperty.position, TweenStyle.linear, UnityEngine.Vector3.zero + BriefingStateLayout.banderollPositionAdd, BriefingStateLayout.bossTweenBonus + BriefingStateLayout.banderollPositionAdd + banderollPositionPlus, 0.0f, 0.0f);

@@ -565,7 +565,7 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 			// The first show builds the entity, the visuals, a trigger collider and the link back
 			// to this object. Later calls only move and stop it, and reset its weight to the
 			// helmet or normal mass.
-			m_entityId = entityEngine.addEntity(EntityType.PlayerCharacter, position, _renderingSupported: true);
+			m_entityId = entityEngine.addEntity(EntityType.PlayerCharacter, position, hasSimplePhysics: true);
 			entityEngine.m_entities[entityId].simplePhysicsData.velocity = Vector3.zero;
 			entityEngine.m_entities[entityId].simplePhysicsData.weight = ((isBullTenor && useBullTenor) ? BattleParams.MASS_WITH_HELMET : BattleParams.MASS);
 			p_gameObject = entityEngine.createEntityGameObject(m_entityId, BattleScene.m_playerCharacterPrefab, characterGameObjectInitialScale);
@@ -1087,7 +1087,7 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 			BattleScene.playAudienceCheer();
 		}
 		m_stateMachine.changeState(phantomSingState);
-		entityEngine.addEntityTween(entityId, TweenProperty.position, TweenStyle.out_quad, entityEngine.m_entities[entityId].position + Vector3.up * 1.3f, entityEngine.m_entities[entityId].position, 1.4f);
+		entityEngine.addEntityTween(entityId, TweenProperty.position, TweenStyle.out_quad, entityEngine.m_entities[entityId].position + Vector3.up * 1.3f, entityEngine.m_entities[entityId].position, 1.4f, 0f);
 		freeze();
 		// The main spotlight moves halfway toward this character.
 		BattleScene.m_mainSpotlight.setPosition(Vector3.Lerp(BattleScene.m_mainSpotlight.getPosition(), getPosition(), 0.5f));

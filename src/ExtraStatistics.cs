@@ -1,15 +1,6 @@
 using UnityEngine;
 using System;
 
-public enum TimeCheckDefaultValue
-{
-    Now,
-    /// <summary>
-    /// Used when a stored date is missing, so a reminder is due at once on first run.
-    /// </summary>
-    EightDaysInThePast
-};
-
 /// <summary>
 /// Keeps play statistics in PlayerPrefs across sessions and counts returns to the game after a
 /// leave of at least 15 minutes.

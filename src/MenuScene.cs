@@ -2,8 +2,6 @@
 using UnityEngine;
 using System;
 
-using ValvorioUtils;
-
 public class MenuScene : IListenerDispatcher, IScene, IStatedObject
 {
     public BattleScene p_game;
@@ -349,7 +347,7 @@ public class MenuScene : IListenerDispatcher, IScene, IStatedObject
         }
     }
 
-    public void customBriefingSelected(CustomBriefingOptions _briefingUsageOptions = CustomBriefingOptions.DumbCards, string _optionalMessage = null)
+    public void customBriefingSelected(CustomBriefingOptions _briefingUsageOptions = CustomBriefingOptions.DefaultNagWaitOrPurchase, string _optionalMessage = null)
     {
         m_UIstateMachine.changeState(customBriefingState);
         customBriefingState.initialize(_briefingUsageOptions, _optionalMessage);

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Hover and Speed have no case in OnTriggerEnter, so those items are only destroyed on pickup.
-/// </summary>
-public enum Powerups { MegaSize, MiniSize, Bomb, Hover, Speed, Shout };
-
 public class PowerupItem : MonoBehaviour
 {
     public Powerups effectWhenTriggered;

@@ -133,7 +133,7 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
     public virtual void initialize()
     {
         m_entityId = entityEngine.addEntity(EntityType.MainSpotlight, Vector3.up * 0.05f, true);
-        p_gameObject = entityEngine.createEntityGameObject(m_entityId, BattleScene.m_spotlightPrefab);
+        p_gameObject = entityEngine.createEntityGameObject(m_entityId, BattleScene.m_spotlightPrefab, 1f);
 
         entityEngine.initEntityLogic(m_entityId, this);
         // The radius-1 sphere is scaled later by setEntityPhysicalScale, so the catch area grows
@@ -141,7 +141,7 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
         entityEngine.addEntityCollisionSphere(m_entityId, Vector3.zero, 1f);
         entityEngine.setEntityCollisionResponse(m_entityId, CollisionResponse.sensor);
 
-        entityEngine.setEntityColor(m_entityId, Color.white);
+        entityEngine.setEntityColor(m_entityId, Color.white, true);
         entityEngine.m_entities[m_entityId].simplePhysicsData.affectedByGravity = false;
 
         entityEngine.setEntityPhysicalScale(m_entityId, 1f);
@@ -925,7 +925,7 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
             AudioManager.stop("music1");
         }
 
-        entityEngine.addEntityTween(entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.one * 1.8f, Vector3.one, 1.2f);
+        entityEngine.addEntityTween(entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.one * 1.8f, Vector3.one, 1.2f, 0f);
     }
 
     private void handleEnglightenRoomEvent()

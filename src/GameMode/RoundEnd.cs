@@ -41,7 +41,7 @@ namespace GameMode
 	
 	            m_results = BattleScene.calculateResults();
 	
-	            m_playButtonCluster = new PlayButtonCluster(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_roundNumber == 2 ? PlayButtonClusterType.ResultsInDuration : PlayButtonClusterType.ResultsIn12min, BattleScene.m_roundNumber);
+	            m_playButtonCluster = new PlayButtonCluster(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_roundNumber == 2 ? PlayButtonClusterType.BattleModeRound2 : PlayButtonClusterType.BattleModeRound3, BattleScene.m_roundNumber);
 	            BattleScene.m_cameraLogic.m_cameraState = CameraState.RoundEnd;
 	
 	            // With 4 active players m_bowCount starts at 3, so four players vanish, from

@@ -55,7 +55,7 @@ namespace Tenor
 		{
 			if(p_parent.isDead() == false)
 			{
-				if(p_parent.m_controller.getState() == ButtonStates.PRESSED && p_parent.m_frozen == false)
+				if(p_parent.m_controller.getState() == ControllerStates.CHARGE && p_parent.m_frozen == false)
 				{
 					float acceleration = p_state.clientState.acceleration() * BattleParams.TIMESCALE;
 

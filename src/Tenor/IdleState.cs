@@ -73,7 +73,7 @@ namespace Tenor
 					p_parent.entityEngine.setEntityRotation(p_parent.entityId, entityRotation); 
 				}
 
-				if(p_parent.m_controller.getState() == ButtonStates.PRESSED)
+				if(p_parent.m_controller.getState() == ControllerStates.CHARGE)
 				{
 					// Pressing charges straight from idle, while dead or frozen characters ignore
 					// input.

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Tenor
 {
     /// <summary>
-    /// Freezes the character. For the IDLE perform type it plays a random idle variation every 4 to
-    /// 8 s.
+    /// Freezes the character. For the STANDING perform type it plays a random idle variation
+    /// every 4 to 8 s.
     /// </summary>
     class PerformState : IState
     {
@@ -25,7 +25,7 @@ namespace Tenor
             this.p_parent = _parent as CharacterLogic;
             this.p_gameObject = this.p_parent.getGameObject();
             this.m_stateEntered = BattleScene.m_gameTime;
-            if (this.p_parent.m_performType == PERFORM_TYPE.IDLE)
+            if (this.p_parent.m_performType == AnimationType.STANDING)
             {
                 this.m_nextAnimation = this.m_stateEntered + Random.Range(4.0f, 8.0f);
             }
@@ -38,7 +38,7 @@ namespace Tenor
         public void execute()
         {
             this.p_parent.updateVelocity();
-            if (this.p_parent.m_performType == PERFORM_TYPE.IDLE)
+            if (this.p_parent.m_performType == AnimationType.STANDING)
             {
                 if (this.m_nextAnimation < BattleScene.m_gameTime)
                 {

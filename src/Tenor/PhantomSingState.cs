@@ -69,7 +69,7 @@ namespace Tenor
 			}
 			
 			//After we allow the static sing state to be canceled a button is pushed
-			if(p_parent.m_controller.getState () == ButtonStates.PRESSED)
+			if(p_parent.m_controller.getState () == ControllerStates.CHARGE)
 			{
 				// Set before changing state so a later execute() call in the same transition
 				// cannot start a second exit.

@@ -121,7 +121,7 @@ namespace GameMode.DeathMatch
 				if (BattleScene.m_players[playerId].isHuman ()) {
 					logic.showController(ControllerType.GAME);
 				} else if (logic.m_activeControllerType == ControllerType.AI) {
-					logic.showController(ControllerType.AIGAME, flipVertically: false);
+					logic.showController(ControllerType.AIGAME, hides: false);
 				}
 			}
 
@@ -320,7 +320,7 @@ namespace GameMode.DeathMatch
 			EventManager.dispatchEvent(TLEventType.Item, "hide item");
 			EventManager.dispatchEvent(TLEventType.Item, "flicker item");
 
-			BattleScene.playSound(winLose: false, final: true);
+			BattleScene.playSound(_loop: false, _long: true);
 			AudioManager.play("music2", BattleScene.m_sound_audienceMurmur, true);
 
 			// Index 1 of m_activeTwists decides whether the outro music is stopped after 11.5 s.

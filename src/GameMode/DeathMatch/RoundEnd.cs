@@ -49,8 +49,8 @@ namespace GameMode.DeathMatch
 			EventManager.addEventListener(this, TLEventType.Level);
 			
 			// The round number goes up here, before the cluster is built, so it already names the
-			// next round. Round 2 means round 1 just ended and gets the FIXED layout; later rounds
-			// get FIXED_VERTICAL.
+			// next round. Round 2 means round 1 just ended and gets the BattleModeRound2 cluster;
+			// later rounds get BattleModeRound3.
 			BattleScene.m_roundNumber++;
 			
 			m_results = BattleScene.calculateResults();
@@ -58,7 +58,7 @@ namespace GameMode.DeathMatch
 			m_playButtonCluster = new PlayButtonCluster(null,
 			                                            BattleScene.m_uiEE,
 			                                            BattleScene.p_uiSE,
-			                                            BattleScene.m_roundNumber == 2 ? PlayButtonClusterType.FIXED : PlayButtonClusterType.FIXED_VERTICAL,
+			                                            BattleScene.m_roundNumber == 2 ? PlayButtonClusterType.BattleModeRound2 : PlayButtonClusterType.BattleModeRound3,
 			                                            BattleScene.m_roundNumber);
 			
 			BattleScene.m_cameraLogic.m_cameraState = CameraState.RoundEnd;

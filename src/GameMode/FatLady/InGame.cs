@@ -11,7 +11,7 @@ namespace GameMode.FatLady
 
         private IState m_playState = new Play();
 		private IState m_pauseState = new Pause();
-        private IState m_roundEndState = new RoundEnd();
+        private IState m_roundEndState = new GameMode.Original.RoundEnd();
         private IState m_countdownState = new Countdown();
 		private IState m_gameEndState = new GameEnd();
 		public StateMachine m_stateMachine;

@@ -177,9 +177,9 @@ namespace GameMode.Original
                     break;
                 default:
                     // Awards 1000 points at most once per second while a player colour is lit;
-                    // None and Platform score nothing. Falling behind by over a second resets the
-                    // stamp to now.
-                    if (BattleScene.m_highlightedPlayer != BattleScene.StageColors.None && BattleScene.m_highlightedPlayer != BattleScene.StageColors.Platform && BattleScene.m_gameTime > BattleScene.m_lastPointsAwarded + 1)
+                    // nobody (-1) and the lady's slot (4) score nothing. Falling behind by over a
+                    // second resets the stamp to now.
+                    if (BattleScene.m_highlightedPlayer != -1 && BattleScene.m_highlightedPlayer != 4 && BattleScene.m_gameTime > BattleScene.m_lastPointsAwarded + 1)
                     {
                         BattleScene.awardPoints(1000);
                         BattleScene.m_lastPointsAwarded += 1;

@@ -37,7 +37,7 @@ namespace GameMode.Original
 			BattleScene.m_roundNumber ++;
 			m_results = BattleScene.calculateResults();
 			
-			m_playButtonCluster = new PlayButtonCluster(null, BattleScene.m_uiEE, BattleScene.p_uiSE, (BattleScene.m_roundNumber != 2? PlayButtonClusterType.RoundEnd : PlayButtonClusterType.RoundEndFinal), BattleScene.m_roundNumber);
+			m_playButtonCluster = new PlayButtonCluster(null, BattleScene.m_uiEE, BattleScene.p_uiSE, (BattleScene.m_roundNumber != 2? PlayButtonClusterType.BattleModeRound3 : PlayButtonClusterType.BattleModeRound2), BattleScene.m_roundNumber);
 			
 			BattleScene.m_cameraLogic.m_cameraState = CameraState.RoundEnd;
 			// Counts down from the last-placed index to 0, so the leader vanishes last.

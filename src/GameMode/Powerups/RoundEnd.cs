@@ -54,8 +54,8 @@ namespace GameMode.Powerups
             m_results = BattleScene.calculateResults();
             m_playButtonCluster = new PlayButtonCluster(null, BattleScene.m_uiEE, BattleScene.p_uiSE, 
                                                         BattleScene.m_roundNumber == 2 ?
-                                                        PlayButtonClusterType.BattleModeRoundEndFinal:
-                                                        PlayButtonClusterType.BattleModeRoundEndContinue, 
+                                                        PlayButtonClusterType.BattleModeRound2:
+                                                        PlayButtonClusterType.BattleModeRound3, 
                                                           BattleScene.m_roundNumber);
             BattleScene.m_cameraLogic.m_cameraState = CameraState.RoundEnd;
             // Bows run from index Count-1 down to 0, one every 0.5 seconds.
@@ -90,8 +90,8 @@ namespace GameMode.Powerups
             // Once m_bowCount drops below 0, nothing more happens here.
             if (BattleScene.m_gameTime > m_nextBow && m_bowCount >= 0)
             {
-                // Indices 0 to 3 look up the results order; a higher index puffs the ComputerBonus
-                // character instead.
+                // Indices 0 to 3 look up the results order; a higher index puffs player slot 4
+                // instead.
                 if (m_bowCount < 4)
                 {
                     if (m_results.Count >= m_bowCount)
@@ -108,7 +108,7 @@ namespace GameMode.Powerups
                 }
                 else
                 {
-                    ICharacter puffee = BattleScene.m_players[(int)PlayerNumber.ComputerBonus];
+                    ICharacter puffee = BattleScene.m_players[4];
                     if (puffee != null)
                     {
                         new ParticleBurst(BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, puffee.getPosition() + Vector3.up * 1.25f, 0.9f);

@@ -1,0 +1,5 @@
+/// <summary>
+/// Marks the objects that carry an entity's networked state.
+/// </summary>
+public interface INetworkObject {
+}
