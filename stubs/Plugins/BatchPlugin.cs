@@ -19,12 +19,15 @@ namespace Batch
 
 	public class UnlockModule
 	{
+		// The callers subscribe to every event; the ones this stand-in never raises warn as unused.
+#pragma warning disable 0067
 		public event RedeemAutomaticOfferHandler RedeemAutomaticOffer;
 		public event RedeemURLCodeFoundHandler RedeemURLCodeFound;
 		public event RedeemURLSuccessHandler RedeemURLSuccess;
 		public event RedeemURLFailedHandler RedeemURLFailed;
 		public event RedeemCodeSuccessHandler RedeemCodeSuccess;
 		public event RedeemCodeFailedHandler RedeemCodeFailed;
+#pragma warning restore 0067
 
 		/// <summary>
 		/// Always refused: the code is reported invalid, unknown to the server.

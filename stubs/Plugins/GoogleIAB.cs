@@ -40,12 +40,15 @@ public static class GoogleIAB {
 }
 
 public static class GoogleIABManager {
+	// The callers subscribe to every event; the ones this stand-in never raises warn as unused.
+#pragma warning disable 0067
 	public static event Action billingSupportedEvent;
 	public static event Action<string> billingNotSupportedEvent;
 	public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
 	public static event Action<string> queryInventoryFailedEvent;
 	public static event Action<GooglePurchase> purchaseSucceededEvent;
 	public static event Action<string, int> purchaseFailedEvent;
+#pragma warning restore 0067
 
 	internal static void billingSupported() {
 		if( billingSupportedEvent != null ) billingSupportedEvent();

@@ -20,7 +20,8 @@
 //   SetScreenSize(w, h), PlayerPrefsPath, Platform, InternetReachability
 //                           host settings (defaults 1024x768, "playerprefs.txt" in the working directory,
 //                           Android, ReachableViaLocalAreaNetwork). The random seed is UnityEngine.Random.seed.
-// As in Unity, an exception thrown by a message or a coroutine is printed and the frame goes on.
+// As in Unity, an exception thrown by a message or a coroutine is printed and the frame goes on; Exceptions
+// keeps them (cleared by Reset).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,6 +41,7 @@ namespace UnityEngine
 
 		public static Action<int> LevelLoader;
 		public static bool QuitRequested;
+		public static List<Exception> Exceptions = new List<Exception>();
 		public static string PlayerPrefsPath = "playerprefs.txt";
 
 		public static RuntimePlatform Platform { get { return Application.s_platform; } set { Application.s_platform = value; } }
@@ -60,6 +62,7 @@ namespace UnityEngine
 			s_overlaps.Clear();
 			s_pendingLevel = -1;
 			QuitRequested = false;
+			Exceptions.Clear();
 			Time.reset();
 			Input.reset();
 			PlayerPrefs.s_values = null;
@@ -244,6 +247,7 @@ namespace UnityEngine
 
 		static void report(Exception e)
 		{
+			Exceptions.Add(e);
 			Console.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 		}
 

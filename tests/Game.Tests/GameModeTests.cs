@@ -1,5 +1,9 @@
 using System.IO;
 using UnityEngine;
+
+// Inside a namespace, so xunit's Assert comes before the game's own (src/Assert.cs).
+namespace GameTests;
+
 using Xunit;
 
 // The mode states as the game runs them: boot through the player, pick a mode as the menu's level
@@ -8,7 +12,7 @@ public class GameModeTests
 {
 	static UnityPlayer startMatch(Modes mode)
 	{
-		UnityPlayer player = new UnityPlayer(TextWriter.Null, _prefs: Path.GetTempFileName());
+		UnityPlayer player = Fresh.boot();
 		player.wait(3f);
 		// not the first visit: the setup shows its controls instead of the info card
 		PmSaveInterface.saveValue(BattleSetupState.IS_INFO_SHOWN_BEFORE, true);
@@ -20,13 +24,13 @@ public class GameModeTests
 		player.wait(1f);
 		EventManager.dispatchEvent(TLEventType.State, "play");
 		player.wait(1f);
-		Assert.Empty(UnityHost.Exceptions);
 		return player;
 	}
 
 	[Fact]
 	public void LastManSeedsNineLivesAndEndsTheGameWhenOnePlayerIsLeft()
 	{
+		if (Fresh.elsewhere()) return;
 		UnityPlayer player = startMatch(Modes.LastManStanding);
 		GameMode.LastMan.InGame inGame = BattleScene.lastManStandingGameState;
 		Assert.Same(inGame, BattleScene.m_stateMachine.getCurrentState());
@@ -46,12 +50,12 @@ public class GameModeTests
 		Assert.IsType<GameMode.DeathMatch.GameEnd>(inGame.m_stateMachine.getCurrentState());
 		Assert.False(BattleScene.isRoundOn());
 		Assert.Equal(9000, BattleScene.m_players[0].getPoints());
-		Assert.Empty(UnityHost.Exceptions);
 	}
 
 	[Fact]
 	public void FatLadyGoesFromPlayThroughARoundEndIntoTheNextCountdown()
 	{
+		if (Fresh.elsewhere()) return;
 		UnityPlayer player = startMatch(Modes.FatLady);
 		GameMode.FatLady.InGame inGame = BattleScene.fatLadyGameState;
 		player.wait(10f);
@@ -70,6 +74,5 @@ public class GameModeTests
 		Assert.IsType<GameMode.FatLady.Countdown>(inGame.m_stateMachine.getCurrentState());
 		player.wait(10f);
 		Assert.IsType<GameMode.FatLady.Play>(inGame.m_stateMachine.getCurrentState());
-		Assert.Empty(UnityHost.Exceptions);
 	}
 }

@@ -1,4 +1,8 @@
 using UnityEngine;
+
+// Inside a namespace, so xunit's Assert comes before the game's own (src/Assert.cs).
+namespace GameTests;
+
 using Xunit;
 
 // FSpriteEngine and FTweener, driven as the game drives them: entity sprites through FEntityEngine,

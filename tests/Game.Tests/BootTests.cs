@@ -1,0 +1,57 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+// Inside a namespace, so xunit's Assert comes before the game's own (src/Assert.cs).
+namespace GameTests;
+
+using Xunit;
+
+// The start as the player does it: the boot scene, the game scene, BattleLoadState and the menu, with
+// the assets from Resources/.
+public class BootTests
+{
+	static object field(object _o, string _name)
+	{
+		return _o.GetType().GetField(_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(_o);
+	}
+
+	/// <summary>
+	/// The game's static state a boot relies on, as a new process has it: tests boot the game again
+	/// in one process. Without it the old game's listeners stay registered (and get the new boot's
+	/// events), the battle scene is unpaused before it exists, and the menu takes the second visit
+	/// for a return and opens the purchase nag instead of the carousel.
+	/// </summary>
+	public static void freshProcess()
+	{
+		typeof(EventManager).GetField("m_eventListeners", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		BattleScene.m_paused = true;
+		typeof(MenuScene).GetField("hasVisitedMenuAfterBoot", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+	}
+
+	[Fact]
+	public void BootsIntoTheMenuWithTheCarouselCardsBuilt()
+	{
+		// not the first launch, which opens the briefing page instead of the carousel
+		string prefs = Path.GetTempFileName();
+		File.WriteAllText(prefs, "i EverLaunchedVersion15\t1\n");
+		freshProcess();
+		UnityPlayer player = new UnityPlayer(TextWriter.Null, _prefs: prefs);
+		player.wait(8f);
+
+		Assert.Empty(UnityHost.Exceptions);
+		Assert.Equal(1, Application.loadedLevel);
+		BashGame game = (BashGame)field(GameObject.Find("Main").GetComponent<Main>(), "m_game");
+		Assert.IsType<BattleScene>(game.m_sceneManager.getCurrentScene());
+		Assert.True(BattleScene.m_menuMode);
+		Assert.True(SlidingMenuState.isActiveState);
+
+		// the briefing card, the six level cards and the buy card of the trial game
+		ScrollableList carousel = ((SlidingMenuState)field(BattleScene.m_menuScene, "m_slidingState")).m_levelList;
+		ScrollableItem[] cards = (ScrollableItem[])field(carousel, "m_items");
+		Assert.Equal(8, cards.Length);
+		Assert.All(cards, card => Assert.NotNull(card));
+		Assert.IsType<BriefingCard>(cards[0]);
+		Assert.IsType<BuyFullGameCard>(cards[7]);
+	}
+}
