@@ -16,27 +16,14 @@ public class BootTests
 		return _o.GetType().GetField(_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(_o);
 	}
 
-	/// <summary>
-	/// The game's static state a boot relies on, as a new process has it: tests boot the game again
-	/// in one process. Without it the old game's listeners stay registered (and get the new boot's
-	/// events), the battle scene is unpaused before it exists, and the menu takes the second visit
-	/// for a return and opens the purchase nag instead of the carousel.
-	/// </summary>
-	public static void freshProcess()
-	{
-		typeof(EventManager).GetField("m_eventListeners", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		BattleScene.m_paused = true;
-		typeof(MenuScene).GetField("hasVisitedMenuAfterBoot", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-	}
-
 	[Fact]
 	public void BootsIntoTheMenuWithTheCarouselCardsBuilt()
 	{
+		if (Fresh.elsewhere()) return;
 		// not the first launch, which opens the briefing page instead of the carousel
 		string prefs = Path.GetTempFileName();
 		File.WriteAllText(prefs, "i EverLaunchedVersion15\t1\n");
-		freshProcess();
-		UnityPlayer player = new UnityPlayer(TextWriter.Null, _prefs: prefs);
+		UnityPlayer player = Fresh.boot(prefs);
 		player.wait(8f);
 
 		Assert.Empty(UnityHost.Exceptions);

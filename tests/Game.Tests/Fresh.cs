@@ -13,7 +13,7 @@ namespace GameTests;
 // context that holds its own copies of the game, the plug-ins, the stand-in and the player.
 static class Fresh
 {
-	static readonly string[] OWN = { "Game", "UnityEngine", "Player", "Game.Tests", "LitJson" };
+	static readonly string[] OWN = { "Game", "UnityEngine", "Player", "Game.Tests" };
 
 	class Context : AssemblyLoadContext
 	{
