@@ -561,11 +561,10 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		BattleScene.m_twists[2] = new AITwist();
 		BattleScene.m_twists[0] = new DefaultTwist();
 		m_activeTwists[0] = true;
-		// Twist slot 0 is always on. Slots 1 and 3 both read the saved "speedTwistState" key, with
-		// different defaults.
+		// Twist slot 0 is always on.
 		m_activeTwists[1] = loadSavedOrDefaultBool("speedTwistState", false);
 		m_activeTwists[2] = loadSavedOrDefaultBool("aiTwistState", true);
-		m_activeTwists[3] = loadSavedOrDefaultBool("speedTwistState", true);
+		m_activeTwists[3] = loadSavedOrDefaultBool(SaveDataKeys.BULL_ENABLED_STATE, true);
 		BattleScene.m_currentMode = Modes.Original;
 		BattleScene.m_players = new ICharacter[4];
 		BattleScene.m_players[0] = new CharacterLogic(this, BattleScene.m_gameEE, 0);

@@ -700,15 +700,14 @@ public class BattleSetupState : IListenerDispatcher, IState
     private void handleEnableBullTwistEvent()
     {
         CharacterLogic.enableBullTenors();
-        // The bull toggle saves under the same "speedTwistState" key as the speed toggle.
-        PmSaveInterface.saveValue( "speedTwistState", true );
+        PmSaveInterface.saveValue( SaveDataKeys.BULL_ENABLED_STATE, true );
         m_resetStage = true;
     }
     
     private void handleDisableBullTwistEvent()
     {
         CharacterLogic.disableBullTenors();
-        PmSaveInterface.saveValue( "speedTwistState", false );
+        PmSaveInterface.saveValue( SaveDataKeys.BULL_ENABLED_STATE, false );
         m_resetStage = true;
     }
 

@@ -24,37 +24,101 @@ public class LocalAchievements : MonoSingleton<LocalAchievements>
 
 	private static bool achievementsLoaded = false;
 
+	/// <summary>
+	/// Loads the achievements on first use; afterwards reports the ones completed locally.
+	/// </summary>
 	public static void checkAndUpdateAchievements()
 	{
+		if ( ! achievementsLoaded )
+		{
+			Instance.loadAchievements();
+			return;
+		}
+
+		foreach( Achievement achievement in Instance.activeAchievements )
+		{
+			if ( achievement.localState == AchievementState.CompletedLocal )
+			{
+				achievement.reportProgress( 100.0 );
+			}
+		}
 	}
 	
 	public static bool isAuthenticated()
 	{
-		return false;
+		return Social.localUser.authenticated;
 	}
 
+	/// <summary>
+	/// Runs on every menu entry. The achievements are tracked locally even when the sign-in fails.
+	/// </summary>
 	public static void authenticate()
 	{
+		checkAndUpdateAchievements();
+
+		if ( ! isAuthenticated() )
+		{
+			Social.localUser.Authenticate( authenticationCallback );
+		}
 	}
 
 	public static void openAchievementsView()
 	{
+		if ( isAuthenticated() )
+		{
+			Social.ShowAchievementsUI();
+		}
+		else
+		{
+			authenticate();
+		}
 	}
 
 	public static void authenticationCallback( bool _authenticationWasSuccessful )
 	{
+		if ( _authenticationWasSuccessful )
+		{
+			reloadAchievementsAndReportAllPossible();
+		}
 	}
 	
+	/// <summary>
+	/// The first round of a game also clears what the trackers kept from the game before.
+	/// </summary>
 	public static void updateAchievementTrackersAtGamePlayRoundStart()
 	{
+		if ( BattleScene.m_roundNumber == 1 )
+		{
+			EventManager.dispatchEvent( TLEventType.Achievement, "NewGameSetup" );
+		}
+
+		EventManager.dispatchEvent( TLEventType.Achievement, "GamePlayStarted" );
 	}
 	
+	/// <summary>
+	/// The results hold the player ids from the winner down.
+	/// </summary>
 	public static void updateAchievementTrackersAtGameEnd( System.Collections.ArrayList _orderedResults )
 	{
+		EventManager.dispatchEvent( TLEventType.Achievement, "GameEnded", (int) _orderedResults[0] );
+
+		if ( _orderedResults.Count > 1 )
+		{
+			int secondPlaceScore = BattleScene.m_players[(int) _orderedResults[1]].getPoints();
+			EventManager.dispatchEvent( TLEventType.Achievement, "SecondPlaceScore", secondPlaceScore );
+		}
+
+		checkAndUpdateAchievements();
 	}
 
+	/// <summary>
+	/// After a sign-in the achievements are loaded again, so the ones completed locally get reported
+	/// and the reported ones are left out.
+	/// </summary>
 	private static void reloadAchievementsAndReportAllPossible()
 	{
+		Instance.destroyChildren();
+		Instance.loadAchievements();
 	}
 
 	private void destroyChildren()

@@ -228,9 +228,9 @@ public class PlayButtonCluster : BasicLogic
     this.entityEngine.addEntitySprite(this.entityId, this.image, BattleScene.p_splashSE);
     this.entityEngine.addEntitySprite(this.entityId, this.edge, BattleScene.p_splashSE);
     this.entityEngine.addEntitySprite(this.entityId, this.m_mainAnchor, BattleScene.m_fontEngine_Basic.m_spriteEngine);
-    // The info string is attached to the entity only for types other than BattleModeStart. On the
-    // start button it is created but does not follow the entity's scale tweens.
-    if (this.m_buttonType != PlayButtonClusterType.BattleModeStart)
+    // The info string is attached to the entity only for the round types. On the start button it
+    // is created but does not follow the entity's scale tweens; GameEnd and Pause create none.
+    if (this.m_buttonType == PlayButtonClusterType.BattleModeRound2 || this.m_buttonType == PlayButtonClusterType.BattleModeRound3)
       {
           this.entityEngine.addEntitySprite(this.entityId, this.m_infoAnchor, BattleScene.m_fontEngine_Basic.m_spriteEngine);
       }

@@ -11,9 +11,6 @@ public class SlidingMenuState : IListenerDispatcher, IState
 	public SlidingMenuState( MenuScene _scene )
 	{
 		p_scene = _scene;
-		// The capacity passed here is one less in the full game, which has no buy card; other than
-		// that the trial build's list holds one more card.
-		m_levelList = new ScrollableList(p_scene, Main.IS_FULL_GAME ? 7 : 8);
 	}
 	
 	/// <summary>
@@ -22,6 +19,10 @@ public class SlidingMenuState : IListenerDispatcher, IState
 	/// </summary>
 	public void enter( IStatedObject _parent )
 	{
+		// The capacity passed here is one less in the full game, which has no buy card; other than
+		// that the trial build's list holds one more card. Sized on every enter, as a purchase
+		// unlocks the full game while the menu is open.
+		m_levelList = new ScrollableList(p_scene, Main.IS_FULL_GAME ? 7 : 8);
 		if (!p_scene.areMenuTopButtonsShown)
 		{
 			EventManager.dispatchEvent( TLEventType.Scene, "showTopMenu" );

@@ -261,6 +261,7 @@ namespace FatLady {
             // clean up for gameOver
             if (BattleScene.isRoundOn() == false) {
                 p_parent.hide();
+                p_parent.stateMachine.changeState(p_parent.idleState);
                 m_deadHandled = true;
             }
 

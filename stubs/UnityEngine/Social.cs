@@ -1,5 +1,5 @@
 // Stand-in for Unity's Social API (UnityEngine.SocialPlatforms): there is no sign-in, so the local user is
-// never authenticated and reports answer false.
+// never authenticated (a sign-in answers false), reports answer false and the achievements view shows nothing.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -8,11 +8,18 @@ namespace UnityEngine.SocialPlatforms
 	public interface ILocalUser
 	{
 		bool authenticated { get; }
+		void Authenticate(Action<bool> callback);
 	}
 
 	class LocalUser : ILocalUser
 	{
 		public bool authenticated { get { return false; } }
+
+		public void Authenticate(Action<bool> callback)
+		{
+			if (callback != null)
+				callback(false);
+		}
 	}
 }
 
@@ -29,5 +36,7 @@ namespace UnityEngine
 			if (callback != null)
 				callback(false);
 		}
+
+		public static void ShowAchievementsUI() { }
 	}
 }

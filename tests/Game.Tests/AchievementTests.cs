@@ -1,0 +1,75 @@
+using System.IO;
+using UnityEngine;
+
+// Inside a namespace, so xunit's Assert comes before the game's own (src/Assert.cs).
+namespace GameTests;
+
+using Xunit;
+
+// Achievements as a new user earns them: boot, Original with play style None, one human against the
+// robots, a whole match won by holding the spotlight; the completions end up in the PlayerPrefs file.
+public class AchievementTests
+{
+	// Player 2 sits at the bottom-left corner; a finger held there makes the singer run ahead, a lifted
+	// one lets it turn. Runs the frames for the given seconds, heading for the spotlight.
+	static void holdTheSpotlight(UnityPlayer _player, float _seconds)
+	{
+		CharacterLogic human = (CharacterLogic)BattleScene.m_players[2];
+		bool down = false;
+		for (float t = 0; t < _seconds; t += UnityPlayer.FRAME)
+		{
+			Vector3 to = BattleScene.m_mainSpotlight.getPosition() - human.getPosition();
+			to.y = 0;
+			float yaw = human.m_networkObject.clientState.rotation.y * Mathf.Deg2Rad;
+			Vector3 facing = new Vector3(Mathf.Sin(yaw), 0, Mathf.Cos(yaw));
+			bool run = to.magnitude > 0.4f && Vector3.Angle(facing, to) < 25f;
+			if (run && !down)
+				UnityHost.TouchDown(0, 40, 40);
+			else if (!run && down)
+				UnityHost.TouchUp(0);
+			down = run;
+			_player.wait(UnityPlayer.FRAME);
+		}
+		if (down)
+			UnityHost.TouchUp(0);
+	}
+
+	[Fact]
+	public void ASoloWinAgainstRobotsSavesTheModeAndPlayStyleAchievements()
+	{
+		if (Fresh.elsewhere()) return;
+		string prefs = Path.GetTempFileName();
+		UnityPlayer player = Fresh.boot(prefs);
+		player.wait(8f);
+		player.tap(512, 384);         // the first launch's briefing
+		player.wait(3f);
+		player.swipe(700, 300, 400, 300);
+		player.wait(1f);
+		player.tap(512, 400);         // Original
+		player.wait(3f);
+		player.tap(160, 422);         // play style None
+		player.wait(6f);
+		player.tap(512, 384);         // the setup's info card
+		player.wait(2f);
+		player.tap(40, 40);           // one human joins, the robots take the other seats
+		player.wait(2f);
+		player.tap(512, 384);         // play
+		for (int round = 1; round <= 3; round++)
+		{
+			player.wait(6f);
+			holdTheSpotlight(player, 35f);
+			player.wait(8f);
+			if (round < 3)
+				player.tap(512, 384); // continue
+		}
+		Assert.IsType<GameMode.Original.GameEnd>(BattleScene.multiModeGameState.m_stateMachine.getCurrentState());
+		player.command("quit");
+
+		Assert.Empty(UnityHost.Exceptions);
+		string saved = File.ReadAllText(prefs);
+		Assert.Contains("i achievement_WinSoloOriginal\t1\n", saved);
+		Assert.Contains("i achievement_WinSoloNone\t1\n", saved);
+		Assert.DoesNotContain("achievement_WinSoloFatLady", saved);
+		Assert.DoesNotContain("achievement_PlayMultiplayerGame2", saved);
+	}
+}
