@@ -2477,8 +2477,7 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 
 	/// <summary>
 	/// Restarts every chant channel at the saved pause position: full volume for the current
-	/// holder's size variant, silent for the rest. Each channel is played with getChant(),
-	/// including the high and low channels. "effect5" is the lady's chant.
+	/// holder's size variant, silent for the rest. "effect5" is the lady's chant.
 	/// </summary>
 	public static void resumeCurrentChant()
 	{
@@ -2489,11 +2488,11 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 				CharacterLogic characterLogic = (CharacterLogic)BattleScene.m_players[i];
 				if (characterLogic.sizeItemState == PowerItemState.Positive)
 				{
-					AudioManager.play(AudioManager.chantChannelsLow[i], BattleScene.m_players[i].getChant(), true, 1f);
+					AudioManager.play(AudioManager.chantChannelsLow[i], BattleScene.m_players[i].getLowChant(), true, 1f);
 				}
 				else if (characterLogic.sizeItemState == PowerItemState.Negative)
 				{
-					AudioManager.play(AudioManager.chantChannelsHigh[i], BattleScene.m_players[i].getChant(), true, 1f);
+					AudioManager.play(AudioManager.chantChannelsHigh[i], BattleScene.m_players[i].getHighChant(), true, 1f);
 				}
 				else
 				{
@@ -2503,8 +2502,8 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 			else
 			{
 				AudioManager.play(AudioManager.chantChannels[i], BattleScene.m_players[i].getChant(), true, 0f);
-				AudioManager.play(AudioManager.chantChannelsHigh[i], BattleScene.m_players[i].getChant(), true, 0f);
-				AudioManager.play(AudioManager.chantChannelsLow[i], BattleScene.m_players[i].getChant(), true, 0f);
+				AudioManager.play(AudioManager.chantChannelsHigh[i], BattleScene.m_players[i].getHighChant(), true, 0f);
+				AudioManager.play(AudioManager.chantChannelsLow[i], BattleScene.m_players[i].getLowChant(), true, 0f);
 			}
 		}
 		if (BattleScene.m_highlightedPlayer == 4)

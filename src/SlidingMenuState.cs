@@ -137,6 +137,8 @@ public class SlidingMenuState : IListenerDispatcher, IState
 			skipReminders = false;
 			ExtraStatistics.markLastMultiplayerReminderNow();
 			p_scene.customBriefingSelected( CustomBriefingOptions.MultiplayerReminder );
+			// The reminder has already exited this state; it is entered again when the reminder ends.
+			return;
 		}
 		
 		//////////

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 
 // Inside a namespace, so xunit's Assert comes before the game's own (src/Assert.cs).
@@ -6,40 +5,24 @@ namespace GameTests;
 
 using Xunit;
 
-// The mode states as the game runs them: boot through the player, pick a mode as the menu's level
-// card does, seat two humans in the setup (no computer singers) and press play.
+// The mode states as the game runs them: the full game restored through the store's purchase path,
+// the mode picked on the carousel, two humans seated in the lobby (no computer singers) and START
+// (ModeMatchTests.startMatch).
 public class GameModeTests
 {
-	static UnityPlayer startMatch(Modes mode)
-	{
-		UnityPlayer player = Fresh.boot();
-		player.wait(3f);
-		// not the first visit: the setup shows its controls instead of the info card
-		PmSaveInterface.saveValue(BattleSetupState.IS_INFO_SHOWN_BEFORE, true);
-		BattleScene.m_menuScene.levelSelected(mode);
-		player.wait(7f);
-		BattleScene.m_activeTwists[2] = false;
-		EventManager.dispatchEvent(TLEventType.State, "toggle player", 0);
-		EventManager.dispatchEvent(TLEventType.State, "toggle player", 1);
-		player.wait(1f);
-		EventManager.dispatchEvent(TLEventType.State, "play");
-		player.wait(1f);
-		return player;
-	}
-
 	[Fact]
 	public void LastManSeedsNineLivesAndEndsTheGameWhenOnePlayerIsLeft()
 	{
 		if (Fresh.elsewhere()) return;
-		UnityPlayer player = startMatch(Modes.LastManStanding);
+		UnityPlayer player = ModeMatchTests.startMatch(Modes.LastManStanding, false);
 		GameMode.LastMan.InGame inGame = BattleScene.lastManStandingGameState;
 		Assert.Same(inGame, BattleScene.m_stateMachine.getCurrentState());
-		Assert.Equal(9000, BattleScene.m_players[0].getPoints());
-		Assert.Equal(9000, BattleScene.m_players[1].getPoints());
+		Assert.Equal(9000, BattleScene.m_players[2].getPoints());
+		Assert.Equal(9000, BattleScene.m_players[3].getPoints());
 
 		player.wait(10f);
-		CharacterLogic loser = (CharacterLogic)BattleScene.m_players[1];
-		// eight deaths leave one life; the ninth leaves player 0 alone on stage
+		CharacterLogic loser = (CharacterLogic)BattleScene.m_players[3];
+		// eight deaths leave one life; the ninth leaves player 2 alone on stage
 		for (int death = 1; death <= 9; death++)
 		{
 			Assert.IsType<GameMode.LastMan.Play>(inGame.m_stateMachine.getCurrentState());
@@ -49,14 +32,14 @@ public class GameModeTests
 		}
 		Assert.IsType<GameMode.DeathMatch.GameEnd>(inGame.m_stateMachine.getCurrentState());
 		Assert.False(BattleScene.isRoundOn());
-		Assert.Equal(9000, BattleScene.m_players[0].getPoints());
+		Assert.Equal(9000, BattleScene.m_players[2].getPoints());
 	}
 
 	[Fact]
 	public void FatLadyGoesFromPlayThroughARoundEndIntoTheNextCountdown()
 	{
 		if (Fresh.elsewhere()) return;
-		UnityPlayer player = startMatch(Modes.FatLady);
+		UnityPlayer player = ModeMatchTests.startMatch(Modes.FatLady, false);
 		GameMode.FatLady.InGame inGame = BattleScene.fatLadyGameState;
 		player.wait(10f);
 		Assert.IsType<GameMode.FatLady.Play>(inGame.m_stateMachine.getCurrentState());

@@ -111,7 +111,9 @@ public class PowerupsLastManRobotsTests
 		player.tap(512, 384);
 		player.wait(3f);
 		// full carousel, back on card 4: ..., RoyalRumble, Powerups, LastManStanding
-		for (int i = 0; i < (_mode == Modes.Powerups ? 1 : 2); i++) { player.swipe(700, 384, 300, 384); player.wait(1f); }
+		int card = System.Array.IndexOf(new Modes[] { Modes.EMPTY, Modes.Original, Modes.Phantom, Modes.FatLady, Modes.RoyalRumble, Modes.Powerups, Modes.LastManStanding }, _mode);
+		for (int i = 4; i < card; i++) { player.swipe(700, 384, 300, 384); player.wait(1f); }
+		for (int i = 4; i > card; i--) { player.swipe(300, 384, 700, 384); player.wait(1f); }
 		player.tap(512, 384);
 		player.wait(3f);
 		player.tap(160, 422);
@@ -142,9 +144,9 @@ public class PowerupsLastManRobotsTests
 		PowerupItem.itemSpawned += delegate(Powerups k) { w.WriteLine("  spawned " + k + " at " + Time.time); };
 		for (int t = 0; t < 20; t++) {
 			player.wait(1f);
-			w.WriteLine("t " + t + " " + (g == null ? "" : "" + g.m_stateMachine.getCurrentState()));
+			w.WriteLine("t " + t + " " + Time.time + " " + (g == null ? "" : "" + g.m_stateMachine.getCurrentState()));
 			foreach (PowerupItem it in Object.FindObjectsOfType(typeof(PowerupItem))) w.WriteLine("  item " + it.effectWhenTriggered + " " + it.transform.position);
-			for (int i = 2; i < 4; i++) { CharacterLogic c = (CharacterLogic)BattleScene.m_players[i]; w.WriteLine("  p" + i + " " + (c.getPosition()*1000) + " rot " + c.getRotation() + " go " + c.p_gameObject.transform.position + " scale " + (c.p_gameObject.transform.localScale*1000) + " pts " + c.getPoints()); }
+			for (int i = 2; i < 4; i++) { CharacterLogic c = (CharacterLogic)BattleScene.m_players[i]; w.WriteLine("  p" + i + " " + (c.getPosition()*1000) + " rot " + c.getRotation() + " go " + c.p_gameObject.transform.position + " scale " + (c.p_gameObject.transform.localScale*1000) + " pts " + c.getPoints() + " size " + c.sizeItemState); }
 			w.Flush(); }
 		w.WriteLine("exceptions " + UnityHost.Exceptions.Count);
 		foreach (var e in UnityHost.Exceptions) w.WriteLine(e);
@@ -152,4 +154,96 @@ public class PowerupsLastManRobotsTests
 		w.Close();
 		GoogleIAB.ownedSkus.Clear();
 	}
+
+	static void run(string _name, Modes _mode, bool _robots, int _humans, float _secs, System.Action<UnityPlayer> _pre = null)
+	{
+		StreamWriter w = new StreamWriter("/tmp/run-match3/" + _name + ".txt");
+		UnityPlayer player = reach(_mode, _robots, _humans, w);
+		if (_pre != null) _pre(player);
+		w.WriteLine("twists " + string.Join(",", BattleScene.m_activeTwists));
+		w.WriteLine("battle " + BattleScene.m_stateMachine.getCurrentState() + " mode " + BattleScene.m_currentMode);
+		for (int i = 0; i < 4; i++) w.WriteLine("player " + i + " " + BattleScene.m_players[i].isHuman() + " " + ((TouchControllerLogic)BattleScene.m_players[i].getController()).m_activeControllerType);
+		w.WriteLine("active " + string.Join(",", BattleScene.m_activePlayers.ToArray()));
+		int ex = 0;
+		object last = null; int inState = 0;
+		for (int t = 0; t < _secs; t++) {
+			player.wait(1f);
+			{
+				object g0 = BattleScene.m_stateMachine.getCurrentState();
+				object s0 = g0 == null || g0.GetType().GetField("m_stateMachine") == null ? null : ((StateMachine)g0.GetType().GetField("m_stateMachine").GetValue(g0)).getCurrentState();
+				if (s0 != last) { last = s0; inState = 0; } else inState++; if (g0 != null && !(g0 is IStatedObject)) w.WriteLine("  battle " + g0);
+				if (s0 != null && (s0.GetType().Name == "RoundEnd" && inState == 12 || s0.GetType().Name == "GameEnd" && inState == 16)) { w.WriteLine("  TAP center"); player.tap(512, 384); }
+			}
+			while (ex < UnityHost.Exceptions.Count) w.WriteLine("  EXCEPTION " + UnityHost.Exceptions[ex++].ToString().Split('\n')[1]);
+			object g = BattleScene.m_stateMachine.getCurrentState();
+			object sub = g == null ? null : g.GetType().GetField("m_stateMachine") == null ? null : ((StateMachine)g.GetType().GetField("m_stateMachine").GetValue(g)).getCurrentState();
+			string ps = "";
+			for (int i = 0; i < 4; i++) { CharacterLogic c = (CharacterLogic)BattleScene.m_players[i]; ps += " | p" + i + " " + c.getPosition() + " r" + (int)c.getRotation().y + " pts " + c.getPoints() + " " + c.m_stateMachine.getCurrentState(); }
+			foreach (PowerupItem it in Object.FindObjectsOfType(typeof(PowerupItem))) w.WriteLine("  item " + it.effectWhenTriggered + " " + it.transform.position);
+			foreach (CarriedTransferrable ct in Object.FindObjectsOfType(typeof(CarriedTransferrable))) w.WriteLine("  bomb carrier " + (ct.carrier == null ? "none" : "" + ct.carrier.m_playerId) + " parent " + ct.transform.parent);
+			w.WriteLine("t " + t + " " + g + " / " + sub + " round " + BattleScene.m_currentRoundTime + "/" + BattleScene.m_roundLength + ps);
+			w.Flush(); }
+		w.WriteLine("exceptions " + UnityHost.Exceptions.Count);
+		foreach (var e in UnityHost.Exceptions) w.WriteLine(e);
+		w.Flush();
+		w.Close();
+		GoogleIAB.ownedSkus.Clear();
+	}
+
+	[Fact] public void ExLastMan2() { if (Fresh.elsewhere()) return; run("lastman2", Modes.LastManStanding, false, 2, 120); }
+	[Fact] public void ExLastManAI() { if (Fresh.elsewhere()) return; run("lastmanai", Modes.LastManStanding, true, 1, 120); }
+	[Fact] public void ExBomb()
+	{
+		if (Fresh.elsewhere()) return;
+		StreamWriter w = new StreamWriter("/tmp/run-match3/bomb.txt");
+		UnityPlayer player = reach(Modes.Powerups, true, 1, w);
+		UnityEngine.Random.seed = 6;
+		int ex = 0;
+		for (int f = 0; f < 60 * 240; f++) {
+			player.wait(UnityPlayer.FRAME);
+			if (ex < UnityHost.Exceptions.Count) {
+				while (ex < UnityHost.Exceptions.Count) w.WriteLine("  EXCEPTION " + UnityHost.Exceptions[ex++].ToString().Split('\n')[1]);
+				foreach (PowerupItem it in Object.FindObjectsOfType(typeof(PowerupItem))) w.WriteLine("  item " + it.effectWhenTriggered + " " + it.transform.position + " scale " + it.transform.localScale);
+				foreach (Collider c in Object.FindObjectsOfType(typeof(Collider))) w.WriteLine("  collider " + c.gameObject.name + " " + c.GetType().Name + " pos " + c.transform.position + " trig " + c.isTrigger + " parent " + c.transform.parent);
+				for (int i = 0; i < 4; i++) w.WriteLine("  p" + i + " " + ((CharacterLogic)BattleScene.m_players[i]).sizeItemState + " " + BattleScene.m_players[i].getPosition() + " " + ((CharacterLogic)BattleScene.m_players[i]).m_stateMachine.getCurrentState());
+				foreach (CarriedTransferrable ct in Object.FindObjectsOfType(typeof(CarriedTransferrable))) w.WriteLine("  bomb carrier " + (ct.carrier == null ? "none" : "" + ct.carrier.m_playerId) + " parent " + ct.transform.parent + " pos " + ct.transform.position + " scale " + ct.transform.localScale + " ppos " + (ct.transform.parent == null ? Vector3.zero : ct.transform.parent.position) + " prot " + (ct.transform.parent == null ? Vector3.zero : ct.transform.parent.eulerAngles));
+			}
+		}
+		w.Close();
+		GoogleIAB.ownedSkus.Clear();
+	}
+
+	[Fact] public void ExLastManFall() { if (Fresh.elsewhere()) return; run("lastmanfall", Modes.LastManStanding, false, 2, 100, p => { p.wait(6f); p.command("down 0 60 60"); }); }
+	[Fact] public void ExPowerupsFull() { if (Fresh.elsewhere()) return; run("powerupsfull", Modes.Powerups, true, 1, 260); }
+	[Fact] public void ExPowerupsFull2() { if (Fresh.elsewhere()) return; run("powerupsfull2", Modes.Powerups, false, 2, 260); }
+	[Fact] public void ExChant()
+	{
+		if (Fresh.elsewhere()) return;
+		StreamWriter w = new StreamWriter("/tmp/run-match3/chant.txt");
+		UnityPlayer player = reach(Modes.Powerups, false, 2, w);
+		player.wait(10f);
+		for (int i = 0; i < 4; i++) w.WriteLine("before p" + i + " high " + AudioManager.chantChannelsHigh[i].clip + " low " + AudioManager.chantChannelsLow[i].clip + " chant " + BattleScene.m_players[i].getChant() + " H " + BattleScene.m_players[i].getHighChant() + " L " + BattleScene.m_players[i].getLowChant());
+		player.tap(60, 384);
+		player.wait(2f);
+		GameMode.Powerups.InGame g = (GameMode.Powerups.InGame)BattleScene.m_stateMachine.getCurrentState();
+		w.WriteLine("state " + g.m_stateMachine.getCurrentState());
+		player.tap(512, 384);
+		player.wait(3f);
+		w.WriteLine("state " + g.m_stateMachine.getCurrentState());
+		for (int i = 0; i < 4; i++) w.WriteLine("after p" + i + " high " + AudioManager.chantChannelsHigh[i].clip + " low " + AudioManager.chantChannelsLow[i].clip);
+		w.WriteLine("exceptions " + UnityHost.Exceptions.Count);
+		w.Close();
+		GoogleIAB.ownedSkus.Clear();
+	}
+	[Fact] public void ExBombSeed1() { if (Fresh.elsewhere()) return; run("bombseed1", Modes.Powerups, true, 1, 240, p => { UnityEngine.Random.seed = 1; }); }
+	[Fact] public void ExBombSeed2() { if (Fresh.elsewhere()) return; run("bombseed2", Modes.Powerups, true, 1, 240, p => { UnityEngine.Random.seed = 2; }); }
+	[Fact] public void ExBombSeed3() { if (Fresh.elsewhere()) return; run("bombseed3", Modes.Powerups, true, 1, 240, p => { UnityEngine.Random.seed = 3; }); }
+	[Fact] public void ExBombSeed4() { if (Fresh.elsewhere()) return; run("bombseed4", Modes.Powerups, true, 1, 240, p => { UnityEngine.Random.seed = 4; }); }
+	[Fact] public void ExBombSeed5() { if (Fresh.elsewhere()) return; run("bombseed5", Modes.Powerups, true, 1, 240, p => { UnityEngine.Random.seed = 5; }); }
+	[Fact] public void ExBombSeed6() { if (Fresh.elsewhere()) return; run("bombseed6", Modes.Powerups, true, 1, 240, p => { UnityEngine.Random.seed = 6; }); }
+	[Fact] public void ExOriginalAI() { if (Fresh.elsewhere()) return; run("originalai", Modes.Original, true, 1, 60); }
+	[Fact] public void ExPhantomAI() { if (Fresh.elsewhere()) return; run("phantomai", Modes.Phantom, true, 1, 60); }
+	[Fact] public void ExFatLadyAI() { if (Fresh.elsewhere()) return; run("fatladyai", Modes.FatLady, true, 1, 60); }
+	[Fact] public void ExRumbleAI() { if (Fresh.elsewhere()) return; run("rumbleai", Modes.RoyalRumble, true, 1, 60); }
+	[Fact] public void ExPowerupsAI() { if (Fresh.elsewhere()) return; run("powerupsai", Modes.Powerups, true, 1, 120); }
 }
