@@ -20,6 +20,8 @@ public class UnityPlayer
 		UnityHost.Platform = RuntimePlatform.Android;
 		UnityEngine.Random.seed = _seed;
 		UnityHost.LevelLoader = buildLevel;
+		// The project's physics settings: power-ups (the items and the carried bomb) pass through each other.
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Powerups"), LayerMask.NameToLayer("Powerups"));
 		buildLevel(0);
 	}
 

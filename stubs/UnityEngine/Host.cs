@@ -68,6 +68,7 @@ namespace UnityEngine
 			PlayerPrefs.s_values = null;
 			Application.s_loadedLevel = 0;
 			Resources.s_cache.Clear();
+			Physics.s_ignoredLayers.Clear();
 		}
 
 		public static void TouchDown(int fingerId, float x, float y) { Input.touchDown(fingerId, new Vector2(x, y)); }

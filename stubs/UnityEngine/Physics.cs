@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics, only what the game uses: Rigidbody (no simulation), the colliders,
 // Physics.OverlapSphere, LayerMask.NameToLayer, and OnTriggerEnter sent when two colliders start to overlap
-// (one of them a trigger, one with a Rigidbody on its object or a parent), checked each fixed step.
+// (one of them a trigger, one with a Rigidbody on its object or a parent, on layers that may
+// collide), checked each fixed step.
 // Shapes in world space: spheres and capsules as segments with a radius, boxes and meshes as axis-aligned
 // boxes.
 using System.Collections.Generic;
@@ -215,6 +216,20 @@ namespace UnityEngine
 			return ((p1 + d1 * s) - (p2 + d2 * t)).magnitude;
 		}
 
+		// The layer collision matrix of the project's physics settings: the pairs of layers that pass through
+		// each other. The host sets it (Unity read it from the project).
+		internal static HashSet<long> s_ignoredLayers = new HashSet<long>();
+
+		public static void IgnoreLayerCollision(int layer1, int layer2)
+		{
+			s_ignoredLayers.Add((long)System.Math.Min(layer1, layer2) << 32 | (uint)System.Math.Max(layer1, layer2));
+		}
+
+		static bool ignoresLayers(int a, int b)
+		{
+			return s_ignoredLayers.Contains((long)System.Math.Min(a, b) << 32 | (uint)System.Math.Max(a, b));
+		}
+
 		// One fixed step's trigger check: OnTriggerEnter for each pair that overlaps now and did not before.
 		internal static void checkTriggers(HashSet<long> previous)
 		{
@@ -225,7 +240,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < list.Count; j++) {
 					Collider c1 = list[i], c2 = list[j];
 					Rigidbody r1 = c1.attachedRigidbody, r2 = c2.attachedRigidbody;
-					if (!c1.isTrigger && !c2.isTrigger || r1 == null && r2 == null || r1 == r2)
+					if (!c1.isTrigger && !c2.isTrigger || r1 == null && r2 == null || r1 == r2 || ignoresLayers(c1.gameObject.layer, c2.gameObject.layer))
 						continue;
 					Vector3 a, b;
 					float r;
