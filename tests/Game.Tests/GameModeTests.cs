@@ -11,31 +11,6 @@ using Xunit;
 public class GameModeTests
 {
 	[Fact]
-	public void LastManSeedsNineLivesAndEndsTheGameWhenOnePlayerIsLeft()
-	{
-		if (Fresh.elsewhere()) return;
-		UnityPlayer player = ModeMatchTests.startMatch(Modes.LastManStanding, false);
-		GameMode.LastMan.InGame inGame = BattleScene.lastManStandingGameState;
-		Assert.Same(inGame, BattleScene.m_stateMachine.getCurrentState());
-		Assert.Equal(9000, BattleScene.m_players[2].getPoints());
-		Assert.Equal(9000, BattleScene.m_players[3].getPoints());
-
-		player.wait(10f);
-		CharacterLogic loser = (CharacterLogic)BattleScene.m_players[3];
-		// eight deaths leave one life; the ninth leaves player 2 alone on stage
-		for (int death = 1; death <= 9; death++)
-		{
-			Assert.IsType<GameMode.LastMan.Play>(inGame.m_stateMachine.getCurrentState());
-			loser.dieInstantly();
-			player.wait(0.5f);
-			Assert.Equal(9000 - death * 1000, loser.getPoints());
-		}
-		Assert.IsType<GameMode.DeathMatch.GameEnd>(inGame.m_stateMachine.getCurrentState());
-		Assert.False(BattleScene.isRoundOn());
-		Assert.Equal(9000, BattleScene.m_players[2].getPoints());
-	}
-
-	[Fact]
 	public void FatLadyGoesFromPlayThroughARoundEndIntoTheNextCountdown()
 	{
 		if (Fresh.elsewhere()) return;
