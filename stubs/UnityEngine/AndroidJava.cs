@@ -1,13 +1,10 @@
-// Stand-in for Unity's AndroidJavaObject/AndroidJavaClass: no Java behind them; calls return defaults.
+// Stand-in for Unity's AndroidJavaClass: no Java behind it; calls return defaults.
 namespace UnityEngine
 {
-	public class AndroidJavaObject
-	{
-		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
-	}
-
-	public class AndroidJavaClass : AndroidJavaObject
+	public class AndroidJavaClass
 	{
 		public AndroidJavaClass(string className) { }
+
+		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
 	}
 }

@@ -6,15 +6,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
 	public sealed class AnimationClip : Object
 	{
 		internal float m_length;
-
-		public float length { get { return m_length; } }
 		internal WrapMode wrapMode;
 	}
 
@@ -25,7 +23,7 @@ namespace UnityEngine
 		internal float m_fadeOut = -1f;	// while fading out, the seconds left until the state stops
 
 		public string name { get { return m_clip.name; } }
-		public float length { get { return m_clip.length; } }
+		public float length { get { return m_clip.m_length; } }
 		public float speed = 1f;
 		public float time;
 		public WrapMode wrapMode;
@@ -90,11 +88,6 @@ namespace UnityEngine
 			s.m_fadeOut = -1f;
 		}
 
-		internal bool Play()
-		{
-			return clip != null && Play(clip.name);
-		}
-
 		public bool Play(string animation)
 		{
 			AnimationState s = this[animation];
@@ -142,7 +135,7 @@ namespace UnityEngine
 		{
 			if (m_playAutomatically) {
 				m_playAutomatically = false;
-				Play();
+				Play(clip.name);
 			}
 			foreach (AnimationState s in m_states) {
 				if (!s.m_enabled)
@@ -189,7 +182,7 @@ namespace UnityEngine
 	// Stand-in for Unity's ParticleSystem: the emission settings, kept; nothing is emitted.
 	public sealed class ParticleSystem : Component
 	{
-		public int maxParticles = 1000;
-		public float emissionRate = 10f;
+		public int maxParticles;
+		public float emissionRate;
 	}
 }

@@ -12,10 +12,10 @@ namespace UnityEngine
 	public sealed class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
+		public float volume;
 		public float pitch = 1f;
 		public bool loop;
-		public bool playOnAwake = true;
+		public bool playOnAwake;
 		bool m_playing, m_paused;
 		float m_time;
 

@@ -3,26 +3,24 @@
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { SolidColor = 2 }
 
 	public sealed class Camera : Behaviour
 	{
 		public bool orthographic;
-		public float orthographicSize = 5f;
+		public float orthographicSize;
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public float depth;
-		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		public float nearClipPlane, farClipPlane, depth;
+		public int cullingMask;
+		public CameraClearFlags clearFlags;
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
-		// The enabled camera on an active object tagged MainCamera.
+		// The enabled camera on an object tagged MainCamera.
 		public static Camera main {
 			get {
 				foreach (GameObject go in UnityHost.s_objects)
-					if (go.tag == "MainCamera" && go.isAlive() && go.activeInHierarchy) {
+					if (go.tag == "MainCamera") {
 						Camera c = go.GetComponent<Camera>();
 						if (c != null && c.enabled)
 							return c;

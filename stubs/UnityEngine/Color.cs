@@ -1,6 +1,4 @@
 // Stand-in for Unity's Color: red, green, blue and alpha as floats in 0..1.
-using System.Globalization;
-
 namespace UnityEngine
 {
 	public struct Color
@@ -15,10 +13,5 @@ namespace UnityEngine
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		}
 	}
 }

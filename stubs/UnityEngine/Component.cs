@@ -1,7 +1,5 @@
 // Stand-in for Unity's Component and Behaviour: the link to the GameObject, the Unity 4 shortcuts and
 // the component searches; a component made with new (not AddComponent) compares equal to null.
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -12,8 +10,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.m_transform; } }
-		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's GameObject: name, tag, layer, active state, components (added by type or by type
-// name, with Awake on adding), the Unity 4 component shortcuts and the scene searches.
+// Stand-in for Unity's GameObject: name, tag, layer, components (added by type or by type name, with
+// Awake on adding), the Unity 4 component shortcuts and the scene searches.
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		internal List<Component> m_components = new List<Component>();
 		internal Transform m_transform;
-		internal bool m_activeSelf = true;
 		internal bool m_inScene;
 		internal bool m_dontDestroyOnLoad;
 
@@ -43,38 +42,17 @@ namespace UnityEngine
 			}
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return m_transform; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 
-		public bool activeSelf { get { return m_activeSelf; } }
-
-		public bool activeInHierarchy {
-			get { return m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy); }
-		}
-
-		public void SetActive(bool value)
-		{
-			if (value == m_activeSelf)
-				return;
-			bool was = activeInHierarchy;
-			m_activeSelf = value;
-			if (!was && activeInHierarchy)
-				awakeHierarchy();
-			else if (was && !activeInHierarchy)
-				UnityHost.stopCoroutinesIn(this);
-		}
-
-		// Awake for the behaviours in this hierarchy that are active and have not had it yet.
+		// Awake for the behaviours in this hierarchy (a copy Instantiate has just filled in).
 		internal void awakeHierarchy()
 		{
-			if (!m_inScene || !activeInHierarchy)
-				return;
 			foreach (Component c in m_components.ToArray())
 				if (c is MonoBehaviour)
-					UnityHost.awake((MonoBehaviour)c);
+					UnityHost.send((MonoBehaviour)c, "Awake");
 			foreach (Transform child in m_transform.m_children.ToArray())
 				child.gameObject.awakeHierarchy();
 		}
@@ -85,8 +63,8 @@ namespace UnityEngine
 			m_components.Add(c);
 			if (c is MonoBehaviour && m_inScene) {
 				UnityHost.s_behaviours.Add((MonoBehaviour)c);
-				if (awake && activeInHierarchy)
-					UnityHost.awake((MonoBehaviour)c);
+				if (awake)
+					UnityHost.send((MonoBehaviour)c, "Awake");
 			}
 		}
 
@@ -102,20 +80,12 @@ namespace UnityEngine
 			return c;
 		}
 
-		public Component AddComponent(string className)
-		{
-			Type t = UnityHost.findType(className);
-			if (t == null) {
-				Debug.LogError("Can't add component because class '" + className + "' doesn't exist!");
-				return null;
-			}
-			return AddComponent(t);
-		}
+		public Component AddComponent(string className) { return AddComponent(UnityHost.findType(className)); }
 
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in m_components)
-				if (type.IsInstanceOfType(c) && !c.m_destroyed)
+				if (type.IsInstanceOfType(c))
 					return c;
 			return null;
 		}
@@ -125,10 +95,8 @@ namespace UnityEngine
 			return (T)GetComponent(typeof(T));
 		}
 
-		internal Component GetComponentInChildren(Type type)
+		Component GetComponentInChildren(Type type)
 		{
-			if (!activeInHierarchy && m_inScene)
-				return null;
 			Component c = GetComponent(type);
 			if (c != null)
 				return c;
@@ -145,38 +113,19 @@ namespace UnityEngine
 			return (T)GetComponentInChildren(typeof(T));
 		}
 
-		// Calls the method on every behaviour of this object (a coroutine method is started).
+		// Calls the method on every behaviour of this object.
 		public void SendMessage(string methodName)
 		{
-			bool received = false;
-			if (activeInHierarchy)
-				foreach (Component c in m_components.ToArray())
-					if (c is MonoBehaviour && UnityHost.has((MonoBehaviour)c, methodName)) {
-						received = true;
-						object r = UnityHost.send((MonoBehaviour)c, methodName);
-						if (r is System.Collections.IEnumerator)
-							((MonoBehaviour)c).StartCoroutine((System.Collections.IEnumerator)r);
-					}
-			if (!received)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			foreach (Component c in m_components.ToArray())
+				if (c is MonoBehaviour)
+					UnityHost.send((MonoBehaviour)c, methodName);
 		}
 
 		public static GameObject Find(string name)
 		{
-			foreach (GameObject go in UnityHost.s_objects) {
-				if (!go.isAlive() || !go.activeInHierarchy)
-					continue;
-				if (name.Contains("/")) {
-					string path = name.TrimStart('/');
-					int slash = path.IndexOf('/');
-					if (go.m_transform.m_parent == null && go.m_name == path.Substring(0, slash)) {
-						Transform t = go.m_transform.Find(path.Substring(slash + 1));
-						if (t != null && t.gameObject.activeInHierarchy)
-							return t.gameObject;
-					}
-				} else if (go.m_name == name)
+			foreach (GameObject go in UnityHost.s_objects)
+				if (go.m_name == name)
 					return go;
-			}
 			return null;
 		}
 	}

@@ -4,8 +4,8 @@
 //   Frame(dt = 1/60)        one frame in Unity's order: Time advances; input for this frame; Start for new
 //                           behaviours; FixedUpdate steps of Time.fixedDeltaTime (0.02) of game time, each
 //                           followed by the trigger checks (OnTriggerEnter); Update; coroutines; animation and
-//                           audio clocks; LateUpdate; Destroy calls that are due; a pending LoadLevel (every
-//                           root object not marked DontDestroyOnLoad is destroyed, loadedLevel set, then
+//                           audio clocks; the Destroy calls made so far; a pending LoadLevel (every root
+//                           object not marked DontDestroyOnLoad is destroyed, loadedLevel set, then
 //                           LevelLoader(index) builds the new scene).
 //   LevelLoader             Action<int>: builds the scene of a level index (Application.LoadLevel).
 //   TouchDown(id, x, y), TouchMove(id, x, y), TouchUp(id)
@@ -13,17 +13,16 @@
 //                           frame, then Moved/Stationary, then Ended in the frame after TouchUp.
 //   KeyPress(KeyCode)       the key is down (GetKeyDown) for the next frame only.
 //   Pause(bool)             the app goes to the background (true) or comes back: OnApplicationPause and
-//                           OnApplicationFocus to every active behaviour.
+//                           OnApplicationFocus to every behaviour.
 //   Quit()                  as Application.Quit: OnApplicationQuit to every behaviour, PlayerPrefs saved,
 //                           QuitRequested set.
 //   QuitRequested           true once Application.Quit (or Quit) was called; the player then ends.
-//   SetScreenSize(w, h), PlayerPrefsPath, Platform, InternetReachability
+//   SetScreenSize(w, h), PlayerPrefsPath, Platform
 //                           host settings (defaults 1024x768, "playerprefs.txt" in the working directory,
-//                           Android, ReachableViaLocalAreaNetwork). The random seed is UnityEngine.Random.seed.
+//                           Android). The random seed is UnityEngine.Random.seed.
 // As in Unity, an exception thrown by a message or a coroutine is printed and the frame goes on; Exceptions
 // keeps them (cleared by Reset).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -34,7 +33,7 @@ namespace UnityEngine
 		internal static List<GameObject> s_objects = new List<GameObject>();
 		internal static List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		internal static List<Coroutine> s_coroutines = new List<Coroutine>();
-		static List<KeyValuePair<Object, float>> s_destroys = new List<KeyValuePair<Object, float>>();
+		internal static List<Object> s_destroys = new List<Object>();
 		static HashSet<long> s_overlaps = new HashSet<long>();
 		internal static int s_pendingLevel = -1;
 		static Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
@@ -45,7 +44,6 @@ namespace UnityEngine
 		public static string PlayerPrefsPath = "playerprefs.txt";
 
 		public static RuntimePlatform Platform { get { return Application.s_platform; } set { Application.s_platform = value; } }
-		public static NetworkReachability InternetReachability { get { return Application.s_reachability; } set { Application.s_reachability = value; } }
 
 		public static void SetScreenSize(int width, int height)
 		{
@@ -114,30 +112,25 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in live(true))
 				send(mb, "Update");
 			foreach (Coroutine co in s_coroutines.ToArray())
-				if (!co.m_done && co.m_frame < Time.s_frameCount && ready(co))
+				if (!co.m_done && co.m_frame < Time.s_frameCount && Time.s_time >= co.m_resumeTime)
 					step(co);
 			s_coroutines.RemoveAll(co => co.m_done);
-			foreach (GameObject go in s_objects.ToArray())
-				foreach (Component c in go.m_components.ToArray()) {
-					if (!go.activeInHierarchy || !((c as Behaviour)?.enabled ?? false))
-						continue;
+			foreach (GameObject go in s_objects)
+				foreach (Component c in go.m_components) {
 					if (c is Animation)
 						((Animation)c).advance(dt);
 					else if (c is AudioSource)
 						((AudioSource)c).advance(dt);
 				}
-			foreach (MonoBehaviour mb in live(true))
-				send(mb, "LateUpdate");
-			foreach (KeyValuePair<Object, float> d in s_destroys.ToArray())
-				if (d.Value <= Time.s_time) {
-					s_destroys.Remove(d);
-					destroyNow(d.Key);
-				}
+			Object[] destroys = s_destroys.ToArray();
+			s_destroys.Clear();
+			foreach (Object o in destroys)
+				destroyNow(o);
 			if (s_pendingLevel >= 0) {
 				int level = s_pendingLevel;
 				s_pendingLevel = -1;
 				foreach (GameObject go in s_objects.ToArray())
-					if (go.m_transform.m_parent == null && !go.m_dontDestroyOnLoad && go.isAlive())
+					if (go.m_transform.m_parent == null && !go.m_dontDestroyOnLoad)
 						destroyNow(go);
 				Application.s_loadedLevel = level;
 				if (LevelLoader != null)
@@ -145,50 +138,25 @@ namespace UnityEngine
 			}
 		}
 
-		// The behaviours that get messages: alive, on an active object, and (enabledOnly) enabled and started.
+		// The behaviours that get messages: alive, and (enabledOnly) enabled and started.
 		static List<MonoBehaviour> live(bool enabledOnly)
 		{
-			List<MonoBehaviour> list = new List<MonoBehaviour>();
 			s_behaviours.RemoveAll(mb => !mb.isAlive());
-			foreach (MonoBehaviour mb in s_behaviours)
-				if (mb.m_gameObject.activeInHierarchy && mb.m_awoken && (!enabledOnly || mb.enabled && mb.m_started))
-					list.Add(mb);
-			return list;
+			return s_behaviours.FindAll(mb => !enabledOnly || mb.enabled && mb.m_started);
 		}
 
 		static void startNew()
 		{
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
-				if (!mb.m_started && mb.m_awoken && mb.enabled && mb.isAlive() && mb.m_gameObject.activeInHierarchy) {
+				if (!mb.m_started && mb.enabled && mb.isAlive()) {
 					mb.m_started = true;
-					object r = send(mb, "Start");
-					if (r is IEnumerator)
-						mb.StartCoroutine((IEnumerator)r);
+					send(mb, "Start");
 				}
-		}
-
-		internal static void awake(MonoBehaviour mb)
-		{
-			if (mb.m_awoken)
-				return;
-			mb.m_awoken = true;
-			send(mb, "Awake");
-		}
-
-		static bool ready(Coroutine co)
-		{
-			object wait = co.m_routine.Current;
-			if (wait is WaitForSeconds)
-				return Time.s_time >= co.m_resumeTime;
-			if (wait is Coroutine)
-				return ((Coroutine)wait).m_done;
-			return true;
 		}
 
 		internal static void step(Coroutine co)
 		{
-			MonoBehaviour owner = co.m_owner;
-			if (!owner.isAlive() || !owner.m_gameObject.activeInHierarchy) {
+			if (!co.m_owner.isAlive()) {
 				co.m_done = true;
 				return;
 			}
@@ -201,15 +169,8 @@ namespace UnityEngine
 				return;
 			}
 			co.m_frame = Time.s_frameCount;
-			if (co.m_routine.Current is WaitForSeconds)
-				co.m_resumeTime = Time.s_time + ((WaitForSeconds)co.m_routine.Current).m_seconds;
-		}
-
-		internal static void stopCoroutinesIn(GameObject go)
-		{
-			foreach (Coroutine co in s_coroutines)
-				if (co.m_owner.isAlive() && co.m_owner.transform.IsChildOfOrSelf(go.m_transform))
-					co.m_done = true;
+			WaitForSeconds wait = co.m_routine.Current as WaitForSeconds;
+			co.m_resumeTime = Time.s_time + (wait != null ? wait.m_seconds : 0f);
 		}
 
 		// The method a message calls on a behaviour's class (or a base class), taking at most argCount arguments.
@@ -230,31 +191,23 @@ namespace UnityEngine
 			return m;
 		}
 
-		internal static bool has(MonoBehaviour mb, string message) { return method(mb, message, 0) != null; }
-
-		// Sends a message to a behaviour if its class has a method of that name; gives what it returns.
-		internal static object send(MonoBehaviour mb, string message, params object[] args)
+		// Sends a message to a behaviour if its class has a method of that name.
+		internal static void send(MonoBehaviour mb, string message, params object[] args)
 		{
 			MethodInfo m = method(mb, message, args.Length);
 			if (m == null)
-				return null;
+				return;
 			try {
-				return m.Invoke(mb, m.GetParameters().Length == 0 ? null : args);
+				m.Invoke(mb, m.GetParameters().Length == 0 ? null : args);
 			} catch (TargetInvocationException e) {
 				report(e.InnerException);
 			}
-			return null;
 		}
 
 		static void report(Exception e)
 		{
 			Exceptions.Add(e);
 			Console.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
-		}
-
-		internal static void scheduleDestroy(Object obj, float time)
-		{
-			s_destroys.Add(new KeyValuePair<Object, float>(obj, time));
 		}
 
 		internal static void destroyNow(Object obj)
@@ -275,11 +228,7 @@ namespace UnityEngine
 				s_objects.Remove(go);
 			} else if (obj is Component) {
 				Component c = (Component)obj;
-				if (c is Transform) {
-					destroyNow(c.m_gameObject);
-					return;
-				}
-				if (c is MonoBehaviour && ((MonoBehaviour)c).m_awoken) {
+				if (c is MonoBehaviour) {
 					((MonoBehaviour)c).StopAllCoroutines();
 					send((MonoBehaviour)c, "OnDestroy");
 				}
@@ -289,26 +238,13 @@ namespace UnityEngine
 				obj.m_destroyed = true;
 		}
 
-		// A type by its name, searched in every loaded assembly (AddComponent(string), prefab components).
+		// A component class by its name: the project's (no namespace) or Unity's (AddComponent(string), prefabs).
 		internal static Type findType(string name)
 		{
-			Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
-			foreach (Assembly a in assemblies) {
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
 				Type t = a.GetType(name, false) ?? (a == typeof(Object).Assembly ? a.GetType("UnityEngine." + name, false) : null);
 				if (t != null && typeof(Component).IsAssignableFrom(t))
 					return t;
-			}
-			// A class inside a namespace, by its plain name.
-			foreach (Assembly a in assemblies) {
-				Type[] types;
-				try {
-					types = a.GetTypes();
-				} catch (ReflectionTypeLoadException) {
-					continue;
-				}
-				foreach (Type t in types)
-					if (t.Name == name && typeof(Component).IsAssignableFrom(t))
-						return t;
 			}
 			return null;
 		}

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{
@@ -35,8 +35,6 @@ namespace UnityEngine
 		internal static HashSet<KeyCode> s_pendingKeys = new HashSet<KeyCode>();
 
 		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
-		public static int touchCount { get { return s_touches.Length; } }
-		public static Touch GetTouch(int index) { return s_touches[index]; }
 		public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
 
 		internal static void reset()

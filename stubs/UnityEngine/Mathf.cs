@@ -6,10 +6,8 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = 3.14159274f;
-		public const float Infinity = float.PositiveInfinity;
 		public const float Deg2Rad = 0.0174532924f;
 		public const float Rad2Deg = 57.29578f;
-		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
@@ -21,7 +19,6 @@ namespace UnityEngine
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int value) { return Math.Abs(value); }
 
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
@@ -69,7 +66,7 @@ namespace UnityEngine
 
 		public static bool Approximately(float a, float b)
 		{
-			return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
+			return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), float.Epsilon * 8f);
 		}
 	}
 }

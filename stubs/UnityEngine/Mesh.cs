@@ -1,5 +1,6 @@
 // Stand-in for Unity's Mesh and MeshFilter: vertex data kept as arrays (nothing is drawn); a MeshFilter's
-// mesh is its own copy of the shared mesh, made on first use, as in Unity.
+// mesh is its own: a new one, or a copy of the one it shares with the object it was copied from (made on
+// first use, as in Unity).
 namespace UnityEngine
 {
 	public sealed class Mesh : Object
@@ -8,8 +9,6 @@ namespace UnityEngine
 		Vector2[] m_uv = new Vector2[0];
 		Color[] m_colors = new Color[0];
 		int[] m_triangles = new int[0];
-
-		public Mesh() { }
 
 		// As in Unity, the arrays are copied in and out.
 		public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = (Vector3[])value.Clone(); } }
@@ -34,23 +33,19 @@ namespace UnityEngine
 
 	public sealed class MeshFilter : Component
 	{
-		Mesh m_sharedMesh;
+		Mesh m_mesh;
 		bool m_ownMesh;
-
-		public Mesh sharedMesh { get { return m_sharedMesh; } set { m_sharedMesh = value; m_ownMesh = false; } }
 
 		public Mesh mesh {
 			get {
-				if (!m_ownMesh && m_sharedMesh != null) {
-					m_sharedMesh = (Mesh)m_sharedMesh.cloneAsset();
-					m_sharedMesh.m_name = m_sharedMesh.m_name + " Instance";
-				}
-				if (m_sharedMesh == null)
-					m_sharedMesh = new Mesh();
+				if (m_mesh == null)
+					m_mesh = new Mesh();
+				else if (!m_ownMesh)
+					m_mesh = (Mesh)m_mesh.cloneAsset();
 				m_ownMesh = true;
-				return m_sharedMesh;
+				return m_mesh;
 			}
-			set { m_sharedMesh = value; m_ownMesh = true; }
+			set { m_mesh = value; m_ownMesh = true; }
 		}
 
 		internal override Component cloneComponent()

@@ -1,17 +1,15 @@
 // Stand-in for Unity's MonoBehaviour and coroutines: the life-cycle messages are found by name and sent by
 // UnityHost; StartCoroutine runs an IEnumerator up to its first yield, UnityHost resumes it each frame
-// (null: next frame; WaitForSeconds: after that much game time; a Coroutine: when it has ended).
-using System;
+// (after WaitForSeconds, once that much game time has passed).
 using System.Collections;
 
 namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool m_awoken;
 		internal bool m_started;
 
-		public bool useGUILayout = true;
+		public bool useGUILayout;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -31,20 +29,17 @@ namespace UnityEngine
 		internal override Component cloneComponent()
 		{
 			MonoBehaviour c = (MonoBehaviour)base.cloneComponent();
-			c.m_awoken = false;
 			c.m_started = false;
 			return c;
 		}
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour m_owner;
 		internal IEnumerator m_routine;
 		internal bool m_done;
-		internal int m_frame;			// the frame of the last yield: a null yield resumes in a later frame
+		internal int m_frame;			// the frame of the last yield: the routine resumes in a later frame
 		internal float m_resumeTime;	// WaitForSeconds: resume once game time reaches this
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -54,7 +49,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float m_seconds;
 

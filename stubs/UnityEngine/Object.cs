@@ -15,7 +15,7 @@ namespace UnityEngine
 		internal bool m_destroyed;
 		internal string m_name = "";
 
-		public virtual string name { get { return m_name; } set { m_name = value; } }
+		public string name { get { return m_name; } set { m_name = value; } }
 		public HideFlags hideFlags { get; set; }
 
 		// A destroyed object, or a component made with new instead of AddComponent, is "null" for Unity.
@@ -37,18 +37,14 @@ namespace UnityEngine
 
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : (o == null && isNull(this)); }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
-			if (isNull(obj))
-				return;
-			UnityHost.scheduleDestroy(obj, Time.time + t);
+			if (!isNull(obj))
+				UnityHost.s_destroys.Add(obj);
 		}
 
-		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+		public static void DestroyObject(Object obj) { Destroy(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -60,13 +56,11 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = new List<Object>();
-			foreach (GameObject go in UnityHost.s_objects.ToArray()) {
-				if (!go.isAlive() || !go.activeInHierarchy)
-					continue;
+			foreach (GameObject go in UnityHost.s_objects) {
 				if (type.IsInstanceOfType(go))
 					found.Add(go);
 				foreach (Component c in go.m_components)
-					if (type.IsInstanceOfType(c) && c.isAlive())
+					if (type.IsInstanceOfType(c))
 						found.Add(c);
 			}
 			return found.ToArray();
@@ -74,39 +68,32 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return cloneObject(original, null, null);
+			return cloneObject((GameObject)original, null, null);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return cloneObject(original, position, rotation);
+			return cloneObject((GameObject)original, position, rotation);
 		}
 
-		// Asset objects (materials, meshes) override this to copy themselves.
-		internal virtual Object cloneAsset() { Object o = (Object)MemberwiseClone(); return o; }
+		// Asset objects (materials, meshes) that renderers and mesh filters copy; Mesh overrides it.
+		internal virtual Object cloneAsset() { return (Object)MemberwiseClone(); }
 
-		static Object cloneObject(Object original, Vector3? position, Quaternion? rotation)
+		// The game instantiates GameObjects only (prefabs and scene objects).
+		static GameObject cloneObject(GameObject source, Vector3? position, Quaternion? rotation)
 		{
-			if (isNull(original))
-				throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject source = original is Component ? ((Component)original).gameObject : original as GameObject;
-			if (source == null) {
-				Object asset = original.cloneAsset();
-				asset.m_name = original.m_name + "(Clone)";
-				return asset;
-			}
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject copy = copyHierarchy(source, null, map);
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Value is Component)
 					copyFields((Component)pair.Key, (Component)pair.Value, map);
 			copy.m_name = source.m_name + "(Clone)";
-			if (position.HasValue)
+			if (position.HasValue) {
 				copy.transform.position = position.Value;
-			if (rotation.HasValue)
 				copy.transform.rotation = rotation.Value;
+			}
 			copy.awakeHierarchy();
-			return original is Component ? map[original] : copy;
+			return copy;
 		}
 
 		static GameObject copyHierarchy(GameObject source, Transform parent, Dictionary<Object, Object> map)
@@ -116,7 +103,6 @@ namespace UnityEngine
 			map[source.m_transform] = copy.m_transform;
 			copy.tag = source.tag;
 			copy.layer = source.layer;
-			copy.m_activeSelf = source.m_activeSelf;
 			foreach (Component c in source.m_components) {
 				if (c is Transform)
 					continue;
@@ -160,10 +146,6 @@ namespace UnityEngine
 			return v;
 		}
 	}
-}
 
-namespace UnityEngine
-{
-	[System.Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+	public enum HideFlags { HideAndDontSave = 13 }
 }

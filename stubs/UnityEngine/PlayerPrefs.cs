@@ -60,18 +60,16 @@ namespace UnityEngine
 			return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
+		public static float GetFloat(string key)
 		{
 			object v;
-			return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
+			return values.TryGetValue(key, out v) && v is float ? (float)v : 0f;
 		}
 
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue)
+		public static string GetString(string key)
 		{
 			object v;
-			return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
+			return values.TryGetValue(key, out v) && v is string ? (string)v : "";
 		}
 
 		public static bool HasKey(string key) { return values.ContainsKey(key); }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's Quaternion: rotations in Unity's conventions (left-handed, Euler angles in degrees applied Z, then X, then Y).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -56,7 +55,6 @@ namespace UnityEngine
 				}
 				return new Vector3(ToDegrees360(ex), ToDegrees360(ey), ToDegrees360(ez));
 			}
-			set { this = Euler(value); }
 		}
 
 		private static float ToDegrees360(float radians)
@@ -104,18 +102,10 @@ namespace UnityEngine
 
 		public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
 
-		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+		// The shortest rotation from one unit direction to another that is not its opposite.
+		static Quaternion FromToRotation(Vector3 a, Vector3 b)
 		{
-			Vector3 a = fromDirection.normalized;
-			Vector3 b = toDirection.normalized;
 			float d = Vector3.Dot(a, b);
-			if (d < -0.999999f)
-			{
-				Vector3 axis = Vector3.Cross(Vector3.right, a);
-				if (axis.sqrMagnitude < 1E-06f)
-					axis = Vector3.Cross(Vector3.up, a);
-				return AngleAxis(180f, axis);
-			}
 			Vector3 c = Vector3.Cross(a, b);
 			Quaternion q = new Quaternion(c.x, c.y, c.z, 1f + d);
 			float m = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
@@ -142,27 +132,6 @@ namespace UnityEngine
 			Vector3 u = new Vector3(q.x, q.y, q.z);
 			Vector3 t = Vector3.Cross(u, v) * 2f;
 			return v + t * q.w + Vector3.Cross(u, t);
-		}
-
-		public static bool operator ==(Quaternion lhs, Quaternion rhs)
-		{
-			return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z + lhs.w * rhs.w > 0.999999f;
-		}
-
-		public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
-
-		public override bool Equals(object other)
-		{
-			if (!(other is Quaternion)) return false;
-			Quaternion q = (Quaternion)other;
-			return x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-		}
-
-		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2 ^ w.GetHashCode() >> 1; }
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 		}
 	}
 }

@@ -3,13 +3,11 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		private static int s_seed = System.Environment.TickCount;
-		private static System.Random s_random = new System.Random(s_seed);
+		private static System.Random s_random = new System.Random();
 
 		public static int seed
 		{
-			get { return s_seed; }
-			set { s_seed = value; s_random = new System.Random(value); }
+			set { s_random = new System.Random(value); }
 		}
 
 		// A float in 0..1, both ends included.

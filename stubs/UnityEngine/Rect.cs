@@ -1,16 +1,8 @@
-// Stand-in for Unity's Rect: position and size of a rectangle.
+// Stand-in for Unity's Rect: the game only builds rectangles and never reads them back, so nothing is kept.
 namespace UnityEngine
 {
 	public struct Rect
 	{
-		public float x;
-		public float y;
-		public float width;
-		public float height;
-
-		public Rect(float left, float top, float width, float height)
-		{
-			this.x = left; this.y = top; this.width = width; this.height = height;
-		}
+		public Rect(float left, float top, float width, float height) { }
 	}
 }

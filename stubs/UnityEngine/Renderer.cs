@@ -1,24 +1,24 @@
-// Stand-in for Unity's Renderer and MeshRenderer: enabled and the material (a renderer's material is its own
-// copy of the shared material, made on first use, as in Unity); nothing is drawn.
+// Stand-in for Unity's Renderer and MeshRenderer: enabled and the material (a renderer's material is its own:
+// a new one, or a copy of the one it shares with the object it was copied from, made on first use, as in
+// Unity); nothing is drawn.
 namespace UnityEngine
 {
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		Material m_sharedMaterial;
+		Material m_material;
 		bool m_ownMaterial;
-
-		public Material sharedMaterial { get { return m_sharedMaterial; } set { m_sharedMaterial = value; m_ownMaterial = false; } }
 
 		public Material material {
 			get {
-				if (!m_ownMaterial) {
-					m_sharedMaterial = m_sharedMaterial == null ? new Material((Shader)null) : new Material(m_sharedMaterial);
-					m_ownMaterial = true;
-				}
-				return m_sharedMaterial;
+				if (m_material == null)
+					m_material = new Material();
+				else if (!m_ownMaterial)
+					m_material = (Material)m_material.cloneAsset();
+				m_ownMaterial = true;
+				return m_material;
 			}
-			set { m_sharedMaterial = value; m_ownMaterial = true; }
+			set { m_material = value; m_ownMaterial = true; }
 		}
 
 		internal override Component cloneComponent()

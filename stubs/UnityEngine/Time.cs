@@ -8,7 +8,7 @@ namespace UnityEngine
 		internal static int s_frameCount;
 		internal static bool s_inFixedUpdate;
 
-		public static float fixedDeltaTime = 0.02f;
+		internal const float fixedDeltaTime = 0.02f;
 
 		public static float time { get { return s_inFixedUpdate ? s_fixedTime : s_time; } }
 		public static float deltaTime { get { return s_inFixedUpdate ? fixedDeltaTime : s_deltaTime; } }
@@ -19,7 +19,6 @@ namespace UnityEngine
 			s_time = s_fixedTime = s_deltaTime = 0f;
 			s_frameCount = 0;
 			s_inFixedUpdate = false;
-			fixedDeltaTime = 0.02f;
 		}
 	}
 }

@@ -1,13 +1,10 @@
 // Stand-in for Unity's Transform: local position/rotation/scale under a parent, the world values derived
 // from them, child lookup by name paths, and the point and direction conversions.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
-
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Vector3 m_localPosition = Vector3.zero;
 		internal Quaternion m_localRotation = Quaternion.identity;
@@ -34,7 +31,7 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
 		internal Vector3 lossyScale {
-			get { return m_parent == null ? m_localScale : V3.scale(m_parent.lossyScale, m_localScale); }
+			get { return m_parent == null ? m_localScale : multiply(m_parent.lossyScale, m_localScale); }
 		}
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
@@ -87,7 +84,7 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
-			Vector3 q = m_localPosition + m_localRotation * V3.scale(m_localScale, p);
+			Vector3 q = m_localPosition + m_localRotation * multiply(m_localScale, p);
 			return m_parent == null ? q : m_parent.TransformPoint(q);
 		}
 
@@ -105,38 +102,14 @@ namespace UnityEngine
 			return m == 0f ? Quaternion.identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 
-		internal bool IsChildOfOrSelf(Transform t)
-		{
-			for (Transform p = this; p != null; p = p.m_parent)
-				if ((object)p == t)
-					return true;
-			return false;
-		}
-
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-
-		public void Rotate(Vector3 eulerAngles, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self)
-				m_localRotation = m_localRotation * q;
-			else
-				rotation = q * rotation;
-		}
+		// Rotations about the local axes.
+		public void Rotate(Vector3 eulerAngles) { m_localRotation = m_localRotation * Quaternion.Euler(eulerAngles); }
 
 		public void Rotate(Vector3 axis, float angle) { m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis); }
 
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
+		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
 
-		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
-	}
-
-	// Component-wise vector helpers the stand-in needs (Vector3 carries only what the game calls).
-	internal static class V3
-	{
-		public static Vector3 scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static Vector3 min(Vector3 a, Vector3 b) { return new Vector3(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Min(a.z, b.z)); }
-		public static Vector3 max(Vector3 a, Vector3 b) { return new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z)); }
-		public static float get(Vector3 v, int i) { return i == 0 ? v.x : i == 1 ? v.y : v.z; }
+		// Component-wise product (Vector3 carries only what the game calls).
+		static Vector3 multiply(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 	}
 }
