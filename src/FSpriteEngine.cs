@@ -70,7 +70,7 @@ public class FSpriteEngine {
 	/// </summary>
 	public bool m_2dMode;
 	/// <summary>
-	/// Turns every sprite quad in 3d mode; positions stay where they are.
+	/// Turns every sprite quad that is not billboarded in 3d mode; positions stay where they are.
 	/// </summary>
 	Quaternion m_engineRotation;
 	
@@ -158,7 +158,6 @@ public class FSpriteEngine {
 		m_sprites[id].vertDataId = -1;
 		m_sprites[id].sortValue = 0f;
 		
-		m_sprites[id].firstParent = -1;
 		m_sprites[id].parent = -1;
 		m_sprites[id].childAmount = 0;
 		m_sprites[id].p_inheritParentRotation = false;
@@ -235,7 +234,6 @@ public class FSpriteEngine {
 		}
 		
 		m_sprites[child].parent = -1;
-		m_sprites[child].firstParent = -1;
 		m_sprites[child].localPos = m_sprites[child].globalPos;
 		updateSpriteTransform(child);
 	}
@@ -447,7 +445,6 @@ public class FSpriteEngine {
 			int index = m_sprites[id].tweenAmount;
 			m_sprites[id].tweens[index].tweenId = tmpId;
 			m_sprites[id].tweens[index].property = property;
-			m_sprites[id].tweens[index].removeSpriteAfterTween = false;
 			m_sprites[id].tweenAmount++;
 		}
 		return tmpId;
@@ -498,10 +495,6 @@ public class FSpriteEngine {
 					setSpriteScale(id, newVal.x);
 				break;
 				
-				case TweenProperty.child_scale:
-					setSpriteChildScale(id, newVal.x);
-				break;
-				
 				case TweenProperty.child_and_local_scale:
 					setSpriteChildScale(id, newVal.x);
 					setSpriteScale(id, newVal.x);
@@ -513,11 +506,6 @@ public class FSpriteEngine {
 				
 				case TweenProperty.child_rot:
 					setSpriteChildRotation(id, newVal);
-				break;
-				
-				case TweenProperty.child_and_local_rot:
-					setSpriteChildRotation(id, newVal);
-					setSpriteRotation(id, newVal);
 				break;
 				
 				case TweenProperty.rgb:
@@ -564,7 +552,6 @@ public class FSpriteEngine {
 		if(parent >= 0){
 			Vector3 offset = rotateByChildRotation(parent, m_sprites[id].localPos) * m_sprites[parent].inheritedChildScale;
 			m_sprites[id].globalPos = m_sprites[parent].globalPos + offset;
-			m_sprites[id].firstParent = m_sprites[parent].parent >= 0 ? m_sprites[parent].firstParent : parent;
 			
 			if(m_sprites[id].p_inheritParentRotation){
 				m_sprites[id].inheritedAngle = m_sprites[parent].inheritedChildAngle + m_sprites[id].angle;
@@ -752,8 +739,6 @@ public class FSpriteEngine {
 			s.relRight = rot * Vector3.right;
 			s.relUp = rot * Vector3.up;
 		}
-		m_sprites[id].relRight = s.relRight;
-		m_sprites[id].relUp = s.relUp;
 		
 		float size = s.inheritedScale * m_globalScale * 0.5f;
 		Vector3 right = s.relRight * (s.width * size);

@@ -31,7 +31,7 @@ public class FTweener {
 	public FTween[] m_tweens;
 	int m_maxTweens;
 	/// <summary>
-	/// Tweens that produced a value in the last update, a tween ending in it included, plus tweens
+	/// Tweens alive at the start of the last update, a tween ending in it included, plus tweens
 	/// added since. Owners that read values only while this is above 0 still get the final value.
 	/// </summary>
 	public int m_tweensAlive;
@@ -186,15 +186,6 @@ public class FTweener {
 			case TweenStyle.ease_out_back:
 				t -= 1f;
 				return t * t * (2.70158f * t + 1.70158f) + 1f;
-			
-			case TweenStyle.ease_in_out_back:
-				// overshoot 1.70158 * 1.525
-				t *= 2f;
-				if(t < 1f){
-					return t * t * (3.5949095f * t - 2.5949095f) * 0.5f;
-				}
-				t -= 2f;
-				return (t * t * (3.5949095f * t + 2.5949095f) + 2f) * 0.5f;
 			
 			case TweenStyle.out_elastic:
 				if(t <= 0f || t >= 1f){
