@@ -5,35 +5,12 @@ using UnityEngine;
 namespace GameTests;
 
 using Xunit;
+using static Drive;
 
 // Achievements as a new user earns them: boot, Original with play style None, one human against the
 // robots, a whole match won by holding the spotlight; the completions end up in the PlayerPrefs file.
 public class AchievementTests
 {
-	// Player 2 sits at the bottom-left corner; a finger held there makes the singer run ahead, a lifted
-	// one lets it turn. Runs the frames for the given seconds, heading for the spotlight.
-	static void holdTheSpotlight(UnityPlayer _player, float _seconds)
-	{
-		CharacterLogic human = (CharacterLogic)BattleScene.m_players[2];
-		bool down = false;
-		for (float t = 0; t < _seconds; t += UnityPlayer.FRAME)
-		{
-			Vector3 to = BattleScene.m_mainSpotlight.getPosition() - human.getPosition();
-			to.y = 0;
-			float yaw = human.m_networkObject.clientState.rotation.y * Mathf.Deg2Rad;
-			Vector3 facing = new Vector3(Mathf.Sin(yaw), 0, Mathf.Cos(yaw));
-			bool run = to.magnitude > 0.4f && Vector3.Angle(facing, to) < 25f;
-			if (run && !down)
-				UnityHost.TouchDown(0, 40, 40);
-			else if (!run && down)
-				UnityHost.TouchUp(0);
-			down = run;
-			_player.wait(UnityPlayer.FRAME);
-		}
-		if (down)
-			UnityHost.TouchUp(0);
-	}
-
 	[Fact]
 	public void ASoloWinAgainstRobotsSavesTheModeAndPlayStyleAchievements()
 	{
@@ -57,7 +34,7 @@ public class AchievementTests
 		for (int round = 1; round <= 3; round++)
 		{
 			player.wait(6f);
-			holdTheSpotlight(player, 35f);
+			steer(player, 2, () => BattleScene.m_mainSpotlight.getPosition(), () => false, 35f);
 			player.wait(8f);
 			if (round < 3)
 				player.tap(512, 384); // continue

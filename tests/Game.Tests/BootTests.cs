@@ -6,16 +6,12 @@ using UnityEngine;
 namespace GameTests;
 
 using Xunit;
+using static Drive;
 
 // The start as the player does it: the boot scene, the game scene, BattleLoadState and the menu, with
 // the assets from Resources/.
 public class BootTests
 {
-	static object field(object _o, string _name)
-	{
-		return _o.GetType().GetField(_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(_o);
-	}
-
 	[Fact]
 	public void BootsIntoTheMenuWithTheCarouselCardsBuilt()
 	{

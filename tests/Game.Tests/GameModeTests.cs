@@ -7,14 +7,14 @@ using Xunit;
 
 // The mode states as the game runs them: the full game restored through the store's purchase path,
 // the mode picked on the carousel, two humans seated in the lobby (no computer singers) and START
-// (ModeMatchTests.startMatch).
+// (Drive.startMatch).
 public class GameModeTests
 {
 	[Fact]
 	public void FatLadyGoesFromPlayThroughARoundEndIntoTheNextCountdown()
 	{
 		if (Fresh.elsewhere()) return;
-		UnityPlayer player = ModeMatchTests.startMatch(Modes.FatLady, false);
+		UnityPlayer player = Drive.startMatch(Modes.FatLady, false);
 		GameMode.FatLady.InGame inGame = BattleScene.fatLadyGameState;
 		player.wait(10f);
 		Assert.IsType<GameMode.FatLady.Play>(inGame.m_stateMachine.getCurrentState());

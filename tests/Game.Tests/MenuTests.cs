@@ -8,6 +8,7 @@ using UnityEngine;
 namespace GameTests;
 
 using Xunit;
+using static Drive;
 
 // The menu as a user works it in the trial game: taps at the buttons' screen positions (a UI entity at
 // (x, y) is at pixel (512 + x, 384 + y)), swipes over the carousel and the Android back key.
@@ -23,11 +24,6 @@ public class MenuTests
 
 	// The first launch's prefs file, read again by the next launch (each launch a new process).
 	static readonly string LAUNCH_PREFS = Path.Combine(Path.GetTempPath(), "MenuTests-launches-" + Environment.ProcessId + ".txt");
-
-	static object field(object _o, string _name)
-	{
-		return _o.GetType().GetField(_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(_o);
-	}
 
 	static IState menuState()
 	{

@@ -6,6 +6,7 @@ using UnityEngine;
 namespace GameTests;
 
 using Xunit;
+using static Drive;
 
 // Phantom, FatLady and RoyalRumble as a user reaches them: the trial carousel's locked Phantom card
 // opens the purchase, the store finds the full game already bought (the billing stand-in answers
@@ -14,91 +15,6 @@ using Xunit;
 // right; a finger down on a corner charges that tenor, lifting it lets the tenor spin on the spot.
 public class ModeMatchTests
 {
-	const string FULL_GAME_SKU = "valvorio.opera.fullgame";
-	static readonly Vector2[] CORNER = { Vector2.zero, Vector2.zero, new Vector2(30f, 30f), new Vector2(994f, 30f) };
-
-	internal static UnityPlayer startMatch(Modes _mode, bool _robots)
-	{
-		string prefs = Path.GetTempFileName();
-		File.WriteAllText(prefs, "i EverLaunchedVersion15\t1\n");
-		GoogleIAB.ownedSkus.Add(FULL_GAME_SKU);
-		UnityPlayer player = Fresh.boot(prefs);
-		player.wait(8f);
-		// trial carousel: briefing, Original, Phantom (locked)
-		player.swipe(700f, 384f, 300f, 384f);
-		player.wait(2f);
-		player.swipe(700f, 384f, 300f, 384f);
-		player.wait(2f);
-		player.tap(512f, 384f);
-		player.wait(3f);
-		Assert.True(Main.IS_FULL_GAME);
-		player.tap(512f, 384f);
-		player.wait(3f);
-		// full carousel, back on card 2: briefing, Original, Phantom, FatLady, RoyalRumble, Powerups,
-		// LastManStanding
-		Modes[] cards = { Modes.Phantom, Modes.FatLady, Modes.RoyalRumble, Modes.Powerups, Modes.LastManStanding };
-		for (int i = 0; i < System.Array.IndexOf(cards, _mode); i++)
-		{
-			player.swipe(700f, 384f, 300f, 384f);
-			player.wait(2f);
-		}
-		player.tap(512f, 384f);
-		player.wait(3f);
-		// the plain play style, first of the row
-		player.tap(160f, 422f);
-		player.wait(6f);
-		Assert.Equal(_mode, BattleScene.m_currentMode);
-		Assert.IsType<BattleSetupState>(BattleScene.m_stateMachine.getCurrentState());
-		// the first visit opens the info card; a tap closes it
-		player.tap(512f, 384f);
-		player.wait(3f);
-		player.tap(CORNER[2].x, CORNER[2].y);
-		player.wait(1f);
-		if (!_robots)
-		{
-			player.tap(CORNER[3].x, CORNER[3].y);
-			player.wait(1f);
-			// the robots toggle, rightmost on the twist panel
-			player.tap(968f, 384f);
-		}
-		player.wait(2f);
-		Assert.Equal(_robots, BattleScene.m_activeTwists[2]);
-		// START
-		player.tap(512f, 384f);
-		for (int i = 0; i < 40 && BattleScene.m_stateMachine.getCurrentState() is BattleSetupState; i++)
-			player.wait(0.5f);
-		Assert.Empty(UnityHost.Exceptions);
-		Assert.Equal(_robots ? 4 : 2, BattleScene.m_activePlayers.Count);
-		return player;
-	}
-
-	// The match from the start, run through its countdown into the first act's play.
-	static UnityPlayer startPlay(Modes _mode, bool _robots)
-	{
-		UnityPlayer player = startMatch(_mode, _robots);
-		for (int i = 0; i < 30 && !(stage() is GameMode.Original.Play || stage() is GameMode.FatLady.Play || stage() is GameMode.DeathMatch.Play); i++)
-			player.wait(0.5f);
-		return player;
-	}
-
-	static IState stage()
-	{
-		switch (BattleScene.m_currentMode)
-		{
-		case Modes.FatLady:
-			return BattleScene.fatLadyGameState.m_stateMachine.getCurrentState();
-		case Modes.RoyalRumble:
-			return BattleScene.deathMatchGameState.m_stateMachine.getCurrentState();
-		default:
-			return BattleScene.multiModeGameState.m_stateMachine.getCurrentState();
-		}
-	}
-
-	static CharacterLogic tenor(int _seat)
-	{
-		return (CharacterLogic)BattleScene.m_players[_seat];
-	}
-
 	// One frame of a player steering a seat's tenor at a point: the finger is down while the tenor
 	// faces the point, and lifted while it turns.
 	static void steer(UnityPlayer _player, int _seat, Vector3 _point)
@@ -109,7 +25,7 @@ public class ModeMatchTests
 		way.y = 0f;
 		bool facing = Vector3.Angle(new Vector3(Mathf.Sin(heading), 0f, Mathf.Cos(heading)), way) < 15f;
 		if (facing && !t.m_controller.m_pressed)
-			UnityHost.TouchDown(_seat, CORNER[_seat].x, CORNER[_seat].y);
+			UnityHost.TouchDown(_seat, CORNERS[_seat].x, CORNERS[_seat].y);
 		else if (!facing && t.m_controller.m_pressed)
 			UnityHost.TouchUp(_seat);
 		_player.wait(UnityPlayer.FRAME);

@@ -6,13 +6,13 @@ using GameMode.Original;
 namespace GameTests;
 
 using Xunit;
+using static Drive;
 
 // Original matches as players play them: from the lobby (LobbyTests.toLobby), seats taken by corner
 // taps, START, and the tenors driven by fingers on their corner controllers. Rounds run their full
 // length (30 s in Original; the debug round length is only for debug builds).
 public class OriginalMatchTests
 {
-	static readonly Vector2[] CORNERS = { new Vector2(40f, 728f), new Vector2(984f, 728f), new Vector2(40f, 40f), new Vector2(984f, 40f) };
 	const float CLOCK_X = 60f, END_X = 60f, QUIT_X = 60f, BUTTONS_Y = 384f;
 
 	/// <summary>From the boot to the first act's Play: seat 0 and 1 humans, robots off unless _robots
@@ -48,34 +48,6 @@ public class OriginalMatchTests
 		for (float t = 0; t < _seconds && !(current() is T); t += 0.1f)
 			_player.wait(0.1f);
 		Assert.IsType<T>(current());
-	}
-
-	static CharacterLogic tenor(int _seat)
-	{
-		return (CharacterLogic)BattleScene.m_players[_seat];
-	}
-
-	/// <summary>Plays a seat by touch: the finger stays down on its corner while the tenor faces the
-	/// goal (it charges ahead) and lifts otherwise (it spins on the spot), until _done.</summary>
-	static void steer(UnityPlayer _player, int _seat, Func<Vector3> _goal, Func<bool> _done, float _seconds)
-	{
-		bool down = false;
-		for (float t = 0; t < _seconds && !_done(); t += UnityPlayer.FRAME)
-		{
-			Vector3 toGoal = _goal() - tenor(_seat).getPosition();
-			toGoal.y = 0f;
-			float yaw = tenor(_seat).m_networkObject.clientState.rotation.y * Mathf.Deg2Rad;
-			bool facing = toGoal.magnitude > 0.4f && Vector3.Angle(new Vector3(Mathf.Sin(yaw), 0f, Mathf.Cos(yaw)), toGoal) < (down ? 70f : 25f);
-			if (facing && !down)
-				_player.command("down " + _seat + " " + CORNERS[_seat].x + " " + CORNERS[_seat].y);
-			else if (!facing && down)
-				_player.command("up " + _seat);
-			else
-				_player.wait(UnityPlayer.FRAME);
-			down = facing;
-		}
-		if (down)
-			_player.command("up " + _seat);
 	}
 
 	static void takeTheSpotlight(UnityPlayer _player, int _seat)

@@ -5,6 +5,7 @@ using UnityEngine;
 namespace GameTests;
 
 using Xunit;
+using static Drive;
 
 // Powerups, Last Man Standing and the robots twist, run from the start as a user would: the locked
 // mode's card opens the purchase, which the store restores (the billing stand-in is set paid by the
@@ -12,83 +13,6 @@ using Xunit;
 // its corner controller: a finger down charges it, lifting the finger lets it spin on the spot.
 public class PowerupsLastManRobotsTests
 {
-	// the bottom seats' controllers, players 2 and 3, as the lobby's corner taps join them
-	static readonly string[] CORNER = { "", "", "60 60", "964 60" };
-
-	static UnityPlayer reach(Modes _mode, bool _robots, int _humans)
-	{
-		string prefs = Path.GetTempFileName();
-		File.WriteAllText(prefs, "i EverLaunchedVersion15\t1\n");
-		GoogleIAB.ownedSkus.Add("valvorio.opera.fullgame");
-		UnityPlayer player = Fresh.boot(prefs);
-		player.wait(8f);
-		// trial carousel: briefing, Original, Phantom, RoyalRumble, Powerups (locked): its purchase
-		for (int i = 0; i < 4; i++) { player.swipe(700, 384, 300, 384); player.wait(1f); }
-		player.tap(512, 384);
-		player.wait(10f);
-		player.tap(512, 384);
-		player.wait(3f);
-		Assert.True(Main.IS_FULL_GAME);
-		// full carousel, on card 4 (RoyalRumble): Powerups and LastManStanding follow
-		for (int i = _mode == Modes.Powerups ? 1 : 2; i > 0; i--) { player.swipe(700, 384, 300, 384); player.wait(1f); }
-		player.tap(512, 384);
-		player.wait(3f);
-		// the plain play style, then the lobby's first-visit info card
-		player.tap(160, 422);
-		player.wait(8f);
-		player.tap(512, 384);
-		player.wait(3f);
-		player.tap(60, 60);
-		player.wait(1f);
-		if (_humans > 1) { player.tap(964, 60); player.wait(1f); }
-		// the robots toggle, on by default
-		if (!_robots) { player.tap(968, 384); player.wait(1f); }
-		player.tap(512, 384);
-		player.wait(3f);
-		Assert.Equal(_mode, BattleScene.m_currentMode);
-		return player;
-	}
-
-	static object subState()
-	{
-		object inGame = BattleScene.m_stateMachine.getCurrentState();
-		return ((StateMachine)inGame.GetType().GetField("m_stateMachine").GetValue(inGame)).getCurrentState();
-	}
-
-	static CharacterLogic tenor(int _id)
-	{
-		return (CharacterLogic)BattleScene.m_players[_id];
-	}
-
-	// Runs a tenor at a point as a player does: the finger goes down while the spinning tenor faces the
-	// point and lifts once it has run past it. True when _done comes true in the time given.
-	static bool steer(UnityPlayer _player, int _id, System.Func<Vector3> _target, System.Func<bool> _done, float _seconds)
-	{
-		bool down = false;
-		for (float t = 0; t < _seconds && !_done(); t += UnityPlayer.FRAME)
-		{
-			Vector3 to = _target() - tenor(_id).getPosition();
-			float off = Mathf.Abs(Mathf.DeltaAngle(tenor(_id).getRotation().y, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg));
-			if (!down && off < 10f)
-			{
-				_player.command("down " + _id + " " + CORNER[_id]);
-				down = true;
-			}
-			else if (down && off > 45f)
-			{
-				_player.command("up " + _id);
-				down = false;
-			}
-			else
-			{
-				_player.wait(UnityPlayer.FRAME);
-			}
-		}
-		if (down)
-			_player.command("up " + _id);
-		return _done();
-	}
-
 	static Object find(System.Type _type)
 	{
 		Object[] found = Object.FindObjectsOfType(_type);
@@ -105,9 +29,9 @@ public class PowerupsLastManRobotsTests
 	public void PowerupsDropItemsAtTheSpawnPointsAndATenorRunOntoOnePicksItUp()
 	{
 		if (Fresh.elsewhere()) return;
-		UnityPlayer player = reach(Modes.Powerups, false, 2);
+		UnityPlayer player = startPlay(Modes.Powerups, false);
 		player.wait(5f);
-		Assert.IsType<GameMode.Powerups.Play>(subState());
+		Assert.IsType<GameMode.Powerups.Play>(stage());
 
 		PowerupItem item = null;
 		for (float t = 0; t < 30f && item == null; t += 0.5f)
@@ -136,7 +60,7 @@ public class PowerupsLastManRobotsTests
 	public void PickingUpGrowOrShrinkResizesATenorForTenSecondsAndAShoutTossesTheOthersOff()
 	{
 		if (Fresh.elsewhere()) return;
-		UnityPlayer player = reach(Modes.Powerups, false, 2);
+		UnityPlayer player = startPlay(Modes.Powerups, false);
 		player.wait(5f);
 		float size = tenor(2).p_gameObject.transform.localScale.x;
 
@@ -149,10 +73,10 @@ public class PowerupsLastManRobotsTests
 		// a pause keeps the grown tenor's low chant
 		player.tap(60, 384);
 		player.wait(2f);
-		Assert.IsType<GameMode.Powerups.Pause>(subState());
+		Assert.IsType<GameMode.Powerups.Pause>(stage());
 		player.tap(512, 384);
 		player.wait(2f);
-		Assert.IsType<GameMode.Powerups.Play>(subState());
+		Assert.IsType<GameMode.Powerups.Play>(stage());
 		Assert.Same(tenor(2).getLowChant(), AudioManager.chantChannelsLow[2].clip);
 		Assert.Same(tenor(2).getHighChant(), AudioManager.chantChannelsHigh[2].clip);
 
@@ -177,7 +101,7 @@ public class PowerupsLastManRobotsTests
 	public void TheBombPassesOnTouchAndKnocksOutWhoeverCarriesItAfterSevenSeconds()
 	{
 		if (Fresh.elsewhere()) return;
-		UnityPlayer player = reach(Modes.Powerups, false, 2);
+		UnityPlayer player = startPlay(Modes.Powerups, false);
 		player.wait(5f);
 
 		drop("Bomb", 2);
@@ -203,16 +127,16 @@ public class PowerupsLastManRobotsTests
 	public void LastManTakesALifeAFallAndEndsTheGameInOneActWhenOneIsLeft()
 	{
 		if (Fresh.elsewhere()) return;
-		UnityPlayer player = reach(Modes.LastManStanding, false, 2);
+		UnityPlayer player = startPlay(Modes.LastManStanding, false);
 		Assert.Equal(9000, tenor(2).getPoints());
 		Assert.Equal(9000, tenor(3).getPoints());
 		player.wait(5f);
-		Assert.IsType<GameMode.LastMan.Play>(subState());
+		Assert.IsType<GameMode.LastMan.Play>(stage());
 
 		// a held finger runs player 2 off the stage after every respawn
 		player.command("down 2 60 60");
 		int lives = 9000;
-		for (float t = 0; t < 60f && subState() is GameMode.LastMan.Play; t += 0.1f)
+		for (float t = 0; t < 60f && stage() is GameMode.LastMan.Play; t += 0.1f)
 		{
 			player.wait(0.1f);
 			Assert.True(tenor(2).getPoints() == lives || tenor(2).getPoints() == lives - 1000);
@@ -220,7 +144,7 @@ public class PowerupsLastManRobotsTests
 		}
 		player.command("up 2");
 		Assert.Equal(0, lives);
-		Assert.IsType<GameMode.DeathMatch.GameEnd>(subState());
+		Assert.IsType<GameMode.DeathMatch.GameEnd>(stage());
 		Assert.Equal(1, BattleScene.m_roundNumber);
 		Assert.True(tenor(3).getPoints() > 0);
 		// the controller reads OUT and stays dark
@@ -241,7 +165,7 @@ public class PowerupsLastManRobotsTests
 	public void RobotsFillTheEmptySeatsChargeAndTurnOnTheirOwnAndPlayOnAfterTheHumanIsOut()
 	{
 		if (Fresh.elsewhere()) return;
-		UnityPlayer player = reach(Modes.LastManStanding, true, 1);
+		UnityPlayer player = startMatch(Modes.LastManStanding, true);
 		Assert.Equal(4, BattleScene.m_activePlayers.Count);
 		for (int i = 0; i < 4; i++)
 		{
@@ -274,13 +198,13 @@ public class PowerupsLastManRobotsTests
 		player.command("up 2");
 		Assert.Equal(0, tenor(2).getPoints());
 		player.wait(3f);
-		Assert.IsType<GameMode.LastMan.Play>(subState());
+		Assert.IsType<GameMode.LastMan.Play>(stage());
 		Assert.True(tenor(2).isDead());
 
 		// time runs out: the game ends in one act
-		for (float t = 0; t < 90f && subState() is GameMode.LastMan.Play; t += 0.5f)
+		for (float t = 0; t < 90f && stage() is GameMode.LastMan.Play; t += 0.5f)
 			player.wait(0.5f);
-		Assert.IsType<GameMode.DeathMatch.GameEnd>(subState());
+		Assert.IsType<GameMode.DeathMatch.GameEnd>(stage());
 		Assert.Equal(1, BattleScene.m_roundNumber);
 		Assert.Empty(UnityHost.Exceptions);
 	}

@@ -6,17 +6,12 @@ using UnityEngine;
 namespace GameTests;
 
 using Xunit;
+using static Drive;
 
 // The full-game purchase as the game runs it: the game scene's PerPlatformStoreSelector starts
 // StoreGooglePlay, the menu's buy card opens the purchase briefing, and its timer starts the purchase.
 public class StoreTests
 {
-	const string FULL_GAME_SKU = "valvorio.opera.fullgame";
-
-	static object field(object _o, string _name)
-	{
-		return _o.GetType().GetField(_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(_o);
-	}
 
 	// Boots into the menu, taps the buy card and waits for the store to answer; gives the name of
 	// the purchase briefing's tap action afterwards.
