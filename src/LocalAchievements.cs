@@ -100,13 +100,13 @@ public class LocalAchievements : MonoSingleton<LocalAchievements>
 	/// </summary>
 	public static void updateAchievementTrackersAtGameEnd( System.Collections.ArrayList _orderedResults )
 	{
-		EventManager.dispatchEvent( TLEventType.Achievement, "GameEnded", (int) _orderedResults[0] );
-
 		if ( _orderedResults.Count > 1 )
 		{
 			int secondPlaceScore = BattleScene.m_players[(int) _orderedResults[1]].getPoints();
 			EventManager.dispatchEvent( TLEventType.Achievement, "SecondPlaceScore", secondPlaceScore );
 		}
+
+		EventManager.dispatchEvent( TLEventType.Achievement, "GameEnded", (int) _orderedResults[0] );
 
 		checkAndUpdateAchievements();
 	}

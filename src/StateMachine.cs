@@ -85,8 +85,6 @@ public class StateMachine {
 	
 	//changes global state, gives the state a reference to it's owner
 	public void changeGlobalState(IState newState) { 
-		// Unlike changeState, null is ignored here, so the global state cannot be cleared this
-		// way.
 		if(m_globalState != null && newState != null) {
         	m_globalState.exit(); 
             m_globalState = newState;
@@ -94,6 +92,9 @@ public class StateMachine {
         } else if(newState != null) {
             m_globalState = newState;
             m_globalState.enter(m_parent);
+        } else if(m_globalState != null) {
+            m_globalState.exit(); 
+            m_globalState = newState;
         }
 	}
 	

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.IO;
 using UnityEngine;
 
@@ -9,14 +10,13 @@ using static Drive;
 
 // Achievements as a new user earns them: boot, Original with play style None, one human against the
 // robots, a whole match won by holding the spotlight; the completions end up in the PlayerPrefs file.
+// The game end's trackers judge the winner against the second place's score.
 public class AchievementTests
 {
-	[Fact]
-	public void ASoloWinAgainstRobotsSavesTheModeAndPlayStyleAchievements()
+	// From the first launch to Original's lobby with play style None, seat 2 joined by one human.
+	static UnityPlayer joinOriginal(string _prefs)
 	{
-		if (Fresh.elsewhere()) return;
-		string prefs = Path.GetTempFileName();
-		UnityPlayer player = Fresh.boot(prefs);
+		UnityPlayer player = Fresh.boot(_prefs);
 		player.wait(8f);
 		player.tap(512, 384);         // the first launch's briefing
 		player.wait(3f);
@@ -30,6 +30,15 @@ public class AchievementTests
 		player.wait(2f);
 		player.tap(40, 40);           // one human joins, the robots take the other seats
 		player.wait(2f);
+		return player;
+	}
+
+	[Fact]
+	public void ASoloWinAgainstRobotsSavesTheModeAndPlayStyleAchievements()
+	{
+		if (Fresh.elsewhere()) return;
+		string prefs = Path.GetTempFileName();
+		UnityPlayer player = joinOriginal(prefs);
 		player.tap(512, 384);         // play
 		for (int round = 1; round <= 3; round++)
 		{
@@ -48,5 +57,20 @@ public class AchievementTests
 		Assert.Contains("i achievement_WinSoloNone\t1\n", saved);
 		Assert.DoesNotContain("achievement_WinSoloFatLady", saved);
 		Assert.DoesNotContain("achievement_PlayMultiplayerGame2", saved);
+	}
+
+	[Fact]
+	public void AWinByExactlyOneThousandOverTheSecondPlaceCompletesWinByMinorDifference()
+	{
+		if (Fresh.elsewhere()) return;
+		joinOriginal(Path.GetTempFileName());
+		Achievement minor = LocalAchievements.Instance.activeAchievements.Find(a => a is WinByMinorDifference);
+		tenor(2).setPoints(1000);
+		tenor(0).setPoints(1000);
+		LocalAchievements.updateAchievementTrackersAtGameEnd(new ArrayList { 2, 0 });
+		Assert.Equal(AchievementState.Available, minor.localState);
+		tenor(2).setPoints(2000);
+		LocalAchievements.updateAchievementTrackersAtGameEnd(new ArrayList { 2, 0 });
+		Assert.Equal(AchievementState.CompletedLocal, minor.localState);
 	}
 }

@@ -72,5 +72,9 @@ public class CoreTests
 		machine.changeState(null);
 		Assert.Null(machine.getCurrentState());
 		Assert.Equal("exit", a.heard[a.heard.Count - 1]);
+		machine.changeGlobalState(b);
+		machine.changeGlobalState(null);
+		Assert.Null(machine.getGlobalState());
+		Assert.Equal(new[] { "enter", "exit", "enter", "exit" }, b.heard);
 	}
 }
