@@ -143,9 +143,9 @@ public class AIPlayerLogic : BasicLogic, IListenerDispatcher
 		
 		float kThreshold = 1000.0f;
 		
-		// Gap is measured in units of 1000 points above the lowest active player, e.g. 12000
-		// points over the lowest gives 12, so level 0.3.
-		float gap = (value - lowest)/ kThreshold;
+		// Gap is measured in units of 1000 points from the midpoint between the highest and lowest
+		// active players, e.g. 12000 points over the midpoint gives 12, so level 0.3.
+		float gap = (value - (highest + lowest) * 0.5f)/ kThreshold;
 		
 		// Leaders play weaker and trailers play stronger, from 0.15 up to 0.85.
 		if(gap > 15)
@@ -237,10 +237,26 @@ public class AIPlayerLogic : BasicLogic, IListenerDispatcher
 	
 	void pickNewTarget()
 	{
+		bool hasCandidate = false;
+		for(int i = 0; i < BattleParams.MAX_PLAYER_COUNT; i++)
+		{
+			if(i != p_character.getPlayerId() && BattleScene.m_players[i] != null && BattleScene.m_players[i].isShown())
+			{
+				hasCandidate = true;
+				break;
+			}
+		}
+		
+		if(!hasCandidate)
+		{
+			m_targetId = -1;
+			m_prevAngleDiff = -1;
+			return;
+		}
+		
 		m_targetId = UnityEngine.Random.Range(0, BattleParams.MAX_PLAYER_COUNT);
 		
-		// Loops until it finds a shown opponent that is not this player, and never ends if none
-		// exists.
+		// Loops until it finds a shown opponent that is not this player; one is known to exist.
 		while(m_targetId == p_character.getPlayerId() || BattleScene.m_players[ m_targetId] == null || !BattleScene.m_players[m_targetId].isShown() )
 		{
 			m_targetId = UnityEngine.Random.Range(0, BattleParams.MAX_PLAYER_COUNT);
