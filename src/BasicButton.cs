@@ -109,8 +109,9 @@ public class BasicButton : BasicLogic, IListenerDispatcher
 				break;
 			case TouchEventType.release:
 				// Fires only if the press tween has pushed the scale past 1.1, so a very quick tap
-				// that has not grown yet does nothing.
+				// that has not grown yet does nothing; otherwise the button returns to rest.
 				if(_started && scale > 1.1f) tapped();
+				else entityEngine.addEntityTween(entityId, TweenProperty.scale, TweenStyle.out_elastic, new Vector3(scale, scale, scale), Vector3.one, 0.3f, 0);
 				break;
 			case TouchEventType.rollIn:
 				// Exact float match means a roll-in only grows a button fully at rest, not one
