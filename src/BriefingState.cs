@@ -91,6 +91,7 @@ public class BriefingState : IListenerDispatcher, IState {
 				prepareNextSlide();
 			}
 			else {
+				disableHelper = false;
 				tweenOutBriefing();
 				tweenOutBoss();
 				// Leaving the state is delayed by 0.22 s, so the fade-out tweens started above get
@@ -275,6 +276,10 @@ public class BriefingState : IListenerDispatcher, IState {
 		
 		// The second banner is created at the first banner's start position, so it takes the same
 		// place on screen.
+		if (banderoll2 != -1) {
+			p_scene.entityEngine.removeEntityTweens(banderoll2);
+			p_scene.entityEngine.removeEntity(banderoll2);
+		}
 		banderoll2 = p_scene.entityEngine.addEntity(EntityType.Effect);
 		banderoll2Sprite = p_scene.entityEngine.createEntitySprite(banderoll2, p_scene.directorSpriteEngine, BriefingStateLayout.banderollPositionAdd + BriefingStateLayout.bossStartPosition + bossPositionAdjustment, MenuUIFrames.getFrame(MenuUIFrames.BanderollTitleNewPerformance));
 		p_scene.directorSpriteEngine.setSpriteOrder(banderoll2Sprite, 100, true);
