@@ -127,6 +127,11 @@ public class CarriedTransferrable : MonoBehaviour
 			return;
 		}
 		
+		if (_newParent.GetComponent<CharacterLogicComponent>() == null)
+		{
+			return;
+		}
+		
 		// A collider already tagged is a current carrier, so the effect never re-attaches to the
 		// object it is on.
 		if(_newParent.GetComponent<CarryTag>() != null)
@@ -151,6 +156,10 @@ public class CarriedTransferrable : MonoBehaviour
 		currentTag = _newParent.gameObject.AddComponent<CarryTag>();
 		
 		var logicComponent = _newParent.gameObject.GetComponent<CharacterLogicComponent>();
+		if (carrier != null)
+		{
+			carrier.beingDestroyedEvent -= carrierDestroyed;
+		}
 		carrier = logicComponent.reference;
 		// If the carrier is destroyed the effect goes with it.
 		carrier.beingDestroyedEvent += carrierDestroyed;
