@@ -874,11 +874,11 @@ public class FEntityEngine{
 		
 		// calculate touch area, including area size multiplier and screen dependent multiplier (for retina display)
 		float calcTouchMultiplier = 1f;
-		// With a perspective camera, the area is multiplied by the object's depth from
+		// With a perspective camera, the area is divided by the object's depth from
 		// WorldToScreenPoint.
 		if(!m_camera.orthographic){
 			// calculate zoom reduction ratio
-			calcTouchMultiplier = objectScreenPos.z;
+			calcTouchMultiplier = 1f / objectScreenPos.z;
 		}
 		float touchAreaSize = m_entities[id].touchData.radius * calcTouchMultiplier * this.m_entities[id].scale * FTouchManager.touchAreaSizeMultiplier;
 		
