@@ -135,6 +135,11 @@ public class FatLadyAILogic : BasicLogic, IListenerDispatcher
 						}
 						else changeLogicState(AILogicState.IdleWithSpotlight);
 					}
+					else if(BattleScene.m_highlightedPlayer >= BattleScene.m_players.Length)
+					{
+						m_targetId = -1;
+						changeLogicState(AILogicState.ChaseSpotlight);
+					}
 					else
 					{
 						m_targetId = BattleScene.m_highlightedPlayer;
