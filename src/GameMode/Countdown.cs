@@ -166,10 +166,18 @@ namespace GameMode
 	        public void exit()
 	        {
 	            EventManager.removeEventListeners(this);
-	            // The clock buttons are created by "show clock", so this expects that event to
-	            // have fired before exit.
-	            BattleScene.m_uiEE.removeEntity(m_pause1.entityId);
-	            BattleScene.m_uiEE.removeEntity(m_pause2.entityId);
+	            // The clock buttons are created by "show clock", which may not have fired before
+	            // exit.
+	            if (m_pause1 != null)
+	            {
+	                BattleScene.m_uiEE.removeEntity(m_pause1.entityId);
+	                m_pause1 = null;
+	            }
+	            if (m_pause2 != null)
+	            {
+	                BattleScene.m_uiEE.removeEntity(m_pause2.entityId);
+	                m_pause2 = null;
+	            }
 	        }
 	
 	        public void handleEvent(int _eventIndex)
@@ -240,8 +248,14 @@ namespace GameMode
 	                    }
 	                case ("pause"):
 	                    {
-	                        BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0f);
-	                        BattleScene.m_uiEE.addEntityTween(m_pause2.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0f);
+	                        if (m_pause1 != null)
+	                        {
+	                            BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0f);
+	                        }
+	                        if (m_pause2 != null)
+	                        {
+	                            BattleScene.m_uiEE.addEntityTween(m_pause2.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0f);
+	                        }
 	                        // Cancels the pending count and start events so the countdown cannot
 	                        // continue after pausing.
 	                        EventManager.removeTimedEvents();
