@@ -132,7 +132,7 @@ namespace GameMode.DeathMatch
 	}
 
 	/// <summary>
-	/// Pause menu. The first Level event it receives locks it, and every later event is ignored.
+	/// Pause menu. The first "quit" or "play" event it receives locks it, and every later event is ignored.
 	/// </summary>
 	public class Pause : IListenerDispatcher, IState {
         private BasicButton m_quit1;
@@ -190,15 +190,17 @@ namespace GameMode.DeathMatch
 		}
 
 		public void handleEvent(int _eventIndex) {
-            // Any Level event sets the lock, including ones that are neither "quit" nor "play".
+            // Only "quit" or "play" sets the lock; other Level events are ignored.
             // Both buttons then shrink away after 0.3 s.
             if (m_exiting) {
               return;
             }
+            CEvent newEvent = EventManager.m_events[_eventIndex];
+            if (newEvent.m_message != "quit" && newEvent.m_message != "play") {
+              return;
+            }
             AndroidBackButton.pressedEvent -= m_quit1.tapped;
             m_exiting = true;
-
-            CEvent newEvent = EventManager.m_events[_eventIndex];
 
             BattleScene.m_uiEE.removeEntityTweens(m_quit1.entityId);
             BattleScene.m_uiEE.removeEntityTweens(m_quit2.entityId);
