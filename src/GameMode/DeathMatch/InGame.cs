@@ -397,7 +397,7 @@ namespace GameMode.DeathMatch
 						new ParticleBurst (BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, cachedWinnerPlayer.getPosition() + Vector3.up * 1.25f, 0.9f);
 					}
 				} else {
-					if (m_bowCount != 0) {
+					if (m_bowCount != 0 && m_bowCount < m_results.Count) {
 						cachedWinnerPlayer = BattleScene.m_players[(int) m_results[m_bowCount]];
 						cachedWinnerPlayer.setHelmet (false);
 						cachedWinnerPlayer.hide ();
