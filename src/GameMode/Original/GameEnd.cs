@@ -186,8 +186,8 @@ namespace GameMode.Original
                 ICharacter eliminatedPlayer = null;
 
                 // With two players the loser sits at results index 1 while m_bowCount is 2, so the
-                // general indexing below would be off by one.
-                if (BattleScene.m_activePlayers.Count == 2)
+                // general indexing below would be off by one; with one player nobody is removed.
+                if (BattleScene.m_activePlayers.Count <= 2)
                 {
                     if (m_bowCount == 2)
                     {
