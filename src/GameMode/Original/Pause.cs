@@ -71,13 +71,15 @@ namespace GameMode.Original
 
         public void handleEvent(int _eventIndex)
         {
-            // Every Level event counts as the choice; after the first one, the rest are dropped.
+            // Only a quit or play Level event counts as the choice; after the first one, the rest are dropped.
             if (m_exiting) return;
+
+            CEvent eEvent = EventManager.m_events[_eventIndex];
+            if (eEvent.m_message != "quit" && eEvent.m_message != "play") return;
 
             AndroidBackButton.pressedEvent -= m_quit1.tapped;
 
             m_exiting = true;
-            CEvent eEvent = EventManager.m_events[_eventIndex];
 
             BattleScene.m_uiEE.removeEntityTweens(m_quit1.entityId);
             BattleScene.m_uiEE.removeEntityTweens(m_quit2.entityId);
