@@ -160,7 +160,7 @@ namespace GameMode.Powerups
 						thisplayer.hide();
 						new ParticleBurst(BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, thisplayer.getPosition() + Vector3.up * 1.25f, 0.9f);
 					}
-				} else if (m_bowCount != 0) {
+				} else if (BattleScene.m_activePlayers.Count != 1 && m_bowCount != 0) {
 					thisplayer = BattleScene.m_players[(int)m_results[m_bowCount]];
 					thisplayer.setHelmet(false);
 					thisplayer.hide();
