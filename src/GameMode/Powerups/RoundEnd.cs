@@ -94,7 +94,7 @@ namespace GameMode.Powerups
                 // instead.
                 if (m_bowCount < 4)
                 {
-                    if (m_results.Count >= m_bowCount)
+                    if (m_results.Count > m_bowCount)
                     {
                         int puffID = (int)m_results[m_bowCount];
                         ICharacter puffee = BattleScene.m_players[puffID];
