@@ -82,7 +82,7 @@ namespace GameMode
 	
 	                if (m_bowCount < 4)
 	                {
-	                    if (m_results.Count >= m_bowCount)
+	                    if (m_results.Count > m_bowCount)
 	                    {
 	                        int index = (int)m_results[m_bowCount];
 	                        ICharacter winner = BattleScene.m_players[index];
