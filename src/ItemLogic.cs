@@ -141,7 +141,8 @@ public class ItemLogic : BasicLogic, IListenerDispatcher, IStatedObject, IItem
                 {
                     if (m_gameObject.animation.IsPlaying("Slip") && m_gameObject.animation["Slip"].time >= m_gameObject.animation["Slip"].length)
                     {
-                        m_hidden = true;
+                        resetItem();
+                        break;
                     }
                     else if (m_gameObject.animation.IsPlaying("Slip"))
                     {
