@@ -30,7 +30,6 @@ public class ModalDialog
 		// fresh.
 		EtceteraAndroidManager.alertCancelledEvent -= HandlealertCancelledEvent;
 		EtceteraAndroidManager.alertButtonClickedEvent -= HandlealertButtonClickedEvent;
-		positiveButton = null;
 
 		if( dialogClosingEvent != null )
 		{
