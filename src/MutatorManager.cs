@@ -13,6 +13,7 @@ public static class MutatorManager
     public static readonly GameModeMutator[] availableMutators = new GameModeMutator[] { GameModeMutator.None, GameModeMutator.Santa, GameModeMutator.Penguin, GameModeMutator.SumoDash, GameModeMutator.BounceBowl };
     private static int maxIndex = availableMutators.Length - 1;
     private static int currentIndex = 0;
+    private static string defaultScarfPath = CharacterLogic.PATH_SCARF;
    
     public static GameModeMutator currentMutator { get; private set; }
 
@@ -197,8 +198,7 @@ public static class MutatorManager
         CharacterLogic.PATH_WINDUP_KEY = "Spine/Spine1/Spine2/veto/avain";
         CharacterLogic.PATH_HELMET = "Spine/Spine1/Spine2/Neck/Head/helmet/futis";
         CharacterLogic.PATH_CROWN = "Spine/Spine1/Spine2/Neck/Head/crown/futis";
-        // Only this mode assigns PATH_SCARF, and nothing here resets it, so later modes keep this
-        // path.
+        // Only this mode changes PATH_SCARF; removeAmerican restores the original path.
         CharacterLogic.PATH_SCARF = "Spine/Spine1/Spine2/futis_panssari";
         BattleScene.m_red = (Texture2D)Resources.Load("Objects/BashCharacter/Textures/tenor_diffuse_red");
         BattleScene.m_blue = (Texture2D)Resources.Load("Objects/BashCharacter/Textures/tenor_diffuse_blue");
@@ -224,6 +224,7 @@ public static class MutatorManager
         ObstacleManager.disableObstacles();
         CharacterLogic.disableScarfVisuals();
         CharacterLogic.disableHelmetColoring();
+        CharacterLogic.PATH_SCARF = defaultScarfPath;
     }
 
     /// <summary>
