@@ -77,6 +77,5 @@ public class PmDeviceInfo : MonoBehaviour {
 		Vector3 result0 = cameraPx.ScreenToWorldPoint(testA);
 		Vector3 result1 = cameraPx.ScreenToWorldPoint(testB);
 		screenPixelInWorldPixels = Vector3.Distance( result0, result1 );
-		screenPixelInWorldPixels = 0.7999878f;
 	}
 }
