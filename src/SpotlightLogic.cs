@@ -458,9 +458,8 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
 
                 break;
             case "round":
-                // m_currentMove is shared by all paths. Switching between "star" (length 5) and
-                // "round" (length 8) stays in bounds only while the value is below 5 when "star"
-                // runs.
+                // m_currentMove is shared by all paths; "star" (length 5) wraps a value that
+                // "round" (length 8) left higher.
                 m_targetPosition = m_pathRound[m_currentMove];
                 m_currentMove++;
                 if (m_currentMove >= m_pathRound.Length)
@@ -488,7 +487,7 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
                 }
                 break;
             case "star":
-                m_targetPosition = m_pathStar[m_currentMove];
+                m_targetPosition = m_pathStar[m_currentMove % m_pathStar.Length];
                 m_currentMove++;
                 if (m_currentMove >= m_pathStar.Length)
                 {
@@ -1012,9 +1011,9 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
         switch (musicalChairMode)
         {
             case MusicalChairsMode.Rotating:
-                // Looks ahead by the rotations left, wrapping with modulo: index 3 with 2 left
-                // gives point 1. It uses the array index, not the rotation direction.
-                return getValueInArrayWithWrappingIndex(fixedPoints, phantomModeRotationsLeft, lastFixedPointIndex);
+                // Looks ahead by the rotations left in the rotation direction, wrapping with modulo:
+                // index 3 with 2 left clockwise gives point 1.
+                return getValueInArrayWithWrappingIndex(fixedPoints, spotPhantomRotationClockwise ? phantomModeRotationsLeft : fixedPoints.Length - phantomModeRotationsLeft % fixedPoints.Length, lastFixedPointIndex);
             default:
                 return Vector3.zero;
         }
