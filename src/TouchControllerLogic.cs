@@ -383,7 +383,11 @@ public class TouchControllerLogic : BasicLogic, IListenerDispatcher, IController
 			if(ids[i] == -1)
 				continue;
 			
-			p_uiSE.removeTweens(ids[i]);
+			// The last two handles are the labels, which live in the font engine's sprite engine.
+			if(i >= ids.Length - 2)
+				p_fontEngine.m_spriteEngine.removeTweens(ids[i]);
+			else
+				p_uiSE.removeTweens(ids[i]);
 		}
 	}
 	
