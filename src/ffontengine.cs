@@ -147,6 +147,7 @@ public class FFontEngine {
 			for(int v = 0; v < _string.Length; v++)
 			{
 				int i = (int)_string[v];	
+				if(i >= m_characters.Length) continue;
 				// Must match the 1.2 spacing in the placement loop, or the centring drifts.
 				float scalar = 1.2f;
 				pixWidth += m_characters[i].xAdvance * scalar * appliedScale;
@@ -170,6 +171,7 @@ public class FFontEngine {
 				{			
 					i = letter;
 					
+					if(i >= m_characters.Length) continue;
 					float advanceAngle = angleFactor * (m_characters[i].xAdvance * 1.2f * appliedScale);
 					float offsetAngle = angleFactor * ((m_characters[i].offsetX + m_characters[i].width * 0.5f) * appliedScale);
 					float offsetRadius = (m_lineHeight - m_characters[i].offsetY - (m_characters[i].height / 2.0f)) * appliedScale;
@@ -264,6 +266,7 @@ public class FFontEngine {
 				for(int v = 0; v < line.Length; v++)
 				{
 					int c = (int)line[v];	
+					if(c >= m_characters.Length) continue;
 					// Unlike the radial layout there is no 1.2 factor, so the width matches the
 					// advance used below.
 					pixWidth += (m_characters[c].xAdvance * 1.0f) * appliedScale;
@@ -291,6 +294,7 @@ public class FFontEngine {
 				{			
 					i = letter;
 					
+					if(i >= m_characters.Length) continue;
 					Vector3 pos = spawnOffset;
 					pos.x += (m_characters[i].offsetX + m_characters[i].width * 0.5f) * appliedScale;
 					pos.y += (m_lineHeight - m_characters[i].offsetY - (m_characters[i].height / 2.0f)) * appliedScale;
