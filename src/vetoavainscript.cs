@@ -10,6 +10,7 @@ public class vetoavainscript : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        transform.Rotate(0, Time.deltaTime + 4, 0);
+        // 240 degrees a second, which is 4 a frame at the game's 60 frames a second.
+        transform.Rotate(0, Time.deltaTime * 240, 0);
 	}
 }
