@@ -111,9 +111,7 @@ namespace GameMode.DeathMatch
 					// Result positions 0 to 3 map through m_results to a player index; anything
 					// higher falls back to the fixed player slot 4.
 					if (m_bowCount < 4) {
-						// This check allows m_bowCount equal to Count, which would index past the
-						// end of the list.
-						if (m_results.Count >= m_bowCount) {
+						if (m_results.Count > m_bowCount) {
 							
 							int character = (int)m_results[m_bowCount];
 							

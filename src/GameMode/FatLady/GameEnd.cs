@@ -178,8 +178,8 @@ namespace GameMode.FatLady
 				ICharacter p = null;
 				// With two players, the first bow step (count 2) hides the loser at m_results[1].
 				// The second step (count 1) only moves down to the winner, so the loser is not
-				// hidden twice.
-				if (BattleScene.m_activePlayers.Count == 2)
+				// hidden twice. With one player nobody is hidden.
+				if (BattleScene.m_activePlayers.Count <= 2)
 				{
 					if (m_bowCount == 2)
 					{

@@ -81,9 +81,7 @@ namespace GameMode.Original
 			{
 				if (m_bowCount < 4)
 				{
-					// This check allows m_bowCount == m_results.Count, which would index past the
-					// end.
-					if (m_results.Count >= m_bowCount)
+					if (m_results.Count > m_bowCount)
 					{
 						int thisplayerId = (int)m_results[m_bowCount];
 						ICharacter thisplayer = BattleScene.m_players[thisplayerId];
