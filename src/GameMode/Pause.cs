@@ -76,9 +76,14 @@ namespace GameMode
 	            {
 	                return;
 	            }
+	            CEvent cEvent = EventManager.m_events[_eventIndex];
+	            // Only "quit" or "play" is the choice; other Level events are ignored.
+	            if (cEvent.m_message != "quit" && cEvent.m_message != "play")
+	            {
+	                return;
+	            }
 	            AndroidBackButton.pressedEvent -= m_quit1.tapped;
 	            m_exiting = true;
-	            CEvent cEvent = EventManager.m_events[_eventIndex];
 	
 	            BattleScene.m_uiEE.removeEntityTweens(m_quit1.entityId);
 	            BattleScene.m_uiEE.removeEntityTweens(m_quit2.entityId);

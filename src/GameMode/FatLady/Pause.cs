@@ -14,7 +14,7 @@ namespace GameMode.FatLady
 		public PlayButtonCluster m_playButtonCluster;
 		
 		/// <summary>
-		/// Any handled event sets this true, so only the first button press takes effect.
+		/// The first quit or play event sets this true, so only the first button press takes effect.
 		/// </summary>
 		private bool m_exiting;
 		
@@ -72,7 +72,7 @@ namespace GameMode.FatLady
 		}
 		
 		/// <summary>
-		/// Every event received starts the button tween-out, even messages other than quit or play.
+		/// A quit or play event starts the button tween-out; other messages are ignored.
 		/// </summary>
 		public void handleEvent(int _eventIndex)
         {	
@@ -81,11 +81,15 @@ namespace GameMode.FatLady
 				return;
 			}
 
+			CEvent e = EventManager.m_events[_eventIndex];
+			if (e.m_message != "quit" && e.m_message != "play")
+			{
+				return;
+			}
+
             AndroidBackButton.pressedEvent -= m_quit1.tapped;
 
 			m_exiting = true;
-			
-			CEvent e = EventManager.m_events[_eventIndex];
 			
 			BattleScene.m_uiEE.removeEntityTweens(m_quit1.entityId);
 			BattleScene.m_uiEE.removeEntityTweens(m_quit2.entityId);

@@ -85,11 +85,12 @@ namespace GameMode.Powerups
         public void handleEvent(int _eventIndex)
         {
             if (m_exiting) return;
+            CEvent ev = EventManager.m_events[_eventIndex];
+            if (ev.m_message != "quit" && ev.m_message != "play") return;
             // The back button is unhooked before the switch so it can no longer trigger a second
             // exit while the delayed state change is pending.
             AndroidBackButton.pressedEvent -= m_quit1.tapped;
             m_exiting = true;
-            CEvent ev = EventManager.m_events[_eventIndex];
             // Running bounce-in tweens are cleared first so the shrink tween is not fought by a
             // leftover scale tween.
             BattleScene.m_uiEE.removeEntityTweens(m_quit1.entityId);
@@ -98,8 +99,6 @@ namespace GameMode.Powerups
             // gone at 0.4 seconds, before the 0.5 second menu transition.
             BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0.3f);
             BattleScene.m_uiEE.addEntityTween(m_quit2.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0.3f);
-            // Events with any other message still set m_exiting and shrink the buttons, yet
-            // trigger no state change.
             switch (ev.m_message)
             {
                 case "quit":
