@@ -154,13 +154,19 @@ namespace GameMode.DeathMatch
 		}
 
 		/// <summary>
-		/// Expects both clock buttons to exist, and they are created only by the "show clock"
-		/// event.
+		/// The clock buttons are created only by the "show clock" event, which may not have fired
+		/// before exit.
 		/// </summary>
 		public void exit() {
 			EventManager.removeEventListeners(this);
-			BattleScene.m_uiEE.removeEntity(m_pause1.entityId);
-			BattleScene.m_uiEE.removeEntity(m_pause2.entityId);
+			if (m_pause1 != null) {
+				BattleScene.m_uiEE.removeEntity(m_pause1.entityId);
+				m_pause1 = null;
+			}
+			if (m_pause2 != null) {
+				BattleScene.m_uiEE.removeEntity(m_pause2.entityId);
+				m_pause2 = null;
+			}
 		}
 
 		public void handleEvent (int _eventIndex) {
@@ -224,8 +230,8 @@ namespace GameMode.DeathMatch
 				// "start game". During round 1 a pause leaves the match for setup instead of
 				// opening the pause state.
 				case "pause":
-					BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0f);
-					BattleScene.m_uiEE.addEntityTween(m_pause2.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0f);
+					if (m_pause1 != null) BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0f);
+					if (m_pause2 != null) BattleScene.m_uiEE.addEntityTween(m_pause2.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0f);
 					EventManager.removeTimedEvents ();
 					if (BattleScene.m_roundNumber == 1) {
 						BattleScene.lightsOff ();

@@ -167,10 +167,15 @@ namespace GameMode.FatLady
 		public void exit () {
 			EventManager.removeEventListeners(this);
 			
-			// The buttons exist only after "show clock" at 2 s, so exit before then meets null
-			// buttons.
-			BattleScene.m_uiEE.removeEntity(m_pause1.entityId);
-			BattleScene.m_uiEE.removeEntity(m_pause2.entityId);
+			// The buttons exist only after "show clock" at 2 s.
+			if (m_pause1 != null) {
+				BattleScene.m_uiEE.removeEntity(m_pause1.entityId);
+				m_pause1 = null;
+			}
+			if (m_pause2 != null) {
+				BattleScene.m_uiEE.removeEntity(m_pause2.entityId);
+				m_pause2 = null;
+			}
 		}
 
 		public void handleEvent (int _eventIndex) {
@@ -231,9 +236,9 @@ namespace GameMode.FatLady
 				}
 				break;
 			case "pause":
-				BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_quad,
+				if (m_pause1 != null) BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_quad,
 				                                  UnityEngine.Vector3.one * 1.1f, UnityEngine.Vector3.zero, 0.1f, 0);
-				BattleScene.m_uiEE.addEntityTween(m_pause2.entityId, TweenProperty.scale, TweenStyle.out_quad,
+				if (m_pause2 != null) BattleScene.m_uiEE.addEntityTween(m_pause2.entityId, TweenProperty.scale, TweenStyle.out_quad,
 				                                  UnityEngine.Vector3.one * 1.1f, UnityEngine.Vector3.zero, 0.1f, 0);
 
 				// All pending countdown events are dropped so no count or "start game" fires after

@@ -141,15 +141,21 @@ namespace GameMode.Powerups
 		}
 		
 		/// <summary>
-		/// Assumes "show clock" has fired. Otherwise the pause buttons are null here.
+		/// The pause buttons exist only once "show clock" has fired.
 		/// </summary>
 		public void exit()
 		{
 			
 			EventManager.removeEventListeners(this);
 			
-			BattleScene.m_uiEE.removeEntity(m_pause1.entityId);
-			BattleScene.m_uiEE.removeEntity(m_pause2.entityId);
+			if (m_pause1 != null) {
+				BattleScene.m_uiEE.removeEntity(m_pause1.entityId);
+				m_pause1 = null;
+			}
+			if (m_pause2 != null) {
+				BattleScene.m_uiEE.removeEntity(m_pause2.entityId);
+				m_pause2 = null;
+			}
 		}
 		
 		public void handleEvent(int _eventIndex) 
@@ -217,8 +223,8 @@ namespace GameMode.Powerups
 			// Pausing cancels every pending timed event, the rest of the countdown included. In
 			// round 1 it leaves to setup; later rounds open the pause state.
 			case "pause":
-				BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one*1.1f, Vector3.zero, 0.1f, 0);
-				BattleScene.m_uiEE.addEntityTween(m_pause2.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one*1.1f, Vector3.zero, 0.1f, 0);
+				if (m_pause1 != null) BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one*1.1f, Vector3.zero, 0.1f, 0);
+				if (m_pause2 != null) BattleScene.m_uiEE.addEntityTween(m_pause2.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one*1.1f, Vector3.zero, 0.1f, 0);
 
 				EventManager.removeTimedEvents();
 				
