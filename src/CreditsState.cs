@@ -67,6 +67,8 @@ public class CreditsState : IListenerDispatcher, IState {
 			// Reset before exiting, so the next entry starts from page 0.
 			resetSlides();
 			tweenOutCredits();
+			// Stops listening, so taps during the delay do not dispatch a second exit.
+			EventManager.removeEventListeners(this);
 			EventManager.dispatchDelayedEvent(TLEventType.Scene, "exitMainMenuState", 0, 0f, UnityEngine.Vector3.zero, 0.22f);
 			
 			if (BattleParams.IPHONE_ASPECT_RATIO) {

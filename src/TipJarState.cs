@@ -130,6 +130,8 @@ public class TipJarState : IListenerDispatcher, IState
 		destroyContent();
 		tweenOutTitle();
 		tweenOutBackground();
+		// Stops listening, so taps during the delay do not dispatch a second exit.
+		EventManager.removeEventListeners(this);
 		EventManager.dispatchDelayedEvent( TLEventType.Scene, "exitMainMenuState", 0, 0, Vector3.zero, 0.15f + 0.07f );
 	}
 	
