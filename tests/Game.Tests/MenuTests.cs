@@ -151,8 +151,10 @@ public class MenuTests
 		Assert.IsType<BriefingState>(menuState());
 		Assert.Equal(1, BriefingState.currentSlideIndex);   // the first slide shown
 		player.tap(CENTRE_X, CENTRE_Y);
+		player.tap(CENTRE_X, CENTRE_Y);   // a second tap while the briefing leaves: no second exit
 		player.wait(1f);
 		Assert.IsType<SlidingMenuState>(menuState());
+		Assert.IsType<BriefingState>(((StateMachine)field(BattleScene.m_menuScene, "m_UIstateMachine")).getPreviousState());
 		player.command("quit");
 		Assert.Empty(UnityHost.Exceptions);
 	}
@@ -343,6 +345,20 @@ public class MenuTests
 		Assert.False(BattleScene.m_menuMode);
 		Assert.Equal(Modes.Original, BattleScene.m_currentMode);
 		Assert.IsType<BattleSetupState>(battleState());
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void APlayStyleChosenAfterBounceBowlWearsItsOwnScarf()
+	{
+		if (Fresh.elsewhere()) return;
+		bootIntoTheCarousel();
+		string scarf = CharacterLogic.PATH_SCARF;
+		// the choices as MutatorSelectState makes them
+		MutatorManager.switchMutator(GameModeMutator.BounceBowl);
+		Assert.NotEqual(scarf, CharacterLogic.PATH_SCARF);
+		MutatorManager.switchMutator(GameModeMutator.Penguin);
+		Assert.Equal(scarf, CharacterLogic.PATH_SCARF);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 

@@ -114,4 +114,17 @@ public class SpriteEngineTests
 		near(new Vector3(25f, 300f, 0f), engine.m_sprites[note].globalPos);
 		Assert.Equal(1, engine.aliveTweenCount(note));
 	}
+
+	[Fact]
+	public void TextLeavesOutACharacterPastTheFontsTable()
+	{
+		// the game's text font; a curly apostrophe (code 8217) has no place in its 256 glyphs
+		UnityHost.Reset();
+		FFontEngine font = new FFontEngine("Fonts/Badad", 50, new GameObject("UI Camera").AddComponent<Camera>(), 8, false);
+		int plain = font.createString("Youve", Vector3.zero, 1f, FAlign.CENTER, FAlign.CENTER);
+		int curly = font.createString("You\u2019ve", Vector3.zero, 1f, FAlign.CENTER, FAlign.CENTER);
+		FSprite[] sprites = font.m_spriteEngine.m_sprites;
+		Assert.Equal(5, sprites[curly].childAmount);
+		near(sprites[sprites[plain].children[4]].globalPos, sprites[sprites[curly].children[4]].globalPos);
+	}
 }
