@@ -92,13 +92,19 @@ public class ModeMatchTests
 
 		// after the shockwave the spot hides, hops over the stage's fixed points, then stops there
 		List<Vector3> shownAt = new List<Vector3>();
+		Vector3 foreseen = Vector3.zero;
 		for (int i = 0; i < 900 && spot.musicalChairMode != MusicalChairsMode.Stopped; i++)
 		{
 			player.wait(UnityPlayer.FRAME);
+			if (spot.musicalChairMode == MusicalChairsMode.Rotating && foreseen == Vector3.zero)
+				foreseen = spot.getNextPhantomCatchableSpotLocation();
 			if (spot.musicalChairMode == MusicalChairsMode.Rotating && spot.m_currentState == SpotlightState.On && !shownAt.Contains(spot.getPosition()))
 				shownAt.Add(spot.getPosition());
 		}
 		Assert.Equal(2, shownAt.Count);
+		// where respawns were kept away from while it hopped
+		Assert.Equal(foreseen.x, spot.getPosition().x, 2);
+		Assert.Equal(foreseen.z, spot.getPosition().z, 2);
 		Assert.True(spot.catchable);
 		Assert.Equal(SpotlightState.On, spot.m_currentState);
 		Assert.DoesNotContain(spot.getPosition(), shownAt);
