@@ -1,552 +1,133 @@
 using UnityEngine;
-using System.Collections;
 
-namespace GameMode.DeathMatch 
+namespace GameMode.DeathMatch
 {
 	/// <summary>
-	/// Countdown state. It waits until every touch controller has finished animating, then sends a
-	/// single timed cascade of events that ends in "start game".
+	/// ROUND_ON is true only between "start game" and the next end, exit or round end.
 	/// </summary>
-	public class Countdown : IListenerDispatcher, IState 
+	public class Params
 	{
-		private ClockButton m_pause1;
-		private ClockButton m_pause2;
-		private int m_countAnchor;
-		private ArrayList m_results;
-		private bool isCountdownStartedAlready;
-
-		public Countdown () {
+		public Params()
+		{
 		}
 
-		/// <summary>
-		/// Picks a random point in the square of ±0.7 on X and Z that is at least 0.5 away from
-		/// old, since a squared distance of 0.25 equals a distance of 0.5. The square is 1.4 wide,
-		/// so such a point always exists and the loop ends.
-		/// </summary>
-		private Vector3 getSpotLocation (Vector3 old) {
-			Vector3 location;
-			Vector3 sub;
-			do {
-				location = new Vector3(Random.Range(-0.7f, 0.7f), 0f, Random.Range(-0.7f, 0.7f));
-				sub = location - old;
-			} while (sub.sqrMagnitude < 0.25f);
-
-			return location;
-		}
-
-		public void enter (IStatedObject _parent) {
-
-			if (BattleScene.isPhantomMode()) {
-				BattleScene.m_mainSpotlight.resetPhantom();
-			} else {
-				BattleScene.m_mainSpotlight.resetSpotlightDefault();
-			}
-
-			// m_activePlayers holds boxed ints that are player slot indices into m_players.
-			for (int i = 0; i < BattleScene.m_activePlayers.Count; i++) {
-
-				int playerId = (int) BattleScene.m_activePlayers[i];
-
-                if (!BattleScene.m_players[playerId].isShown()) {
-                    BattleScene.resetPlayer(playerId);
-                }
-
-				BattleScene.m_players[playerId].perform(AnimationType.AIMING);
-
-				new ParticleBurst (BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, 
-					BattleScene.m_players[playerId].getPosition() + Vector3.up * 1.25f, 0.9f);
-
-				if (playerId == BattleScene.m_leadingPlayerID) {
-					BattleScene.m_players[playerId].setCrown(true, false);
-				}
-
-				// In round 3 the helmet state is checked again for every active player.
-				if (BattleScene.m_roundNumber == 3) {
-					BattleScene.checkHelmet(playerId);	// To be sure
-				}
-			}
-
-			BattleScene.m_highlightedPlayer = -1;
-			BattleScene.m_scoreNotePlayer = -1;
-
-			// Wait out until the lights come on
-			BattleScene.m_currentRoundTime = 0;
-			BattleScene.m_mainSpotlight.m_active = true;
-			BattleScene.m_cameraLogic.m_cameraState = CameraState.Countdown;
-
-			EventManager.addEventListener(this, TLEventType.Level);
-
-			// always hide all the controls at first
-			BattleScene.disableControllers();
-
-			// Cleared on every enter, so each round sends its own start-up cascade.
-			isCountdownStartedAlready = false;
-
-            ExtraStatistics.signalCommonRoundStart();
-		}
-
-		private bool isControllerStillAnimating () {
-			bool result = false;
-			for (int i = 0; i < BattleScene.m_players.Length; i++) {
-				if( BattleScene.m_players[i] != null && BattleScene.m_players[i].getController() is TouchControllerLogic  
-					&& ((TouchControllerLogic) BattleScene.m_players[i].getController()).isControllerAnimating () ) 
-				{
-					result = true;
-					break;
-				}
-			}
-
-			return result;
-		}
-
-		/// <summary>
-		/// Timeline in seconds after the controllers settle: highlight at 1, score and clock at 2,
-		/// counts at 4, 5 and 6, and "start game" at 7. Raising offset shifts every step by the
-		/// same amount.
-		/// </summary>
-		private void sendStartUpEventCascade () {
-			float offset = 0f;
-			EventManager.dispatchDelayedEvent(TLEventType.Level, "highlight controllers", 3, -1f, Vector3.zero, 1f + offset);
-			EventManager.dispatchDelayedEvent(TLEventType.Level, "show score", 3, -1f, Vector3.zero, 2f + offset);
-			EventManager.dispatchDelayedEvent(TLEventType.Level, "show clock", 3, -1f, Vector3.zero, 2f + offset);
-			EventManager.dispatchDelayedEvent(TLEventType.Level, "count", 3, -1f, Vector3.zero, 4f + offset);
-			EventManager.dispatchDelayedEvent(TLEventType.Level, "count", 2, -1f, Vector3.zero, 5f + offset);
-			EventManager.dispatchDelayedEvent(TLEventType.Level, "count", 1, -1f, Vector3.zero, 6f + offset);
-			EventManager.dispatchDelayedEvent(TLEventType.State, "start game", -1, -1f, Vector3.zero, 7f + offset);
-
-			for (int i = 0; i < BattleScene.m_activePlayers.Count; i++) {
-				int playerId = (int) BattleScene.m_activePlayers[i];
-				TouchControllerLogic logic = BattleScene.m_players[playerId].getController() as TouchControllerLogic;
-
-				if (BattleScene.m_players[playerId].isHuman ()) {
-					logic.showController(ControllerType.GAME);
-				} else if (logic.m_activeControllerType == ControllerType.AI) {
-					logic.showController(ControllerType.AIGAME, hides: false);
-				}
-			}
-
-			// Hide for the rest anyway
-			for (int i = 0; i < BattleParams.MAX_PLAYER_COUNT; i++) {
-				if (!BattleScene.m_activePlayers.Contains(i)) {
-					TouchControllerLogic logic = BattleScene.m_players[i].getController() as TouchControllerLogic;
-					logic.showController(ControllerType.NONE);
-				}
-			}
-		}
-
-		public void execute () {
-
-			// Once the cascade has been sent, later frames do nothing until the state is left.
-			if (isCountdownStartedAlready) {
-				return;
-			}
-
-			// when all players are shown, then do everything in order
-			if ( isControllerStillAnimating () ) {
-				return;
-			}
-
-			// be sure that only once the startup cascade is sent to everywhere
-			isCountdownStartedAlready = true;
-
-			// Start cascade
-			sendStartUpEventCascade();
-		}
-
-		/// <summary>
-		/// The clock buttons are created only by the "show clock" event, which may not have fired
-		/// before exit.
-		/// </summary>
-		public void exit() {
-			EventManager.removeEventListeners(this);
-			if (m_pause1 != null) {
-				BattleScene.m_uiEE.removeEntity(m_pause1.entityId);
-				m_pause1 = null;
-			}
-			if (m_pause2 != null) {
-				BattleScene.m_uiEE.removeEntity(m_pause2.entityId);
-				m_pause2 = null;
-			}
-		}
-
-		public void handleEvent (int _eventIndex) {
-
-			CEvent newEvent = EventManager.m_events[_eventIndex];
-
-			switch (newEvent.m_message) {
-
-				case "show clock":
-					m_pause1 = new ClockButton (null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
-					// Debug builds place the two clock buttons at the top and bottom. Other builds
-					// place them at the left and right edges, rotated to face each side.
-					if (Debug.isDebugBuild) {
-						BattleScene.m_uiEE.setEntityPosition(m_pause1.entityId, new Vector3(0f, -BattleParams.SECONDARY_BUTTON_POSITION, 0f));
-					} else {
-						BattleScene.m_uiEE.setEntityRotation(m_pause1.entityId, new Vector3(0f, 0f, -90f));
-						BattleScene.m_uiEE.setEntityPosition(m_pause1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
-					}
-					BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0.5f);
-
-					m_pause2 = new ClockButton (null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
-					if (Debug.isDebugBuild) {
-						BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0f, 0f, 180f));
-						BattleScene.m_uiEE.setEntityPosition(m_pause2.entityId, new Vector3(0f, BattleParams.SECONDARY_BUTTON_POSITION, 0f));
-					} else {
-						BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0f, 0f, 90f));
-						BattleScene.m_uiEE.setEntityPosition(m_pause2.entityId, new Vector3(BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
-					}
-					BattleScene.m_uiEE.addEntityTween(m_pause2.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0.5f);
-
-					// Play start signature
-					AudioManager.stop ("music2");
-					// Each round has its own start sound. Every round from the third on reuses the
-					// third sound.
-					if (BattleScene.m_roundNumber == 1) {
-						AudioManager.playEffect (BattleScene.m_sound_actStart1, 1f);
-					} else if (BattleScene.m_roundNumber == 2) {
-						AudioManager.playEffect (BattleScene.m_sound_actStart2, 1f);
-					} else if (BattleScene.m_roundNumber >= 3) {
-						AudioManager.playEffect (BattleScene.m_sound_actStart3, 1f);
-					}
-					break;
-
-				case "highlight controllers":
-					for (int i = 0; i < BattleScene.m_activePlayers.Count; i++) {
-						int id2 = (int)BattleScene.m_activePlayers[i];
-						TouchControllerLogic controllerLogic = (TouchControllerLogic)BattleScene.m_players[id2].getController ();
-						controllerLogic.highlight ();
-					}
-					break;
-
-				case "show score":
-					for (int i = 0; i < BattleScene.m_activePlayers.Count; i++) {
-						int id3 = (int)BattleScene.m_activePlayers[i];
-						TouchControllerLogic controllerLogic = (TouchControllerLogic)BattleScene.m_players[id3].getController ();
-						controllerLogic.showScore();
-					}
-					break;
-
-				// Cancelling the pending timed events stops the rest of the countdown, including
-				// "start game". During round 1 a pause leaves the match for setup instead of
-				// opening the pause state.
-				case "pause":
-					if (m_pause1 != null) BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0f);
-					if (m_pause2 != null) BattleScene.m_uiEE.addEntityTween(m_pause2.entityId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.1f, Vector3.zero, 0.1f, 0f);
-					EventManager.removeTimedEvents ();
-					if (BattleScene.m_roundNumber == 1) {
-						BattleScene.lightsOff ();
-						EventManager.dispatchDelayedEvent (TLEventType.State, "exit game", -1, -1f, Vector2.zero, 1f);
-					} else {
-						EventManager.dispatchDelayedEvent (TLEventType.State, "pause game", -1, -1f, Vector2.zero, 1f);
-					}
-					break;
-				
-				case "count":
-					AudioManager.playEffect (BattleScene.m_sound_spotlight_flicker, 1f);
-					break;
-
-				case "stop outro music":
-					AudioManager.stop("music1");
-					break;
-			}
-		}
+		public static bool ROUND_ON = false;
 	}
 
 	/// <summary>
-	/// Results ceremony. Clash sounds and bows are timed from the moment the state is entered. Bows
-	/// remove the losing players from last place upward until only the winner is left in the
-	/// spotlight.
+	/// Parent state that routes State events to its child states. Every match enters through the
+	/// countdown.
 	/// </summary>
-	public class GameEnd : IListenerDispatcher, IState 
+	public class InGame : IListenerDispatcher, IState, IStatedObject
 	{
+		public StateMachine m_stateMachine;
+		private IState m_pausedState;
 
-		/// <summary>
-		/// Seconds after entering this state.
-		/// </summary>
-		private const float FIRST_CLASH = 6.372f;
-		private const float SECOND_CLASH = 7.674f;
-		private const float THIRD_CLASH = 9.325f;
+		private IState m_playState = new Play();
+		private IState m_pauseState = new Pause();
+		private IState m_roundEndState = new RoundEnd();
+		private IState m_countdownState = new Countdown();
+		private IState m_gameEndState = new GameEnd();
 
-		private const float FIRST_BOW = 7.009f;
-		private const float SECOND_BOW = 8.313f;
-		private const float THIRD_BOW = 9.641f;
-
-		private float m_stateEntered;
-		private BasicButton m_quit1;
-		private BasicButton m_quit2;
-		private BasicButton everyPlayButton;
-		private int m_countAnchor;
-		public PlayButtonCluster m_playButtonCluster;
-		private ArrayList m_results;
-		private bool m_exiting;
-
-		private int m_bowCount;
-		private int m_clashCount;
-
-		public GameEnd () {
+		public InGame()
+		{
+			this.m_stateMachine = new StateMachine(this);
+			this.m_pausedState = null;
 		}
 
-		public void enter (IStatedObject _parent) {
-
-			m_stateEntered = BattleScene.m_gameTime;
-			BattleScene.m_mainSpotlight.m_active = false;
-			EventManager.dispatchEvent(TLEventType.Spotlight, "enlighten room");
-
-			EventManager.addEventListener(this, TLEventType.Level);
-			m_results = BattleScene.calculateResults ();
-
-			LocalAchievements.updateAchievementTrackersAtGameEnd(m_results);
-
-			m_playButtonCluster = new PlayButtonCluster (null, BattleScene.m_uiEE, BattleScene.p_uiSE, PlayButtonClusterType.BattleModeGameEnd, BattleScene.m_roundNumber);
-			BattleScene.m_cameraLogic.m_cameraState = CameraState.GameEnd;
-
-			// Fewer players means fewer clashes: with 3 players the count starts at 1, so only the
-			// second and third clashes play. Four players hear all three.
-			m_bowCount = BattleScene.m_activePlayers.Count - 1;
-			m_clashCount = 4 - BattleScene.m_activePlayers.Count;
-
-			// With 2 players, bowCount starts at 2. The first bow hides the loser and the second
-			// crowns the winner. With 1 player the winner is crowned at the third bow time.
-			if (BattleScene.m_activePlayers.Count == 2) {
-				m_clashCount = 1;
-				m_bowCount = 2;
-			} else if (BattleScene.m_activePlayers.Count == 1) {
-				m_clashCount = 1;
-				m_bowCount = 1;
-			}
-
-			BattleScene.disableControllers();
-
-			for (int i = 0; i < BattleScene.m_players.Length; i++) {
-				if( BattleScene.m_players[i] != null && BattleScene.m_players[i].isShown()) {
-					BattleScene.m_players[i].perform(AnimationType.STANDING);
-				}
-			}
-			BattleScene.m_mainSpotlight.hide();
-			EventManager.dispatchEvent(TLEventType.Item, "hide item");
-			EventManager.dispatchEvent(TLEventType.Item, "flicker item");
-
-			BattleScene.playSound(_loop: false, _long: true);
-			AudioManager.play("music2", BattleScene.m_sound_audienceMurmur, true);
-
-			// Index 1 of m_activeTwists decides whether the outro music is stopped after 11.5 s.
-			if (BattleScene.m_activeTwists[1]) {		// if LONGWINDED is active, don't wait for it (it doesn't come back missing final bells)
-			} else {
-				EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0f, Vector3.zero, 11.5f);
-			}
-
-			BattleScene.stopChants();
-
-			m_exiting = false;
-
-			BattleScene.m_mainSpotlight.disablePhantomModes();
+		public void enter(IStatedObject _parent)
+		{
+			EventManager.addEventListener(this, TLEventType.State);
+			this.m_stateMachine.changeState(this.m_countdownState);
 		}
 
-		/// <summary>
-		/// Gives the time of the clash at index m_clashCount. Past the last clash it returns 0, but
-		/// execute stops at 3 before calling it.
-		/// </summary>
-		private float getNextClashTime () {
-			if (m_clashCount == 0) {
-				return m_stateEntered + FIRST_CLASH;
-			} else if (m_clashCount == 1) {
-				return m_stateEntered + SECOND_CLASH;
-			} else if (m_clashCount == 2) {
-				return m_stateEntered + THIRD_CLASH;
-			}
-
-			return 0f;
+		public void execute()
+		{
+			this.m_stateMachine.update();
 		}
 
-		/// <summary>
-		/// Counts down: bowCount 3 is the first bow and 1 is the last. At 0 it returns 0, and
-		/// execute never calls it then.
-		/// </summary>
-		private float getNextBowTime () {
-			if (m_bowCount == 3) {
-				return m_stateEntered + FIRST_BOW;
-			} else if (m_bowCount == 2) {
-				return m_stateEntered + SECOND_BOW;
-			} else if (m_bowCount == 1) {
-				return m_stateEntered + THIRD_BOW;
-			}
-
-			return 0f;
-		}
-
-		public void execute () {
-
-			if (m_clashCount < 3 && BattleScene.m_gameTime > getNextClashTime()) {
-				// execute clash
-				if (m_clashCount == 0) {
-					AudioManager.playEffect (BattleScene.m_sound_outroCount1, 1f);
-				} else if (m_clashCount == 1) {
-					AudioManager.playEffect (BattleScene.m_sound_outroCount2, 1f);
-				} else if (m_clashCount == 2) {
-					AudioManager.playEffect (BattleScene.m_sound_outroCount3, 1f);
+		private static void hidePlayers()
+		{
+			for (int i = 0; i < BattleScene.m_players.Length; i++)
+			{
+				if (BattleScene.m_players[i] != null)
+				{
+					BattleScene.m_players[i].hide();
 				}
-				m_clashCount++;
-			}
-
-			// Example with 4 players: at 7.009 s results[3] is hidden, at 8.313 s results[2], and
-			// at 9.641 s results[1]. After that results[0] gets the spotlight.
-			if (m_bowCount > 0 && BattleScene.m_gameTime > getNextBowTime()) {
-
-				ICharacter cachedWinnerPlayer = null;
-
-				// With 2 players, only the first bow hides anyone, namely results[1].
-				if (BattleScene.m_activePlayers.Count == 2) {
-					if (m_bowCount == 2) {
-						cachedWinnerPlayer = BattleScene.m_players[(int) m_results[1]];
-						cachedWinnerPlayer.setHelmet (false);
-						cachedWinnerPlayer.hide ();
-						new ParticleBurst (BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, cachedWinnerPlayer.getPosition() + Vector3.up * 1.25f, 0.9f);
-					}
-				} else {
-					if (m_bowCount != 0 && m_bowCount < m_results.Count) {
-						cachedWinnerPlayer = BattleScene.m_players[(int) m_results[m_bowCount]];
-						cachedWinnerPlayer.setHelmet (false);
-						cachedWinnerPlayer.hide ();
-						new ParticleBurst (BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, cachedWinnerPlayer.getPosition() + Vector3.up * 1.25f, 0.9f);
-					}
-				}
-				m_bowCount--;
-
-				// After the decrement this is the next player in ranking order. It is used only
-				// when the count reaches 0, meaning the winner.
-				cachedWinnerPlayer = BattleScene.m_players[(int) m_results[m_bowCount]];
-
-				if (!BattleParams.LOW_END) {
-					BattleScene.m_rays.pulse(1f, 0.5f);
-				}
-				if (m_bowCount == 0) {
-					// spawn spots on the winner player
-					BattleScene.spawnSpotlight(cachedWinnerPlayer.getPosition(), (int) m_results[m_bowCount]);
-					cachedWinnerPlayer.perform(AnimationType.ARIA);
-
-					// The camera target is held on the winner until "create buttons" hands control
-					// back.
-					BattleScene.m_cameraLogic.isSettingCameraTargetExternally = true;
-					Vector3 targetOnPlayer = cachedWinnerPlayer.getPosition();
-					BattleScene.m_cameraLogic.m_cameraTargetPosition = targetOnPlayer + 5f * Vector3.up;
-					AudioManager.playEffect (cachedWinnerPlayer.getEndingSignature(), 1f);
-
-					EventManager.dispatchDelayedEvent(TLEventType.Level, "create buttons", -1, 0.5f, Vector3.zero, 4f);
-				}
-			}
-
-			// The camera keeps following the players only until the winner is crowned.
-			if (m_bowCount > 0) {
-				// Camera follow
-				BattleScene.m_cameraLogic.calculateCameraPosition();
 			}
 		}
 
-		/// <summary>
-		/// Expects the quit buttons to exist, and they are created only by the "create buttons"
-		/// event.
-		/// </summary>
-		public void exit() {
-			AndroidBackButton.pressedEvent -= m_quit1.tapped;
+		public void exit()
+		{
 			EventManager.removeEventListeners(this);
-			BasicButton.destroyButton(ref m_quit1);
-			BasicButton.destroyButton(ref m_quit2);
-			BasicButton.destroyButton(ref everyPlayButton);
-			BattleScene.m_uiEE.removeEntity(m_playButtonCluster.entityId);
-			AudioManager.stop("music1");
-
-			BattleScene.hidePlayerHats();
+			InGame.hidePlayers();
+			BattleScene.doForAllPlayers(new BattleScene.PlayerMethod(BattleScene.hidePlayerControllers));
 		}
 
-        public void handleEvent(int eventIndex) {
+		public void handleEvent(int eventIndex)
+        {
             CEvent newEvent = EventManager.m_events[eventIndex];
 
-            if (newEvent.m_message == "play") {
+            switch (newEvent.m_message) {
 
-                // m_exiting makes sure only the first of "play" or "end" takes effect, even when a
-                // button is tapped twice.
-                if (m_exiting) {
-                    return;
+                case "exit game":
+
+                    // The flag is cleared before the child state is left, so nothing reads a
+                    // running round while the scene changes.
+                    Params.ROUND_ON = false;
+
+                    this.m_stateMachine.changeState(null);
+                    EventManager.dispatchEvent(TLEventType.Scene, "to setup");
+
+                    break;
+
+                case "exit game to menu":
+
+                    Params.ROUND_ON = false;
+
+                    this.m_stateMachine.changeState(null);
+
+                    EventManager.dispatchEvent(TLEventType.Scene, "to menu");
+                    break;
+                case "resume game":
+                    // Returns to whichever state was active at pause time. Only Play needs an
+                    // explicit resume call.
+                    this.m_stateMachine.changeState(this.m_pausedState);
+                    if (this.m_pausedState is Play)
+                    {
+                        (this.m_pausedState as Play).resume();
+                    }
+                    break;
+                case "pause game":
+                    // Saved so that "resume game" can return to the state that was interrupted.
+                    this.m_pausedState = this.m_stateMachine.getCurrentState();
+                    this.m_stateMachine.changeState(this.m_pauseState);
+                    break;
+                case "round ends":
+                    Params.ROUND_ON = false;
+                    this.m_stateMachine.changeState(this.m_roundEndState);
+                    break;
+                case "game ends":
+                    Params.ROUND_ON = false;
+                    this.m_stateMachine.changeState(this.m_gameEndState);
+                    break;
+                case "continue game":
+                    this.m_stateMachine.changeState(this.m_countdownState);
+                    break;
+                case "start game":
+                    Params.ROUND_ON = true;
+                    this.m_stateMachine.changeState(this.m_playState);
+                    (this.m_playState as Play).start(newEvent.m_vector3);
+                    break;
+                case "application pause":
+                    // Forwarded as a Level "pause", which Countdown also listens for. During the
+                    // countdown an app pause therefore goes through the same path as the pause
+                    // button.
+                    EventManager.dispatchEvent(TLEventType.Level, "pause", Vector3.zero);
+                    break;
+                case "application resume":
+                    break;
                 }
-                m_exiting = true;
-                AndroidBackButton.pressedEvent -= m_quit1.tapped;
-
-                BasicButton.tweenOutButton(ref m_quit1);
-                BasicButton.tweenOutButton(ref m_quit2);
-                BasicButton.tweenOutButton(ref everyPlayButton);
-
-                BattleScene.lightsOff();
-
-                if (m_playButtonCluster.m_isVisible) {
-                    m_playButtonCluster.hide();
-                }
-                EventManager.dispatchDelayedEvent(TLEventType.State, "exit game", -1, -1f, Vector2.zero, 0.5f);
-
-            }
-            if (newEvent.m_message == "end") {
-
-                if (m_exiting) {
-                    return;
-                }
-                m_exiting = true;
-                AndroidBackButton.pressedEvent -= m_quit1.tapped;
-
-                BasicButton.tweenOutButton(ref m_quit1);
-                BasicButton.tweenOutButton(ref m_quit2);
-                BasicButton.tweenOutButton(ref everyPlayButton);
-
-                BattleScene.lightsOff();
-
-                if (m_playButtonCluster.m_isVisible) {
-                    m_playButtonCluster.hide();
-                }
-                EventManager.dispatchDelayedEvent(TLEventType.State, "exit game to menu", -1, -1f, Vector2.zero, 0.5f);
-                BattleScene.hideControllers();
-            }
-            if (newEvent.m_message == "create buttons") {
-
-                // Buttons are not created if the player has already chosen to leave.
-                if (m_exiting) {
-                    return;
-                }
-
-                m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "end");
-                BattleScene.m_uiEE.setEntityRotation(m_quit1.entityId, new Vector3(0f, 0f, -90f));
-                BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
-                BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
-
-                m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "end");
-
-                BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0f, 0f, 90f));
-                BattleScene.m_uiEE.setEntityPosition(m_quit2.entityId, new Vector3(BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
-                BattleScene.m_uiEE.addEntityTween(m_quit2.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
-
-                m_playButtonCluster.show();
-
-                Color winnerColor = Color.white;
-                // Background tint by winner slot 0–3. Any other slot stays white.
-                if ((int) m_results[0] == 0) {
-                    winnerColor = new Color(0.5f, 0f, 0f, 1f);
-                } else if ((int) m_results[0] == 1) {
-                    winnerColor = new Color(0f, 0.4f, 1f, 1f);
-                } else if ((int) m_results[0] == 2) {
-                    winnerColor = new Color(1f, 0.35f, 0f, 1f);
-                } else if ((int) m_results[0] == 3) {
-                    winnerColor = new Color(0.25f, 0.4f, 0.1f, 1f);
-                }
-
-                AnalyticsManager.playerWins((int) m_results[0]);
-
-                BattleScene.p_splashSE.setSpriteColor(m_playButtonCluster.background, winnerColor, false);
-                BattleScene.m_cameraLogic.isSettingCameraTargetExternally = false;
-                BattleScene.m_cameraLogic.m_cameraState = CameraState.ZoomedIntoWinner;
-
-                // The back button acts like the first quit button, which sends "end".
-                AndroidBackButton.pressedEvent += m_quit1.tapped;
-            }
-            if (newEvent.m_message == "stop outro music") {
-                AudioManager.stop("music1");
-            }
-        }
+		}
 	}
 }
