@@ -244,8 +244,8 @@ public static class FEntityPhysics {
 					// keep their velocities.
 					if(separatingVelocity <= 0) 
 					{						
-						// Restitution is fixed at 1.0, so the normal relative velocity is reversed
-						// in full.
+						// The impulse cancels the normal relative velocity; the rebound comes from the
+						// logic objects' handleCollision, which push back by FCollision.impulse.
 						float newSepVelocity = (-(1.0f * separatingVelocity)) / totalInvMass;
 						
 						Vector3 impulsePerIMass = collisionNormal * newSepVelocity;						
