@@ -401,7 +401,7 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 
 	private static FTweener[] m_tweener = new FTweener[4];
 
-	private static float m_noteInterval = 0.8f;
+	private static float m_noteInterval = BattleParams.NOTE_STEP_DEFAULT;
 
 	private static float m_nextNote = m_gameTime;
 
@@ -562,8 +562,8 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		BattleScene.m_twists[0] = new DefaultTwist();
 		m_activeTwists[0] = true;
 		// Twist slot 0 is always on.
-		m_activeTwists[1] = loadSavedOrDefaultBool("speedTwistState", false);
-		m_activeTwists[2] = loadSavedOrDefaultBool("aiTwistState", true);
+		m_activeTwists[1] = loadSavedOrDefaultBool(SaveDataKeys.FAST_ENABLED_STATE, false);
+		m_activeTwists[2] = loadSavedOrDefaultBool(SaveDataKeys.AI_ENABLED_STATE, true);
 		m_activeTwists[3] = loadSavedOrDefaultBool(SaveDataKeys.BULL_ENABLED_STATE, true);
 		BattleScene.m_currentMode = Modes.Original;
 		BattleScene.m_players = new ICharacter[4];
@@ -598,56 +598,55 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	/// </summary>
 	private static void highLightPlayer(int _playerID)
 	{
-		int value = _playerID;
-		int num = BattleScene.m_highlightedPlayer;
-		if (num != -1)
+		int previousPlayer = BattleScene.m_highlightedPlayer;
+		if (previousPlayer != -1)
 		{
-			CharacterLogic component = (CharacterLogic)BattleScene.m_players[num];
-			AudioManager.setVolume(AudioManager.chantChannels[num], 0f);
-			AudioManager.setVolume(AudioManager.chantChannelsHigh[num], 0f);
-			AudioManager.setVolume(AudioManager.chantChannelsLow[num], 0f);
-			if (component.getState() == CharacterStates.PERFORM)
+			CharacterLogic previousCharacter = (CharacterLogic)BattleScene.m_players[previousPlayer];
+			AudioManager.setVolume(AudioManager.chantChannels[previousPlayer], 0f);
+			AudioManager.setVolume(AudioManager.chantChannelsHigh[previousPlayer], 0f);
+			AudioManager.setVolume(AudioManager.chantChannelsLow[previousPlayer], 0f);
+			if (previousCharacter.getState() == CharacterStates.PERFORM)
 			{
-				component.stopSing(CharacterStates.IDLE);
+				previousCharacter.stopSing(CharacterStates.IDLE);
 			}
-			BattleScene.m_highlightedArray[num] = false;
+			BattleScene.m_highlightedArray[previousPlayer] = false;
 		}
 		BattleScene.m_noteState = 0;
-		BattleScene.m_noteInterval = 0.8f;
-		BattleScene.m_noteAlpha = 0.3f;
+		BattleScene.m_noteInterval = BattleParams.NOTE_STEP_DEFAULT;
+		BattleScene.m_noteAlpha = BattleParams.NOTE_ALPHA_DEFAULT;
 		BattleScene.m_lastPointsAwarded = BattleScene.m_gameTime;
-		BattleScene.m_highlightedPlayer = value;
+		BattleScene.m_highlightedPlayer = _playerID;
 		BattleScene.m_lastHighlightChange = BattleScene.m_gameTime;
-		if (value != -1)
+		if (_playerID != -1)
 		{
 			// All three pitch variants are muted first, so that exactly one of them is heard.
 			// Which one depends on the size powerup: Positive plays the low chant, Negative the
 			// high chant, and Neutral the normal one.
-			AudioManager.setVolume(AudioManager.chantChannels[value], 0f);
-			AudioManager.setVolume(AudioManager.chantChannelsHigh[value], 0f);
-			AudioManager.setVolume(AudioManager.chantChannelsLow[value], 0f);
-			PowerItemState sizeItemState = ((CharacterLogic)BattleScene.m_players[value]).sizeItemState;
+			AudioManager.setVolume(AudioManager.chantChannels[_playerID], 0f);
+			AudioManager.setVolume(AudioManager.chantChannelsHigh[_playerID], 0f);
+			AudioManager.setVolume(AudioManager.chantChannelsLow[_playerID], 0f);
+			PowerItemState sizeItemState = ((CharacterLogic)BattleScene.m_players[_playerID]).sizeItemState;
 			switch (sizeItemState)
 			{
 			case PowerItemState.Neutral:
-				AudioManager.setVolume(AudioManager.chantChannels[value], 1f);
+				AudioManager.setVolume(AudioManager.chantChannels[_playerID], 1f);
 				break;
 			case PowerItemState.Positive:
-				AudioManager.setVolume(AudioManager.chantChannelsLow[value], 1f);
+				AudioManager.setVolume(AudioManager.chantChannelsLow[_playerID], 1f);
 				break;
 			case PowerItemState.Negative:
-				AudioManager.setVolume(AudioManager.chantChannelsHigh[value], 1f);
+				AudioManager.setVolume(AudioManager.chantChannelsHigh[_playerID], 1f);
 				break;
 			}
-			BattleScene.m_highlightedArray[value] = true;
+			BattleScene.m_highlightedArray[_playerID] = true;
 		}
-		BattleScene.m_mainSpotlight.setTarget(value);
+		BattleScene.m_mainSpotlight.setTarget(_playerID);
 		BattleScene.m_mainSpotlight.m_doNotTurnCone = false;
 		// sing() is called only when the player is not already performing, so singing is not
 		// restarted in the middle of a performance.
-		if (value != -1 && BattleScene.m_players[value].getState() != CharacterStates.PERFORM)
+		if (_playerID != -1 && BattleScene.m_players[_playerID].getState() != CharacterStates.PERFORM)
 		{
-			BattleScene.m_players[value].sing();
+			BattleScene.m_players[_playerID].sing();
 		}
 	}
 
@@ -658,7 +657,7 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	public void handleEvent(int eventIndex)
 	{
 		CEvent cEvent = EventManager.m_events[eventIndex];
-		switch ((string)cEvent.m_message)
+		switch (cEvent.m_message)
 		{
 		case "to menu":
 			BattleScene.menuSceneHandler(1);
@@ -703,8 +702,8 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 			break;
 		case "spotlight touched":
 			BattleScene.m_noteState = 0;
-			BattleScene.m_noteAlpha = 0.3f;
-			BattleScene.m_noteInterval = 0.8f;
+			BattleScene.m_noteAlpha = BattleParams.NOTE_ALPHA_DEFAULT;
+			BattleScene.m_noteInterval = BattleParams.NOTE_STEP_DEFAULT;
 			BattleScene.m_highlightedArray[cEvent.m_int] = true;
 			BattleScene.m_lastHighlightChange = BattleScene.m_gameTime;
 			break;
@@ -717,24 +716,24 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		case "highlight lady":
 			if (BattleScene.m_highlightedPlayer != -1)
 			{
-				CharacterLogic component = (CharacterLogic)BattleScene.m_players[BattleScene.m_highlightedPlayer];
+				CharacterLogic previousCharacter = (CharacterLogic)BattleScene.m_players[BattleScene.m_highlightedPlayer];
 				AudioManager.setVolume(AudioManager.chantChannels[BattleScene.m_highlightedPlayer], 0f);
 				AudioManager.setVolume(AudioManager.chantChannelsHigh[BattleScene.m_highlightedPlayer], 0f);
 				AudioManager.setVolume(AudioManager.chantChannelsLow[BattleScene.m_highlightedPlayer], 0f);
-				if (component.getState() == CharacterStates.PERFORM)
+				if (previousCharacter.getState() == CharacterStates.PERFORM)
 				{
-					component.stopSing(CharacterStates.IDLE);
+					previousCharacter.stopSing(CharacterStates.IDLE);
 				}
 				BattleScene.m_highlightedArray[BattleScene.m_highlightedPlayer] = false;
 			}
 			BattleScene.m_lastHighlightChange = BattleScene.m_gameTime;
 			BattleScene.m_noteState = 0;
-			BattleScene.m_noteInterval = 0.8f;
-			BattleScene.m_noteAlpha = 0.3f;
+			BattleScene.m_noteInterval = BattleParams.NOTE_STEP_DEFAULT;
+			BattleScene.m_noteAlpha = BattleParams.NOTE_ALPHA_DEFAULT;
 			BattleScene.m_mainSpotlight.resetHighlighted();
-			BattleScene.m_highlightedPlayer = 4;
+			BattleScene.m_highlightedPlayer = FatLadyLogic.LADY_FAKE_PLAYER_ID;
 			BattleScene.m_scoreNotePlayer = -1;
-			BattleScene.m_mainSpotlight.setTarget(4);
+			BattleScene.m_mainSpotlight.setTarget(FatLadyLogic.LADY_FAKE_PLAYER_ID);
 			BattleScene.m_mainSpotlight.m_doNotTurnCone = false;
 			BattleScene.resumeCurrentChant();
 			break;
@@ -759,19 +758,19 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		case "resume highlighted singing":
 			if (BattleScene.m_currentMode != Modes.FatLady)
 			{
-				int num = cEvent.m_int;
-				if (BattleScene.m_highlightedPlayer != -1 && BattleScene.m_highlightedPlayer < 4 && BattleScene.m_highlightedPlayer == num)
+				int playerId = cEvent.m_int;
+				if (BattleScene.m_highlightedPlayer != -1 && BattleScene.m_highlightedPlayer < 4 && BattleScene.m_highlightedPlayer == playerId)
 				{
 					float volume = 1f;
-					CharacterLogic component2 = (CharacterLogic)BattleScene.m_players[BattleScene.m_highlightedPlayer];
+					CharacterLogic highlightedCharacter = (CharacterLogic)BattleScene.m_players[BattleScene.m_highlightedPlayer];
 					AudioManager.setVolume(AudioManager.chantChannels[BattleScene.m_highlightedPlayer], 0f);
 					AudioManager.setVolume(AudioManager.chantChannelsHigh[BattleScene.m_highlightedPlayer], 0f);
 					AudioManager.setVolume(AudioManager.chantChannelsLow[BattleScene.m_highlightedPlayer], 0f);
-					if (component2.sizeItemState == PowerItemState.Positive)
+					if (highlightedCharacter.sizeItemState == PowerItemState.Positive)
 					{
 						AudioManager.setVolume(AudioManager.chantChannelsLow[BattleScene.m_highlightedPlayer], volume);
 					}
-					else if (component2.sizeItemState == PowerItemState.Negative)
+					else if (highlightedCharacter.sizeItemState == PowerItemState.Negative)
 					{
 						AudioManager.setVolume(AudioManager.chantChannelsHigh[BattleScene.m_highlightedPlayer], volume);
 					}
@@ -795,9 +794,9 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		LevelEntityLogic[] stars = BattleScene.m_stars;
 		for (int i = 0; i < stars.Length; i++)
 		{
-			LevelEntityLogic levelEntityLogic = stars[i];
-			levelEntityLogic.hideVisuals();
-			levelEntityLogic.instaDimm();
+			LevelEntityLogic star = stars[i];
+			star.hideVisuals();
+			star.instaDimm();
 		}
 	}
 
@@ -813,9 +812,9 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		LevelEntityLogic[] stars = BattleScene.m_stars;
 		for (int i = 0; i < stars.Length; i++)
 		{
-			LevelEntityLogic levelEntityLogic = stars[i];
-			levelEntityLogic.instaDimm();
-			levelEntityLogic.fadeInLight();
+			LevelEntityLogic star = stars[i];
+			star.instaDimm();
+			star.fadeInLight();
 		}
 		BattleScene.m_stage.enlight(2f);
 		BattleScene.m_moon.fadeInLight();
@@ -826,9 +825,9 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	{
 		BattleScene.m_moon.showVisuals();
 		LevelEntityLogic[] stars = BattleScene.m_stars;
-		foreach (LevelEntityLogic levelEntityLogic in stars)
+		foreach (LevelEntityLogic star in stars)
 		{
-			levelEntityLogic.showVisuals();
+			star.showVisuals();
 		}
 	}
 
@@ -839,76 +838,76 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	/// </summary>
 	public static ArrayList calculateResults()
 	{
-		ArrayList arrayList = new ArrayList();
-		ArrayList arrayList2 = new ArrayList();
-		ArrayList arrayList3 = new ArrayList();
+		ArrayList tiedLeaders = new ArrayList();
+		ArrayList results = new ArrayList();
+		ArrayList remaining = new ArrayList();
 		for (int i = 0; i < BattleScene.m_activePlayers.Count; i++)
 		{
-			arrayList3.Add((int)BattleScene.m_activePlayers[i]);
+			remaining.Add((int)BattleScene.m_activePlayers[i]);
 		}
 		for (int j = 0; j < BattleScene.m_activePlayers.Count; j++)
 		{
 			// Starts below any score a player can plausibly reach, so the first candidate always
 			// becomes the running best, even when every score is negative.
-			int num = -1000000;
-			int num2 = -1;
-			arrayList = new ArrayList();
-			for (int k = 0; k < arrayList3.Count; k++)
+			int bestPoints = -1000000;
+			int leaderId = -1;
+			tiedLeaders = new ArrayList();
+			for (int k = 0; k < remaining.Count; k++)
 			{
-				if (arrayList3 == null || arrayList3.Count < k)
+				if (remaining == null || remaining.Count < k)
 				{
 					continue;
 				}
-				int num3 = (int)arrayList3[k];
-				if (BattleScene.m_players == null || BattleScene.m_players.Length < num3)
+				int playerId = (int)remaining[k];
+				if (BattleScene.m_players == null || BattleScene.m_players.Length < playerId)
 				{
 					continue;
 				}
-				int points = BattleScene.m_players[num3].getPoints();
-				if (points > num)
+				int points = BattleScene.m_players[playerId].getPoints();
+				if (points > bestPoints)
 				{
-					num = points;
-					num2 = num3;
-					arrayList = new ArrayList();
-					arrayList.Add(num3);
+					bestPoints = points;
+					leaderId = playerId;
+					tiedLeaders = new ArrayList();
+					tiedLeaders.Add(playerId);
 				}
-				else if (points == num)
+				else if (points == bestPoints)
 				{
-					arrayList.Add(num3);
+					tiedLeaders.Add(playerId);
 				}
 			}
 			// A tie on first place goes to the crown holder, so the announced winner matches the
 			// crown already shown. If nobody holds the crown (-1), the tie is drawn at random like
 			// the later places.
-			if (arrayList.Count > 1)
+			if (tiedLeaders.Count > 1)
 			{
 				if (j == 0 && BattleScene.m_leadingPlayerID != -1)
 				{
-					num2 = BattleScene.m_leadingPlayerID;
+					leaderId = BattleScene.m_leadingPlayerID;
 				}
 				else
 				{
-					num2 = (int)arrayList[UnityEngine.Random.Range(0, arrayList.Count)];
+					leaderId = (int)tiedLeaders[UnityEngine.Random.Range(0, tiedLeaders.Count)];
 				}
 			}
 			else
 			{
 				// With one active player or more, the candidate list is never empty here, because
 				// the first candidate always beats the starting value.
-				num2 = (int)arrayList[0];
+				leaderId = (int)tiedLeaders[0];
 			}
-			arrayList2.Add(num2);
+			results.Add(leaderId);
 			// Removing inside a forward loop works here because each ID appears only once in the
 			// list, so at most one item goes per pass.
-			for (int l = 0; l < arrayList3.Count; l++)
+			for (int l = 0; l < remaining.Count; l++)
 			{
-				if (num2 == (int)arrayList3[l])
+				if (leaderId == (int)remaining[l])
 				{
-					arrayList3.RemoveAt(l);
+					remaining.RemoveAt(l);
 				}
 			}
 		}
-		return arrayList2;
+		return results;
 	}
 
 	/// <summary>
@@ -918,13 +917,13 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	/// </summary>
 	public static void showScore(int playerId)
 	{
-		float num = Mathf.Round((float)BattleScene.m_players[playerId].getPoints() * 0.001f);
+		float roundedScore = Mathf.Round((float)BattleScene.m_players[playerId].getPoints() * 0.001f);
 		string newScore = string.Empty;
-		newScore = "&" + num + "  ";
+		newScore = "&" + roundedScore + "  ";
 		TouchControllerLogic touchControllerLogic = BattleScene.m_players[playerId].getController() as TouchControllerLogic;
 		if (touchControllerLogic != null)
 		{
-			if (BattleScene.m_currentMode == Modes.LastManStanding && num < 1f)
+			if (BattleScene.m_currentMode == Modes.LastManStanding && roundedScore < 1f)
 			{
 				touchControllerLogic.setPlayerIsOut(playerId);
 			}
@@ -977,39 +976,38 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 
 	/// <summary>
 	/// In the counting-down rules this is called when the leader hits zero. Candidates must have at
-	/// least the given score and more than 0. The sort is ascending, so list2[0] is the lowest such
+	/// least the given score and more than 0. The sort is ascending, so candidates[0] is the lowest such
 	/// score, not the highest. If there is no candidate, the crown stays where it is.
 	/// </summary>
 	private static void handOutedCrownToRandom(int _currentLeadingScore, List<ICharacter> _activePlayers)
 	{
-		List<ICharacter> list = _activePlayers;
 		Predicate<ICharacter> match = (ICharacter _character) => 
 		{
 			int points = _character.getPoints();
 			return points >= _currentLeadingScore && points > 0;
 		};
-		List<ICharacter> list2 = list.FindAll(match);
-		if (list2.Count > 0)
+		List<ICharacter> candidates = _activePlayers.FindAll(match);
+		if (candidates.Count > 0)
 		{
 			Comparison<ICharacter> comparison = (ICharacter _a, ICharacter _b) =>
 			{
 				int points = _a.getPoints();
-				int points2 = _b.getPoints();
-				if (points > points2)
+				int otherPoints = _b.getPoints();
+				if (points > otherPoints)
 				{
 					return 1;
 				}
-				if (points2 > points)
+				if (otherPoints > points)
 				{
 					return -1;
 				}
 				return 0;
 			};
-			list2.Sort(comparison);
-			ICharacter character = list2[0];
-			int num = character.getPlayerId();
-			BattleScene.setCrownToPlayerID(num);
-			BattleScene.m_leadingPlayerID = num;
+			candidates.Sort(comparison);
+			ICharacter character = candidates[0];
+			int newLeaderId = character.getPlayerId();
+			BattleScene.setCrownToPlayerID(newLeaderId);
+			BattleScene.m_leadingPlayerID = newLeaderId;
 		}
 	}
 
@@ -1020,19 +1018,19 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	/// </summary>
 	private static void scoringRulesCountingDown(int _scoringID)
 	{
-		List<ICharacter> list = new List<ICharacter>(BattleScene.m_activePlayers.Count);
+		List<ICharacter> activeCharacters = new List<ICharacter>(BattleScene.m_activePlayers.Count);
 		// The list is built in reverse of m_activePlayers. Its order decides which player FindAll
 		// returns first.
 		for (int i = BattleScene.m_activePlayers.Count - 1; i > -1; i--)
 		{
-			list.Add(BattleScene.m_players[(int)BattleScene.m_activePlayers[i]]);
+			activeCharacters.Add(BattleScene.m_players[(int)BattleScene.m_activePlayers[i]]);
 		}
 		Predicate<ICharacter> match = (ICharacter _character) =>
 		{
 			return _character.getPoints() > 0;
 		};
-		List<ICharacter> list2 = list.FindAll(match);
-		if (list2.Count < 1)
+		List<ICharacter> playersWithPoints = activeCharacters.FindAll(match);
+		if (playersWithPoints.Count < 1)
 		{
 			return;
 		}
@@ -1040,30 +1038,29 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		// max check is skipped.
 		if (_scoringID != -1 && _scoringID == BattleScene.m_leadingPlayerID && BattleScene.m_players[_scoringID].getPoints() <= 0)
 		{
-			BattleScene.handOutedCrownToRandom(_scoringID, list);
+			BattleScene.handOutedCrownToRandom(_scoringID, activeCharacters);
 			return;
 		}
-		IEnumerable<int> arg_E1_0 = System.Linq.Enumerable.Select<ICharacter, int>(list, (ICharacter player) => player.getPoints());
-		int currentLeadingScore = System.Linq.Enumerable.Max(arg_E1_0);
+		IEnumerable<int> allPoints = System.Linq.Enumerable.Select<ICharacter, int>(activeCharacters, (ICharacter player) => player.getPoints());
+		int currentLeadingScore = System.Linq.Enumerable.Max(allPoints);
 		Predicate<ICharacter> match2 = (ICharacter _character) => _character.getPoints() >= currentLeadingScore;
-		List<ICharacter> list3 = list.FindAll(match2);
-		int count = list3.Count;
-		int num = -1;
-		int num2 = count;
-		if (num2 == 1)
+		List<ICharacter> topScorers = activeCharacters.FindAll(match2);
+		int count = topScorers.Count;
+		int newLeaderId = -1;
+		if (count == 1)
 		{
-			num = list3[0].getPlayerId();
+			newLeaderId = topScorers[0].getPlayerId();
 		}
 		else
 		{
-			num = -1;
+			newLeaderId = -1;
 		}
-		if (num == -1)
+		if (newLeaderId == -1)
 		{
 			return;
 		}
-		BattleScene.setCrownToPlayerID(num);
-		BattleScene.m_leadingPlayerID = num;
+		BattleScene.setCrownToPlayerID(newLeaderId);
+		BattleScene.m_leadingPlayerID = newLeaderId;
 	}
 
 	/// <summary>
@@ -1085,25 +1082,24 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		}
 		int currentLeadingScore = BattleScene.m_players[BattleScene.m_leadingPlayerID].getPoints();
 		Predicate<ICharacter> playersWithPointsHigherThanTheLeader = (ICharacter _character) => _character.getPoints() > currentLeadingScore;
-		List<ICharacter> list = new List<ICharacter>(BattleScene.m_players);
-		List<ICharacter> list2 = list.FindAll(playersWithPointsHigherThanTheLeader);
-		int count = list2.Count;
-		int num = -1;
-		int i = count;
-		switch (i)
+		List<ICharacter> allPlayers = new List<ICharacter>(BattleScene.m_players);
+		List<ICharacter> playersAboveLeader = allPlayers.FindAll(playersWithPointsHigherThanTheLeader);
+		int count = playersAboveLeader.Count;
+		int newLeaderId = -1;
+		switch (count)
 		{
 		case 0:
-			num = BattleScene.m_leadingPlayerID;
+			newLeaderId = BattleScene.m_leadingPlayerID;
 			break;
 		case 1:
-			num = list2[0].getPlayerId();
+			newLeaderId = playersAboveLeader[0].getPlayerId();
 			break;
 		default:
-			num = list2[UnityEngine.Random.Range(0, count)].getPlayerId();
+			newLeaderId = playersAboveLeader[UnityEngine.Random.Range(0, count)].getPlayerId();
 			break;
 		}
-		BattleScene.setCrownToPlayerID(num);
-		BattleScene.m_leadingPlayerID = num;
+		BattleScene.setCrownToPlayerID(newLeaderId);
+		BattleScene.m_leadingPlayerID = newLeaderId;
 	}
 
 	/// <summary>
@@ -1178,10 +1174,10 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		{
 			for (int i = 0; i < BattleScene.m_activePlayers.Count; i++)
 			{
-				int num = (int)BattleScene.m_activePlayers[i];
-				if (BattleScene.m_players[num].getCharacterType() == CharacterType.TENOR)
+				int playerId = (int)BattleScene.m_activePlayers[i];
+				if (BattleScene.m_players[playerId].getCharacterType() == CharacterType.TENOR)
 				{
-					BattleScene.checkHelmetLastMan(num);
+					BattleScene.checkHelmetLastMan(playerId);
 				}
 			}
 		}
@@ -1189,10 +1185,10 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		{
 			for (int j = 0; j < BattleScene.m_activePlayers.Count; j++)
 			{
-				int num2 = (int)BattleScene.m_activePlayers[j];
-				if (BattleScene.m_players[num2].getCharacterType() == CharacterType.TENOR)
+				int playerId = (int)BattleScene.m_activePlayers[j];
+				if (BattleScene.m_players[playerId].getCharacterType() == CharacterType.TENOR)
 				{
-					BattleScene.checkHelmet(num2);
+					BattleScene.checkHelmet(playerId);
 				}
 			}
 		}
@@ -1258,29 +1254,29 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	/// </summary>
 	public static string pointsToLabel(int _points)
 	{
-		float num = Mathf.Round((float)_points * 0.001f);
-		float num2 = Mathf.Floor(num / 60f);
-		float num3 = num - num2 * 60f;
-		string text = string.Empty;
-		if (num3 < 10f)
+		float totalSeconds = Mathf.Round((float)_points * 0.001f);
+		float minutes = Mathf.Floor(totalSeconds / 60f);
+		float remainingSeconds = totalSeconds - minutes * 60f;
+		string label = string.Empty;
+		if (remainingSeconds < 10f)
 		{
-			text = string.Concat(new string[]
+			label = string.Concat(new string[]
 			{
-				num2.ToString(),
+				minutes.ToString(),
 				":0",
-				num3.ToString()
+				remainingSeconds.ToString()
 			});
 		}
 		else
 		{
-			text = string.Concat(new string[]
+			label = string.Concat(new string[]
 			{
-				num2.ToString(),
+				minutes.ToString(),
 				":",
-				num3.ToString()
+				remainingSeconds.ToString()
 			});
 		}
-		return text;
+		return label;
 	}
 
 	public static void resetScene()
@@ -1342,34 +1338,34 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	public static void resetPlayer(int playerId)
 	{
 		float initialRadius = 2.2f;
-		Vector3 vector = Vector3.zero;
+		Vector3 startPosition = Vector3.zero;
 		if (playerId == 0)
 		{
-			vector = new Vector3(-initialRadius, 0f, initialRadius);
+			startPosition = new Vector3(-initialRadius, 0f, initialRadius);
 		}
 		else if (playerId == 1)
 		{
-			vector = new Vector3(initialRadius, 0f, initialRadius);
+			startPosition = new Vector3(initialRadius, 0f, initialRadius);
 		}
 		else if (playerId == 2)
 		{
-			vector = new Vector3(-initialRadius, 0f, -initialRadius);
+			startPosition = new Vector3(-initialRadius, 0f, -initialRadius);
 		}
 		else if (playerId == 3)
 		{
-			vector = new Vector3(initialRadius, 0f, -initialRadius);
+			startPosition = new Vector3(initialRadius, 0f, -initialRadius);
 		}
 		else
 		{
-			vector = new Vector3(0f, 0f, 0f);
+			startPosition = new Vector3(0f, 0f, 0f);
 		}
 		BattleScene.m_players[playerId].reset();
 		Vector3 euler = Vector3.zero;
 		// atan2 gives the angle from the +x axis in radians. Multiplying by 57.29578 converts it
 		// to degrees. It is negated and offset by -90 to turn it into a Unity y-rotation that
 		// faces the origin.
-		euler.y = -Mathf.Atan2(vector.z, vector.x) * 57.29578f - 90f;
-		BattleScene.m_players[playerId].show(vector, euler.y);
+		euler.y = -Mathf.Atan2(startPosition.z, startPosition.x) * 57.29578f - 90f;
+		BattleScene.m_players[playerId].show(startPosition, euler.y);
 	}
 	
 	private static bool isFarEnoughFromOtherPlayers( Vector3 candidatePosition, float minimumDistance )
@@ -1436,13 +1432,13 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	/// The puff effect is placed 1.25 units above the feet, so it covers the body rather than the
 	/// floor.
 	/// </summary>
-	public static void spawnPlayer(int id, Vector3 p, bool _frozen)
+	public static void spawnPlayer(int id, Vector3 _position, bool _frozen)
 	{
 		Vector3 euler = Vector3.zero;
-		euler.y = -Mathf.Atan2(p.z, p.x) * 57.29578f - 90f;
-		new ParticleBurst(m_gameEE, m_puffEffectPrefab, p + Vector3.up * 1.25f, 0.9f);
+		euler.y = -Mathf.Atan2(_position.z, _position.x) * 57.29578f - 90f;
+		new ParticleBurst(m_gameEE, m_puffEffectPrefab, _position + Vector3.up * 1.25f, 0.9f);
 		AudioManager.playEffect(m_sound_tenor_puff, 1f);
-		m_players[id].show(p, euler.y);
+		m_players[id].show(_position, euler.y);
 		if (_frozen)
 		{
 			m_players[id].perform(AnimationType.STANDING);
@@ -1459,7 +1455,7 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		m_stage.enlight();
 		if (!BattleParams.LOW_END)
 		{
-			m_rays.enlight(1f, 0.5f);
+			m_rays.enlight(1f, BattleParams.AUDIENCE_BRIGHTNESS);
 		}
 		enlightPlayers(0f);
 		fadePlayers(1f);
@@ -1492,14 +1488,14 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	{
 		for (int i = 0; i < BattleScene.m_activePlayers.Count; i++)
 		{
-			int num = (int)BattleScene.m_activePlayers[i];
-			if (!BattleScene.m_players[num].isHuman())
+			int playerId = (int)BattleScene.m_activePlayers[i];
+			if (!BattleScene.m_players[playerId].isHuman())
 			{
-				BattleScene.m_players[num].getController().activateAI();
+				BattleScene.m_players[playerId].getController().activateAI();
 			}
 			else
 			{
-				BattleScene.m_players[num].getController().activate();
+				BattleScene.m_players[playerId].getController().activate();
 			}
 		}
 	}
@@ -1625,23 +1621,23 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	/// </summary>
 	public static void spawnSpotlight(Vector3 spotLoc, int corner)
 	{
-		float num = 0f;
+		float angle = 0f;
 		switch (corner)
 		{
 		case 0:
-			num = 135f;
+			angle = 135f;
 			break;
 		case 1:
-			num = 45f;
+			angle = 45f;
 			break;
 		case 2:
-			num = -135f;
+			angle = -135f;
 			break;
 		default:
-			num = -45f;
+			angle = -45f;
 			break;
 		}
-		BattleScene.m_mainSpotlight.spawn(spotLoc, num);
+		BattleScene.m_mainSpotlight.spawn(spotLoc, angle);
 		BattleScene.m_mainSpotlight.show();
 	}
 
@@ -1655,14 +1651,14 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	{
 		for (int i = 0; i < BattleScene.m_activePlayers.Count; i++)
 		{
-			int num = (int)BattleScene.m_activePlayers[i];
-			if (!BattleScene.m_players[num].isHuman())
+			int playerId = (int)BattleScene.m_activePlayers[i];
+			if (!BattleScene.m_players[playerId].isHuman())
 			{
-				BattleScene.m_players[num].getController().deactivateAI();
+				BattleScene.m_players[playerId].getController().deactivateAI();
 			}
 			else
 			{
-				BattleScene.m_players[num].getController().deactivate();
+				BattleScene.m_players[playerId].getController().deactivate();
 			}
 		}
 	}
@@ -1680,11 +1676,11 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		FEntityPhysics.tickPhysics(BattleScene.m_gameEE, SortAxis.x, BattleParams.TIMESCALE);
 		for (int i = 0; i < BattleScene.m_gameEE.m_aliveCount; i++)
 		{
-			int num = BattleScene.m_gameEE.m_aliveList[i];
-			if (BattleScene.m_gameEE.m_entities[num].hasSimplePhysicsData && BattleScene.m_gameEE.m_entities[num].position.sqrMagnitude < BattleParams.STAGE_RADIUS * BattleParams.STAGE_RADIUS)
+			int entityId = BattleScene.m_gameEE.m_aliveList[i];
+			if (BattleScene.m_gameEE.m_entities[entityId].hasSimplePhysicsData && BattleScene.m_gameEE.m_entities[entityId].position.sqrMagnitude < BattleParams.STAGE_RADIUS * BattleParams.STAGE_RADIUS)
 			{
-				BattleScene.m_gameEE.m_entities[num].simplePhysicsData.velocity.y = 0f;
-				BattleScene.m_gameEE.m_entities[num].position.y = 0f;
+				BattleScene.m_gameEE.m_entities[entityId].simplePhysicsData.velocity.y = 0f;
+				BattleScene.m_gameEE.m_entities[entityId].position.y = 0f;
 			}
 		}
 		BattleScene.updateChantFades();
@@ -1701,111 +1697,110 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		{
 			return;
 		}
-		Vector3 vector;
+		Vector3 startPosition;
 		// On screens wider than 1024 px, the world position is divided by the device scale factor
 		// before projecting. The result is shifted so that (0,0) is the screen centre, to match
 		// the UI sprite space.
 		if (Screen.width > 1024)
 		{
-			vector = Camera.main.WorldToScreenPoint(BattleScene.m_players[_playerId].getPosition() / PmDeviceInfo.screenScaleFactor + new Vector3(0f, 2f, 0f)) - new Vector3((float)Screen.width * 0.5f, (float)Screen.height * 0.5f, 0f);
+			startPosition = Camera.main.WorldToScreenPoint(BattleScene.m_players[_playerId].getPosition() / PmDeviceInfo.screenScaleFactor + new Vector3(0f, 2f, 0f)) - new Vector3((float)Screen.width * 0.5f, (float)Screen.height * 0.5f, 0f);
 		}
 		else
 		{
-			vector = Camera.main.WorldToScreenPoint(BattleScene.m_players[_playerId].getPosition() + new Vector3(0f, 2f, 0f)) - new Vector3((float)Screen.width * 0.5f, (float)Screen.height * 0.5f, 0f);
+			startPosition = Camera.main.WorldToScreenPoint(BattleScene.m_players[_playerId].getPosition() + new Vector3(0f, 2f, 0f)) - new Vector3((float)Screen.width * 0.5f, (float)Screen.height * 0.5f, 0f);
 		}
 		Vector3 newPosition = new Vector3(0f, 0f, 3f);
-		Color white = Color.white;
-		float num = 0f;
+		Color noteColor = Color.white;
+		float noteRotation = 0f;
 		if (_playerId == 0)
 		{
 			// Each note target lies 50 units past the screen corner of its player, so the note
 			// leaves the screen before it is removed.
 			newPosition.x = -PmDeviceInfo.screenWidthUIScaled * 0.5f - 50f;
 			newPosition.y = PmDeviceInfo.screenHeightUIScaled * 0.5f + 50f;
-			vector.x += 0f;
-			vector.y += 0f;
-			white = new Color(0.75f, 0f, 0f, BattleScene.m_noteAlpha);
-			num = 225f;
+			startPosition.x += 0f;
+			startPosition.y += 0f;
+			noteColor = new Color(0.75f, 0f, 0f, BattleScene.m_noteAlpha);
+			noteRotation = 225f;
 		}
 		else if (_playerId == 1)
 		{
 			newPosition.x = PmDeviceInfo.screenWidthUIScaled * 0.5f + 50f;
 			newPosition.y = PmDeviceInfo.screenHeightUIScaled * 0.5f + 50f;
-			vector.x += 0f;
-			vector.y += 0f;
-			white = new Color(0f, 0.3f, 1f, BattleScene.m_noteAlpha);
-			num = 135f;
+			startPosition.x += 0f;
+			startPosition.y += 0f;
+			noteColor = new Color(0f, 0.3f, 1f, BattleScene.m_noteAlpha);
+			noteRotation = 135f;
 		}
 		else if (_playerId == 2)
 		{
 			newPosition.x = -PmDeviceInfo.screenWidthUIScaled * 0.5f - 50f;
 			newPosition.y = -PmDeviceInfo.screenHeightUIScaled * 0.5f - 50f;
-			vector.x += 0f;
-			vector.y += 0f;
-			white = new Color(1f, 0.5f, 0f, BattleScene.m_noteAlpha);
-			num = 315f;
+			startPosition.x += 0f;
+			startPosition.y += 0f;
+			noteColor = new Color(1f, 0.5f, 0f, BattleScene.m_noteAlpha);
+			noteRotation = 315f;
 		}
 		else if (_playerId == 3)
 		{
 			newPosition.x = PmDeviceInfo.screenWidthUIScaled * 0.5f + 50f;
 			newPosition.y = -PmDeviceInfo.screenHeightUIScaled * 0.5f - 50f;
-			vector.x += 0f;
-			vector.y += 0f;
-			white = new Color(0f, 0.9f, 0.1f, BattleScene.m_noteAlpha);
-			num = 45f;
+			startPosition.x += 0f;
+			startPosition.y += 0f;
+			noteColor = new Color(0f, 0.9f, 0.1f, BattleScene.m_noteAlpha);
+			noteRotation = 45f;
 		}
-		int num2 = BattleScene.p_uiSE2.addSprite(vector, Frames.getFrame(Frames.m_notes[UnityEngine.Random.Range(0, 5)]));
-		Color c = white;
-		Vector3 startColor = new Vector3(c.r, c.g, c.b);
+		int noteSpriteId = BattleScene.p_uiSE2.addSprite(startPosition, Frames.getFrame(Frames.m_notes[UnityEngine.Random.Range(0, 5)]));
+		Vector3 startColor = new Vector3(noteColor.r, noteColor.g, noteColor.b);
 		// Note size steps through states 0→1→2→3. It is 0.7 at first, 0.5 after 5 s of holding the
 		// spotlight, and 0.65 after 10 s. The size stays fixed in state 3 until a highlight change
 		// resets the state to 0.
-		if (BattleScene.m_gameTime > BattleScene.m_lastHighlightChange + 10f && BattleScene.m_noteState == 2)
+		if (BattleScene.m_gameTime > BattleScene.m_lastHighlightChange + BattleParams.NOTE_INCREASE_TIME_STEP_2 && BattleScene.m_noteState == 2)
 		{
-			BattleScene.m_noteSize = 0.65f;
+			BattleScene.m_noteSize = BattleParams.NOTE_SIZE_STEP_2;
 			BattleScene.m_noteState = 3;
 		}
-		else if (BattleScene.m_gameTime > BattleScene.m_lastHighlightChange + 5f && BattleScene.m_noteState == 1)
+		else if (BattleScene.m_gameTime > BattleScene.m_lastHighlightChange + BattleParams.NOTE_INCREASE_TIME_STEP_1 && BattleScene.m_noteState == 1)
 		{
-			BattleScene.m_noteSize = 0.5f;
+			BattleScene.m_noteSize = BattleParams.NOTE_SIZE_STEP_1;
 			BattleScene.m_noteState = 2;
 		}
 		else if (BattleScene.m_noteState == 0)
 		{
-			BattleScene.m_noteSize = 0.7f;
+			BattleScene.m_noteSize = BattleParams.NOTE_SIZE_DEFAULT;
 			BattleScene.m_noteState = 1;
 		}
 		if (!_scoreNote)
 		{
-			BattleScene.p_uiSE2.setSpriteScale(num2, BattleScene.m_noteSize);
-			BattleScene.p_uiSE2.setSpriteColor(num2, white, true);
-			BattleScene.p_uiSE2.setSpriteRotation(num2, new Vector3(0f, 0f, num));
-			BattleScene.p_uiSE2.addTweenToSprite(num2, TweenProperty.position, TweenStyle.linear, vector, newPosition, 3f, 0f);
-			int tween = BattleScene.p_uiSE2.addTweenToSprite(num2, TweenProperty.additivePosition, TweenStyle.in_out_quad, Vector3.left * 25f, Vector3.right * 25f, 1f, 0f);
+			BattleScene.p_uiSE2.setSpriteScale(noteSpriteId, BattleScene.m_noteSize);
+			BattleScene.p_uiSE2.setSpriteColor(noteSpriteId, noteColor, true);
+			BattleScene.p_uiSE2.setSpriteRotation(noteSpriteId, new Vector3(0f, 0f, noteRotation));
+			BattleScene.p_uiSE2.addTweenToSprite(noteSpriteId, TweenProperty.position, TweenStyle.linear, startPosition, newPosition, 3f, 0f);
+			int tween = BattleScene.p_uiSE2.addTweenToSprite(noteSpriteId, TweenProperty.additivePosition, TweenStyle.in_out_quad, Vector3.left * 25f, Vector3.right * 25f, 1f, 0f);
 			BattleScene.p_uiSE2.m_tweener.setTweenMirror(tween);
 			BattleScene.p_uiSE2.m_tweener.setTweenRepeatTimes(tween, -1);
 			// The removal delay equals the 3 s position tween, so the sprite is freed exactly when
 			// it reaches the corner. The score note uses 2 s in the same way.
-			EventManager.dispatchDelayedEvent(TLEventType.Effect, "remove game sprite", num2, -1f, Vector3.zero, 3f);
+			EventManager.dispatchDelayedEvent(TLEventType.Effect, "remove game sprite", noteSpriteId, -1f, Vector3.zero, 3f);
 		}
 		else
 		{
 			if (BattleScene.isPhantomMode())
 			{
-				BattleScene.p_uiSE2.addTweenToSprite(num2, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 3f, Vector3.one * 1.8f, 0.3f, 0.15f);
+				BattleScene.p_uiSE2.addTweenToSprite(noteSpriteId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 3f, Vector3.one * 1.8f, 0.3f, 0.15f);
 			}
 			else
 			{
-				BattleScene.p_uiSE2.addTweenToSprite(num2, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.8f, Vector3.one * 1.2f, 0.3f, 0.15f);
+				BattleScene.p_uiSE2.addTweenToSprite(noteSpriteId, TweenProperty.scale, TweenStyle.out_quad, Vector3.one * 1.8f, Vector3.one * BattleParams.NOTE_SCORE_SIZE, 0.3f, 0.15f);
 			}
-			BattleScene.p_uiSE2.addTweenToSprite(num2, TweenProperty.rgb, TweenStyle.linear, startColor, Vector3.one, 0.15f, 0f);
-			BattleScene.p_uiSE2.addTweenToSprite(num2, TweenProperty.rgb, TweenStyle.linear, Vector3.one, startColor, 0.15f, 0.15f);
-			BattleScene.p_uiSE2.setSpriteRotation(num2, new Vector3(0f, 0f, num));
-			BattleScene.p_uiSE2.addTweenToSprite(num2, TweenProperty.position, TweenStyle.linear, vector, newPosition, 2f, 0f);
-			int tween2 = BattleScene.p_uiSE2.addTweenToSprite(num2, TweenProperty.additivePosition, TweenStyle.in_out_quad, Vector3.left * 25f, Vector3.right * 25f, 1f, 0f);
+			BattleScene.p_uiSE2.addTweenToSprite(noteSpriteId, TweenProperty.rgb, TweenStyle.linear, startColor, Vector3.one, 0.15f, 0f);
+			BattleScene.p_uiSE2.addTweenToSprite(noteSpriteId, TweenProperty.rgb, TweenStyle.linear, Vector3.one, startColor, 0.15f, 0.15f);
+			BattleScene.p_uiSE2.setSpriteRotation(noteSpriteId, new Vector3(0f, 0f, noteRotation));
+			BattleScene.p_uiSE2.addTweenToSprite(noteSpriteId, TweenProperty.position, TweenStyle.linear, startPosition, newPosition, 2f, 0f);
+			int tween2 = BattleScene.p_uiSE2.addTweenToSprite(noteSpriteId, TweenProperty.additivePosition, TweenStyle.in_out_quad, Vector3.left * 25f, Vector3.right * 25f, 1f, 0f);
 			BattleScene.p_uiSE2.m_tweener.setTweenMirror(tween2);
 			BattleScene.p_uiSE2.m_tweener.setTweenRepeatTimes(tween2, -1);
-			EventManager.dispatchDelayedEvent(TLEventType.Effect, "remove game sprite", num2, -1f, Vector3.zero, 2f);
+			EventManager.dispatchDelayedEvent(TLEventType.Effect, "remove game sprite", noteSpriteId, -1f, Vector3.zero, 2f);
 		}
 	}
 
@@ -1819,7 +1814,7 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		m_fontEngine_Stylish.update();
 		// No notes while the lady holds the spotlight (index 4). When nobody holds it (-1), the
 		// interval timer still advances, but addNote does nothing.
-		if (!BattleScene.m_notesDisabled && BattleScene.m_highlightedPlayer != 4)
+		if (!BattleScene.m_notesDisabled && BattleScene.m_highlightedPlayer != FatLadyLogic.LADY_FAKE_PLAYER_ID)
 		{
 			if (BattleScene.m_gameTime > BattleScene.m_nextNote)
 			{
@@ -1835,7 +1830,7 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 			}
 			// A score note is drawn at most once per award and then cleared. It is not drawn for
 			// the lady or in Phantom mode.
-			if (BattleScene.m_scoreNotePlayer != -1 && BattleScene.m_scoreNotePlayer != 4 && !BattleScene.isPhantomMode())
+			if (BattleScene.m_scoreNotePlayer != -1 && BattleScene.m_scoreNotePlayer != FatLadyLogic.LADY_FAKE_PLAYER_ID && !BattleScene.isPhantomMode())
 			{
 				BattleScene.addNote(BattleScene.m_scoreNotePlayer, true);
 				BattleScene.m_scoreNotePlayer = -1;
@@ -1856,11 +1851,11 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	/// </summary>
 	public float getLinearInterpolation(float _start, float _end, float _startTime, float _duration)
 	{
-		float num = _end - _start;
-		float num2 = (BattleScene.m_gameTime - _startTime) / _duration;
-		if (num2 >= 0f && num2 <= 1f)
+		float range = _end - _start;
+		float progress = (BattleScene.m_gameTime - _startTime) / _duration;
+		if (progress >= 0f && progress <= 1f)
 		{
-			return _start + num * num2;
+			return _start + range * progress;
 		}
 		return _end;
 	}
@@ -2062,12 +2057,12 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 
 	public static void playRandomPhantomShortLaugh()
 	{
-		int num = UnityEngine.Random.Range(0, 3);
-		if (num == 0)
+		int laughIndex = UnityEngine.Random.Range(0, 3);
+		if (laughIndex == 0)
 		{
 			AudioManager.playEffect(BattleScene.m_sound_phantom_laugh_short1, 1f);
 		}
-		else if (num == 1)
+		else if (laughIndex == 1)
 		{
 			AudioManager.playEffect(BattleScene.m_sound_phantom_laugh_short2, 1f);
 		}
@@ -2079,16 +2074,16 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 
 	public static void playRandomPhantomLongLaugh()
 	{
-		int num = UnityEngine.Random.Range(0, 4);
-		if (num == 0)
+		int laughIndex = UnityEngine.Random.Range(0, 4);
+		if (laughIndex == 0)
 		{
 			AudioManager.playEffect(BattleScene.m_sound_laugh1, 1f);
 		}
-		else if (num == 1)
+		else if (laughIndex == 1)
 		{
 			AudioManager.playEffect(BattleScene.m_sound_laugh2, 1f);
 		}
-		else if (num == 2)
+		else if (laughIndex == 2)
 		{
 			AudioManager.playEffect(BattleScene.m_sound_laugh3, 1f);
 		}
@@ -2142,8 +2137,8 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		// The stage shrinks by 0.5 for each player slot left unused, and player counts below 2 are
 		// treated as 2. Example: with a MAX_PLAYER_COUNT of 4 and 3 players, the radius is 5.0 and
 		// the scale is 5.0/5.5*1.35 ≈ 1.227.
-		BattleParams.STAGE_RADIUS = 5.5f - 0.5f * (BattleParams.MAX_PLAYER_COUNT - ((BattleScene.m_activePlayers.Count >= 2) ? BattleScene.m_activePlayers.Count : 2));
-		BattleParams.CURRENT_SCALE = BattleParams.STAGE_RADIUS / 5.5f * 1.35f;
+		BattleParams.STAGE_RADIUS = BattleParams.ORIGINAL_RADIUS - 0.5f * (BattleParams.MAX_PLAYER_COUNT - ((BattleScene.m_activePlayers.Count >= 2) ? BattleScene.m_activePlayers.Count : 2));
+		BattleParams.CURRENT_SCALE = BattleParams.STAGE_RADIUS / BattleParams.ORIGINAL_RADIUS * BattleParams.ORIGINAL_SCALE;
 		// The texture offset is inversely proportional to the scale, so the spotlight texture
 		// keeps its on-screen alignment. The camera range is set to twice the radius.
 		BattleParams.SPOTLIGHT_TEXTURE_OFFSET = 0.07425f / BattleParams.CURRENT_SCALE;
@@ -2153,13 +2148,13 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 
 	public static void loadSavedOrDefaultAIOptionState()
 	{
-		if (!PmSaveInterface.keyExistsBool("aiTwistState"))
+		if (!PmSaveInterface.keyExistsBool(SaveDataKeys.AI_ENABLED_STATE))
 		{
 			BattleScene.m_activeTwists[2] = true;
 		}
 		else
 		{
-			BattleScene.m_activeTwists[2] = PmSaveInterface.loadValueBool("aiTwistState");
+			BattleScene.m_activeTwists[2] = PmSaveInterface.loadValueBool(SaveDataKeys.AI_ENABLED_STATE);
 		}
 	}
 
@@ -2176,7 +2171,7 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	{
 		if (!BattleParams.LOW_END)
 		{
-			BattleScene.m_rays.pulseWithDuration(1f, 0.5f, 1.3f);
+			BattleScene.m_rays.pulseWithDuration(1f, BattleParams.AUDIENCE_BRIGHTNESS, 1.3f);
 		}
 	}
 
@@ -2186,15 +2181,15 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	/// </summary>
 	public static void playAudienceCheer()
 	{
-		float p = 1f;
-		p += UnityEngine.Random.Range(-0.15f, 0.05f);
+		float pitch = 1f;
+		pitch += UnityEngine.Random.Range(-0.15f, 0.05f);
 		if (UnityEngine.Random.Range(-1f, 1f) < 0f)
 		{
-			AudioManager.playEffectWithPitch(BattleScene.m_sound_playerJoin1, p);
+			AudioManager.playEffectWithPitch(BattleScene.m_sound_playerJoin1, pitch);
 		}
 		else
 		{
-			AudioManager.playEffectWithPitch(BattleScene.m_sound_playerJoin2, p);
+			AudioManager.playEffectWithPitch(BattleScene.m_sound_playerJoin2, pitch);
 		}
 	}
 
@@ -2211,32 +2206,32 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 		}
 		else if (currentState is GameMode.FatLady.InGame)
 		{
-			IState previousState2 = ((GameMode.FatLady.InGame)currentState).m_stateMachine.getPreviousState();
-			if (previousState2 is GameMode.FatLady.Pause)
+			IState previousState = ((GameMode.FatLady.InGame)currentState).m_stateMachine.getPreviousState();
+			if (previousState is GameMode.FatLady.Pause)
 			{
 				return true;
 			}
 		}
 		else if (currentState is GameMode.DeathMatch.InGame)
 		{
-			IState previousState3 = ((GameMode.DeathMatch.InGame)currentState).m_stateMachine.getPreviousState();
-			if (previousState3 is GameMode.DeathMatch.Pause)
+			IState previousState = ((GameMode.DeathMatch.InGame)currentState).m_stateMachine.getPreviousState();
+			if (previousState is GameMode.DeathMatch.Pause)
 			{
 				return true;
 			}
 		}
 		else if (currentState is GameMode.LastMan.InGame)
 		{
-			IState previousState4 = ((GameMode.LastMan.InGame)currentState).m_stateMachine.getPreviousState();
-			if (previousState4 is GameMode.LastMan.Pause)
+			IState previousState = ((GameMode.LastMan.InGame)currentState).m_stateMachine.getPreviousState();
+			if (previousState is GameMode.LastMan.Pause)
 			{
 				return true;
 			}
 		}
 		else if (currentState is GameMode.Powerups.InGame)
 		{
-			IState previousState5 = ((GameMode.Powerups.InGame)currentState).m_stateMachine.getPreviousState();
-			if (previousState5 is GameMode.Powerups.Pause)
+			IState previousState = ((GameMode.Powerups.InGame)currentState).m_stateMachine.getPreviousState();
+			if (previousState is GameMode.Powerups.Pause)
 			{
 				return true;
 			}
@@ -2412,16 +2407,16 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 	/// </summary>
 	public static string getActiveChantEffectChannel()
 	{
-		string text = "effect";
-		if (BattleScene.m_highlightedPlayer == 4)
+		string channelName = "effect";
+		if (BattleScene.m_highlightedPlayer == FatLadyLogic.LADY_FAKE_PLAYER_ID)
 		{
-			text = FatLadyLogic.chantEffectChannel;
+			channelName = FatLadyLogic.chantEffectChannel;
 		}
 		else if (BattleScene.m_highlightedPlayer > -1)
 		{
-			text += (BattleScene.m_highlightedPlayer + 1).ToString();
+			channelName += (BattleScene.m_highlightedPlayer + 1).ToString();
 		}
-		return text;
+		return channelName;
 	}
 
 	public static void fadeOutActiveChant(float _duration)
@@ -2506,7 +2501,7 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 				AudioManager.play(AudioManager.chantChannelsLow[i], BattleScene.m_players[i].getLowChant(), true, 0f);
 			}
 		}
-		if (BattleScene.m_highlightedPlayer == 4)
+		if (BattleScene.m_highlightedPlayer == FatLadyLogic.LADY_FAKE_PLAYER_ID)
 		{
 			AudioManager.play("effect5", BattleScene.lady_sing_stage1, true, 1f);
 		}
