@@ -333,13 +333,13 @@ public class AIPlayerLogic : BasicLogic, IListenerDispatcher
                     if(BattleScene.m_currentMode == Modes.FatLady)
                     {
                         //If the lady is targeted, and the lady is alive then target the lady.
-                        if(m_targetId == 4 && BattleScene.fatLadyGameState.isLadyAlive() && BattleScene.fatLadyGameState.isLadyObjectAlive())
+                        if(m_targetId == FatLadyLogic.LADY_FAKE_PLAYER_ID && BattleScene.fatLadyGameState.isLadyAlive() && BattleScene.fatLadyGameState.isLadyObjectAlive())
                         {
                             m_targetPosition = BattleScene.fatLadyGameState.lady.m_gameObject.transform.position;
                         }
 
                         //normal targets
-                        else if(m_targetId != 4)
+                        else if(m_targetId != FatLadyLogic.LADY_FAKE_PLAYER_ID)
                         {
                             if(m_targetId > -1 && BattleScene.m_players[m_targetId].isShown())
                             {
@@ -357,7 +357,7 @@ public class AIPlayerLogic : BasicLogic, IListenerDispatcher
                     else
                     {
                         //pull targetPosition from chaseTarget if chaseTarget is alive and updated
-                        if(m_targetId > -1 && m_targetId != 4 && BattleScene.m_players[m_targetId].isShown())
+                        if(m_targetId > -1 && m_targetId != FatLadyLogic.LADY_FAKE_PLAYER_ID && BattleScene.m_players[m_targetId].isShown())
                         {
                             if(BattleScene.m_players[m_targetId].getState() == CharacterStates.FALLING)
                             {

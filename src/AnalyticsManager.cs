@@ -97,14 +97,14 @@ public static class AnalyticsManager
 
 	public static void creditsSelected()
 	{
-		string facebookEvent = "Credits button tapped";
-		GA.API.Design.NewEvent( facebookEvent );
+		string creditsEvent = "Credits button tapped";
+		GA.API.Design.NewEvent( creditsEvent );
 	}
 
 	public static void gameCenterSelected()
 	{
-		string gcEvent = "Game Center button tapped";
-		GA.API.Design.NewEvent( gcEvent );
+		string gameCenterEvent = "Game Center button tapped";
+		GA.API.Design.NewEvent( gameCenterEvent );
 	}
 
 	public static void programSelected()

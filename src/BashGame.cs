@@ -30,7 +30,7 @@ public class BashGame : IListenerDispatcher, IStatedObject
 	public void initialize()
 	{		
 		// Devices reporting under 512 of memory capacity run in low-end mode.
-		if( PmDeviceInfo.memoryCapacity < 512 ) BattleParams.LOW_END = true;
+		if( PmDeviceInfo.memoryCapacity < PmDeviceInfo.QUALITY_LOWEST_MEM_LIMIT ) BattleParams.LOW_END = true;
 
 		//This function is only for setting the different sizes of global constants.
 		//When entering a new app, adjust global constants for new UI.
@@ -196,21 +196,21 @@ public class BashGame : IListenerDispatcher, IStatedObject
 		Frames.setFrame(Frames.UIInfoButton,	new FFrame(  6, 802, 90, 90));
 
 		//Character shadow
-		Frames.setFrame(31,new FFrame(0, 0, 128, 128));//white, diameter should be 110 for a character of width 128
+		Frames.setFrame(Frames.CharacterShadow,new FFrame(0, 0, 128, 128));//white, diameter should be 110 for a character of width 128
 
 		//notation
-		Frames.setFrame(32,new FFrame(130, 0, 128, 106));
-		Frames.setFrame(33,new FFrame(130, 108, 44, 75));
-		Frames.setFrame(34,new FFrame(176, 108, 66, 75));
-		Frames.setFrame(35,new FFrame(130, 185, 62, 93));
-		Frames.setFrame(36,new FFrame(194, 185, 79, 80));
+		Frames.setFrame(Frames.Note1,new FFrame(130, 0, 128, 106));
+		Frames.setFrame(Frames.Note2,new FFrame(130, 108, 44, 75));
+		Frames.setFrame(Frames.Note3,new FFrame(176, 108, 66, 75));
+		Frames.setFrame(Frames.Note4,new FFrame(130, 185, 62, 93));
+		Frames.setFrame(Frames.Note5,new FFrame(194, 185, 79, 80));
 		
 		// Maps note slots 0 to 4 to frames 32 to 36; the inline comments give each note's value.
-		Frames.m_notes[0]=32;//4
-		Frames.m_notes[1]=33;//1
-		Frames.m_notes[2]=34;//1/2
-		Frames.m_notes[3]=35;//1/4
-		Frames.m_notes[4]=36;//1/8
+		Frames.m_notes[0]=Frames.Note1;//4
+		Frames.m_notes[1]=Frames.Note2;//1
+		Frames.m_notes[2]=Frames.Note3;//1/2
+		Frames.m_notes[3]=Frames.Note4;//1/4
+		Frames.m_notes[4]=Frames.Note5;//1/8
 		
 		//Splash Screen Buttons
 		Frames.setFrame(Frames.ButtonBackgroundGradientSphere, new FFrame( 512,     512, 512, 512));

@@ -49,7 +49,7 @@ public class BattleSetupState : IListenerDispatcher, IState
     {
         // Loaded before the stage setup loop below so the saved computer-singer twist shapes the
         // stage; it defaults to on.
-        BattleScene.m_activeTwists[2] = BattleScene.loadSavedOrDefaultBool("aiTwistState", true);
+        BattleScene.m_activeTwists[2] = BattleScene.loadSavedOrDefaultBool(SaveDataKeys.AI_ENABLED_STATE, true);
        
         p_parent = (BattleScene)_parent;
         
@@ -503,9 +503,9 @@ public class BattleSetupState : IListenerDispatcher, IState
         if (m_exiting)
             return;
         
-        int _val = (int)e.m_int;
+        int playerId = e.m_int;
         
-        toggleController(_val);
+        toggleController(playerId);
         // When every seat is idle, the info button returns and the twist controls lock; any taken
         // seat does the reverse.
         bool shouldShowInfoButton = !isAnyCharacterSelected();
@@ -714,8 +714,8 @@ public class BattleSetupState : IListenerDispatcher, IState
     private void handleSlowTwistEvent()
     {
         if (!BattleParams.LOW_END)
-            BattleScene.m_rays.pulse(1f, 0.5f);
-        PmSaveInterface.saveValue( "speedTwistState", false);
+            BattleScene.m_rays.pulse(1f, BattleParams.AUDIENCE_BRIGHTNESS);
+        PmSaveInterface.saveValue( SaveDataKeys.FAST_ENABLED_STATE, false);
         m_resetStage = true;
     }
     
@@ -726,8 +726,8 @@ public class BattleSetupState : IListenerDispatcher, IState
         else
             AudioManager.playEffect(BattleScene.m_sound_playerJoin2);
         if (!BattleParams.LOW_END)
-            BattleScene.m_rays.pulse(1f, 0.5f);
-        PmSaveInterface.saveValue( "speedTwistState", true );
+            BattleScene.m_rays.pulse(1f, BattleParams.AUDIENCE_BRIGHTNESS);
+        PmSaveInterface.saveValue( SaveDataKeys.FAST_ENABLED_STATE, true );
         m_resetStage = true;
     }
     
@@ -740,7 +740,7 @@ public class BattleSetupState : IListenerDispatcher, IState
             m_playButtonCluster.show();
         }
         m_resetStage = true;
-        PmSaveInterface.saveValue("aiTwistState", true);
+        PmSaveInterface.saveValue(SaveDataKeys.AI_ENABLED_STATE, true);
     }
     
     private void handleNoAITwistEvent()
@@ -752,7 +752,7 @@ public class BattleSetupState : IListenerDispatcher, IState
         // Turning the twist off also clears computer singers already seated.
         EventManager.dispatchEvent(TLEventType.State, "empty robots");
         m_resetStage = true;
-        PmSaveInterface.saveValue("aiTwistState", false);
+        PmSaveInterface.saveValue(SaveDataKeys.AI_ENABLED_STATE, false);
     }
     
     
@@ -899,7 +899,7 @@ public class BattleSetupState : IListenerDispatcher, IState
         AudioManager.playEffect( BattleScene.m_sound_tenor_puff );
 
         if (!BattleParams.LOW_END)
-            BattleScene.m_rays.pulse(1f, 0.5f);
+            BattleScene.m_rays.pulse(1f, BattleParams.AUDIENCE_BRIGHTNESS);
 
         BattleScene.m_activePlayers.Add( id );
         // Run after the Add so the count includes the new seat.

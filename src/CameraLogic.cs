@@ -45,34 +45,34 @@ public class CameraLogic
         {
             if (BattleScene.m_players[index] != null)
             {
-                Vector3 a = Vector3.zero;
+                Vector3 playerPosition = Vector3.zero;
                 if (BattleScene.m_players[index].isDead())
                 {
                     // Dead players are projected onto the stage edge so a body flung far away does
                     // not pull the frame out.
-                    a = BattleScene.m_players[index].getPosition().normalized * BattleParams.STAGE_RADIUS;
+                    playerPosition = BattleScene.m_players[index].getPosition().normalized * BattleParams.STAGE_RADIUS;
                 }
                 else
                 {
-                    a = BattleScene.m_players[index].getPosition();
+                    playerPosition = BattleScene.m_players[index].getPosition();
                 }
                 // The else-if only works because the area always straddles the origin; a point
                 // cannot be both below the left edge and above the right.
-                if (a.x < this.m_cameraInterestArea[0])
+                if (playerPosition.x < this.m_cameraInterestArea[0])
                 {
-                    this.m_cameraInterestArea[0] = Mathf.Max(a.x, -this.m_cameraMax);
+                    this.m_cameraInterestArea[0] = Mathf.Max(playerPosition.x, -this.m_cameraMax);
                 }
-                else if (a.x > this.m_cameraInterestArea[2])
+                else if (playerPosition.x > this.m_cameraInterestArea[2])
                 {
-                    this.m_cameraInterestArea[2] = Mathf.Min(a.x, this.m_cameraMax);
+                    this.m_cameraInterestArea[2] = Mathf.Min(playerPosition.x, this.m_cameraMax);
                 }
-                if (a.z < this.m_cameraInterestArea[1])
+                if (playerPosition.z < this.m_cameraInterestArea[1])
                 {
-                    this.m_cameraInterestArea[1] = Mathf.Max(a.z, -this.m_cameraMax);
+                    this.m_cameraInterestArea[1] = Mathf.Max(playerPosition.z, -this.m_cameraMax);
                 }
-                else if (a.z > this.m_cameraInterestArea[3])
+                else if (playerPosition.z > this.m_cameraInterestArea[3])
                 {
-                    this.m_cameraInterestArea[3] = Mathf.Min(a.z, this.m_cameraMax);
+                    this.m_cameraInterestArea[3] = Mathf.Min(playerPosition.z, this.m_cameraMax);
                 }
             }
         }
@@ -94,13 +94,13 @@ public class CameraLogic
             this.m_cameraInterestArea[3] = Mathf.Min(position.z, this.m_cameraMax);
         }
         // Width is |left| + |right|; e.g. -13.5 and 13.5 give 27, times 0.2075 is about 5.6.
-        float num2 = Mathf.Abs(this.m_cameraInterestArea[0]) + Mathf.Abs(this.m_cameraInterestArea[2]);
-        float num3 = Mathf.Abs(this.m_cameraInterestArea[1]) + Mathf.Abs(this.m_cameraInterestArea[3]);
-        num2 *= 0.2075f;
-        num3 *= 0.2075f;
+        float width = Mathf.Abs(this.m_cameraInterestArea[0]) + Mathf.Abs(this.m_cameraInterestArea[2]);
+        float depth = Mathf.Abs(this.m_cameraInterestArea[1]) + Mathf.Abs(this.m_cameraInterestArea[3]);
+        width *= 0.2075f;
+        depth *= 0.2075f;
         // Height is the larger scaled extent plus 2, lowered 0.5 per empty player slot; e.g. 5.6 +
         // 2 with two empty slots gives 6.6.
-        float y = Mathf.Max(num2, num3) + 2f - ((float)(BattleParams.MAX_PLAYER_COUNT - BattleScene.m_activePlayers.Count) * 0.5f);
+        float y = Mathf.Max(width, depth) + 2f - ((float)(BattleParams.MAX_PLAYER_COUNT - BattleScene.m_activePlayers.Count) * 0.5f);
         // Centering uses 0.3 of the sum rather than 0.5, so the camera only leans partway toward
         // off-centre action.
         this.m_cameraTargetPosition = new Vector3((this.m_cameraInterestArea[0] + this.m_cameraInterestArea[2]) * 0.3f, y, (this.m_cameraInterestArea[1] + this.m_cameraInterestArea[3]) * 0.3f);
@@ -108,7 +108,7 @@ public class CameraLogic
 
     private void zoomInUpdate()
     {
-        BattleScene.m_cameraLogic.m_cameraSpeedFactor = 0.6f;
+        BattleScene.m_cameraLogic.m_cameraSpeedFactor = BattleParams.CAMERA_SCORE_ZOOM_IN_SPEED_FACTOR;
         // Hovers 6.7 units above the blast point while the zoom-in lasts.
         BattleScene.m_cameraLogic.m_cameraTargetPosition = Shockwave.shockwaveBlastPoint + (Vector3.up * 6.7f);
         BattleScene.m_cameraLogic.cameraMovement();
@@ -116,7 +116,7 @@ public class CameraLogic
 
     private void zoomOutUpdate()
     {
-        BattleScene.m_cameraLogic.m_cameraSpeedFactor = 0.2f;
+        BattleScene.m_cameraLogic.m_cameraSpeedFactor = BattleParams.CAMERA_SCORE_ZOOM_OUT_SPEED_FACTOR;
         BattleScene.m_cameraLogic.m_cameraTargetPosition = gamePlayCenterPosition;
         BattleScene.m_cameraLogic.cameraMovement();
     }
@@ -153,7 +153,7 @@ public class CameraLogic
             {
                 case CameraState.Attract:
                 {
-                    this.m_cameraSpeedFactor = 0.5f;
+                    this.m_cameraSpeedFactor = BattleParams.CAMERA_ATTRACT_SPEED_FACTOR;
                     Quaternion rotation = this.m_camera.transform.rotation;
                     rotation.SetLookRotation(new Vector3(0f, -1f, 0f), Vector3.up);
                     this.m_camera.transform.rotation = rotation;
@@ -169,14 +169,14 @@ public class CameraLogic
                 case CameraState.Setup:
                 {
                     this.m_camera.fieldOfView = 84f;
-                    this.m_cameraSpeedFactor = 0.15f;
+                    this.m_cameraSpeedFactor = BattleParams.CAMERA_CUTSCENE_SPEED_FACTOR;
                     this.m_camera.transform.rotation = Quaternion.Euler(new Vector3(90f, 0f, 0f));
                     this.m_cameraTargetPosition = setupEndPosition;
                     break;
                 }
                 case CameraState.Countdown:
                 {
-                    this.m_cameraSpeedFactor = 0.15f;
+                    this.m_cameraSpeedFactor = BattleParams.CAMERA_CUTSCENE_SPEED_FACTOR;
                     this.m_cameraTargetPosition = gamePlayCenterPosition;
                     break;
                 }
@@ -186,7 +186,7 @@ public class CameraLogic
                 }
                 case CameraState.GameEnd:
                 {
-                    this.m_cameraSpeedFactor = 0.15f;
+                    this.m_cameraSpeedFactor = BattleParams.CAMERA_CUTSCENE_SPEED_FACTOR;
                     // Lets other code steer the end-of-game framing without this state overwriting
                     // it each update.
                     if (!this.isSettingCameraTargetExternally)
@@ -330,14 +330,14 @@ public class CameraLogic
     {
         if (this.m_cameraTargetPosition != this.m_cameraPosition)
         {
-            Vector3 vector = this.m_cameraTargetPosition - this.m_cameraPosition;
-            // The speed decays by 0.8 per call (the zoomOutDuration value) and gains 2% of the
+            Vector3 toTarget = this.m_cameraTargetPosition - this.m_cameraPosition;
+            // The speed decays by 0.8 per call (CAMERA_FRICTION) and gains 2% of the
             // remaining distance, a damped spring scaled by m_cameraSpeedFactor.
-            this.m_cameraSpeed *= zoomOutDuration;
-            this.m_cameraSpeed += vector * 0.02f;
+            this.m_cameraSpeed *= BattleParams.CAMERA_FRICTION;
+            this.m_cameraSpeed += toTarget * BattleParams.CAMERA_DIFF_MULTIPLIER;
             // Snaps once within 0.01 units, but the remaining speed is still added afterwards, so
             // the camera can drift slightly past the target.
-            if (vector.sqrMagnitude < 0.0001f)
+            if (toTarget.sqrMagnitude < 0.0001f)
             {
                 this.m_cameraPosition = this.m_cameraTargetPosition;
             }

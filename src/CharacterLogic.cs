@@ -400,7 +400,7 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 
 	public void setTexture(bool _isHuman)
 	{
-		bool num = BattleScene.m_difficulty == Difficulty.HARD;
+		bool isHard = BattleScene.m_difficulty == Difficulty.HARD;
 		if (_isHuman)
 		{
 			if (m_playerId == 0)
@@ -422,24 +422,24 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 		}
 		else if (m_playerId == 0)
 		{
-			p_gameObject.transform.Find(PATH_SPINE).renderer.material.mainTexture = (num ? BattleScene.m_red_robot_steel : BattleScene.m_red_robot_brass);
+			p_gameObject.transform.Find(PATH_SPINE).renderer.material.mainTexture = (isHard ? BattleScene.m_red_robot_steel : BattleScene.m_red_robot_brass);
 		}
 		else if (m_playerId == 1)
 		{
-			p_gameObject.transform.Find(PATH_SPINE).renderer.material.mainTexture = (num ? BattleScene.m_blue_robot_steel : BattleScene.m_blue_robot_brass);
+			p_gameObject.transform.Find(PATH_SPINE).renderer.material.mainTexture = (isHard ? BattleScene.m_blue_robot_steel : BattleScene.m_blue_robot_brass);
 		}
 		else if (m_playerId == 2)
 		{
-			p_gameObject.transform.Find(PATH_SPINE).renderer.material.mainTexture = (num ? BattleScene.m_orange_robot_steel : BattleScene.m_orange_robot_brass);
+			p_gameObject.transform.Find(PATH_SPINE).renderer.material.mainTexture = (isHard ? BattleScene.m_orange_robot_steel : BattleScene.m_orange_robot_brass);
 		}
 		else if (m_playerId == 3)
 		{
-			p_gameObject.transform.Find(PATH_SPINE).renderer.material.mainTexture = (num ? BattleScene.m_green_robot_steel : BattleScene.m_green_robot_brass);
+			p_gameObject.transform.Find(PATH_SPINE).renderer.material.mainTexture = (isHard ? BattleScene.m_green_robot_steel : BattleScene.m_green_robot_brass);
 		}
 		if (!BattleParams.LOW_END)
 		{
 			// The wind-up key shows only on AI characters, and not on hard difficulty.
-			p_gameObject.transform.Find(PATH_WINDUP_KEY).renderer.enabled = (!isHuman() && !num);
+			p_gameObject.transform.Find(PATH_WINDUP_KEY).renderer.enabled = (!isHuman() && !isHard);
 		}
 	}
 
@@ -462,22 +462,22 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 		case Modes.Powerups:
 			{
 				sound_chants = BattleScene.m_sound_music1_chants;
-				AudioClip[] sound_music = BattleScene.m_sound_music1_chants_high;
-				AudioClip[] sound_music2 = BattleScene.m_sound_music1_chants_low;
+				AudioClip[] sound_chants_high = BattleScene.m_sound_music1_chants_high;
+				AudioClip[] sound_chants_low = BattleScene.m_sound_music1_chants_low;
 				sound_chants_robot = BattleScene.m_sound_music1_chants_robot_brass;
-				AudioClip[] sound_music3 = BattleScene.m_sound_music1_chants_robot_brass_high;
-				AudioClip[] sound_music4 = BattleScene.m_sound_music1_chants_robot_brass_low;
+				AudioClip[] sound_chants_robot_high = BattleScene.m_sound_music1_chants_robot_brass_high;
+				AudioClip[] sound_chants_robot_low = BattleScene.m_sound_music1_chants_robot_brass_low;
 				if (human)
 				{
 					// Only Powerups mode gives the high and low chants. In other modes they keep
 					// earlier values.
-					m_sound_chant_high = sound_music[m_playerId];
-					m_sound_chant_low = sound_music2[m_playerId];
+					m_sound_chant_high = sound_chants_high[m_playerId];
+					m_sound_chant_low = sound_chants_low[m_playerId];
 				}
 				else
 				{
-					m_sound_chant_high = sound_music3[m_playerId];
-					m_sound_chant_low = sound_music4[m_playerId];
+					m_sound_chant_high = sound_chants_robot_high[m_playerId];
+					m_sound_chant_low = sound_chants_robot_low[m_playerId];
 				}
 				break;
 			}
@@ -573,7 +573,7 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 			entityEngine.addEntityCollisionSphere(m_entityId, Vector3.zero, 0.7f);
 			entityEngine.setEntityCollisionResponse(m_entityId, CollisionResponse.full);
 			entityEngine.setGameObjectColor(m_entityId, p_gameObject.transform.Find(PATH_SPINE).gameObject, Color.black);
-			m_shadowSprite = entityEngine.createEntitySprite(m_entityId, BattleScene.p_gameSE, new Vector3(0f, 0.2f, 0.2f), Frames.getFrame(31));
+			m_shadowSprite = entityEngine.createEntitySprite(m_entityId, BattleScene.p_gameSE, new Vector3(0f, 0.2f, 0.2f), Frames.getFrame(Frames.CharacterShadow));
 			BattleScene.p_gameSE.setSpriteRotation(m_shadowSprite, new Vector3(90f, 0f, 0f));
 			BattleScene.p_gameSE.setSpriteScale(m_shadowSprite, 1.75f);
 			// A slot with no controller type gets the human texture and chant.
@@ -787,7 +787,7 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 		if (BattleScene.m_gameTime >= nextMayPlaySignatureTime)
 		{
 			AudioManager.playEffect(m_sound_crown_signature, 1f);
-			nextMayPlaySignatureTime = BattleScene.m_gameTime + 1f;
+			nextMayPlaySignatureTime = BattleScene.m_gameTime + minimumSecondsBetweenSignatures;
 		}
 	}
 
@@ -903,8 +903,8 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 		// The size tier is the sum of the bull state and the size item state. For example, bull
 		// Enabled with item Positive gives 2: weight 6000, physical scale 2 and 1.75 times the
 		// original look. Bull alone gives 1, the helmet mass and bullTenorScale.
-		int num = (int)m_bullState + (int)m_sizeItemState;
-		switch (num)
+		int sizeTier = (int)m_bullState + (int)m_sizeItemState;
+		switch (sizeTier)
 		{
 		case 2:
 			entityEngine.m_entities[entityId].simplePhysicsData.weight = 6000f;
@@ -1147,56 +1147,56 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 	private void handleCharacterCollision(FCollision _collision, int separator)
 	{
 		ICharacter character = entityEngine.m_entities[_collision.collidedWithId].logicObject as ICharacter;
-		Vector3 vector = m_networkObject.clientState.velocity;
+		Vector3 hitDirection = m_networkObject.clientState.velocity;
 		// A nearly still character has no useful velocity for judging the hit angle, so the facing
 		// direction stands in for it. The plain forward vector is used if the conversion gives
 		// zero.
-		if (vector.magnitude < 0.02f)
+		if (hitDirection.magnitude < 0.02f)
 		{
-			vector = MiscTools.eulerRotationToDirectionVector(p_gameObject.transform.rotation.eulerAngles.normalized, p_gameObject.transform.forward);
-			if (vector == Vector3.zero)
+			hitDirection = MiscTools.eulerRotationToDirectionVector(p_gameObject.transform.rotation.eulerAngles.normalized, p_gameObject.transform.forward);
+			if (hitDirection == Vector3.zero)
 			{
-				vector = p_gameObject.transform.forward;
+				hitDirection = p_gameObject.transform.forward;
 			}
 		}
-		float num = Vector3.Angle(vector, _collision.normal);
+		float hitAngle = Vector3.Angle(hitDirection, _collision.normal);
 		// The collision normal is turned a quarter turn in the ground plane by swapping x and z.
 		// The dot product's sign then tells a hit from the left apart from one from the right.
-		float num2 = Vector3.Dot(vector, new Vector3(_collision.normal.z, 0f, _collision.normal.x));
-		float num3 = 0.2f;
+		float sideDot = Vector3.Dot(hitDirection, new Vector3(_collision.normal.z, 0f, _collision.normal.x));
+		float impulseScale = 0.2f;
 		m_impactCategory = 0;
 		// The impact thresholds are fractions of 0.2. For example, an impulse of 0.15 is above
 		// 0.14 (0.7 × 0.2) but not above 0.18, so it is category 3. An impulse of 0.06 or less
 		// stays category 0.
-		if (_collision.impulse > num3 * 0.9f)
+		if (_collision.impulse > impulseScale * 0.9f)
 		{
 			m_impactCategory = 4;
 		}
-		else if (_collision.impulse > num3 * 0.7f)
+		else if (_collision.impulse > impulseScale * 0.7f)
 		{
 			m_impactCategory = 3;
 		}
-		else if (_collision.impulse > num3 * 0.5f)
+		else if (_collision.impulse > impulseScale * 0.5f)
 		{
 			m_impactCategory = 2;
 		}
-		else if (_collision.impulse > num3 * 0.3f)
+		else if (_collision.impulse > impulseScale * 0.3f)
 		{
 			m_impactCategory = 1;
 		}
 		// An angle of exactly 90 degrees plays no push animation and leaves lastImpactDirection
 		// unchanged.
-		if (Mathf.Abs(num) == 90f)
+		if (Mathf.Abs(hitAngle) == 90f)
 		{
 		}
-		else if (Mathf.Abs(num) <= 45f)
+		else if (Mathf.Abs(hitAngle) <= 45f)
 		{
 			p_gameObject.animation.CrossFade("Pushed", 0.1f);
 			lastImpactDirection = ImpactFromDirection.Back;
 		}
-		else if (Mathf.Abs(num) > 45f && Mathf.Abs(num) <= 135f)
+		else if (Mathf.Abs(hitAngle) > 45f && Mathf.Abs(hitAngle) <= 135f)
 		{
-			if (num2 < 0f)
+			if (sideDot < 0f)
 			{
 				p_gameObject.animation.CrossFade("Pushed-left", 0.1f);
 				lastImpactDirection = ImpactFromDirection.Left;
@@ -1207,7 +1207,7 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 				lastImpactDirection = ImpactFromDirection.Right;
 			}
 		}
-		else if (Mathf.Abs(num) > 135f)
+		else if (Mathf.Abs(hitAngle) > 135f)
 		{
 			p_gameObject.animation.CrossFade("Pushed-front", 0.1f);
 			lastImpactDirection = ImpactFromDirection.Front;
@@ -1217,12 +1217,12 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 		// categories is used.
 		if (separator == 2)
 		{
-			int num4 = m_impactCategory;
-			if (character.getImpactCategory() > num4)
+			int loudestCategory = m_impactCategory;
+			if (character.getImpactCategory() > loudestCategory)
 			{
-				num4 = character.getImpactCategory();
+				loudestCategory = character.getImpactCategory();
 			}
-			AudioManager.playCollisionSound(num4);
+			AudioManager.playCollisionSound(loudestCategory);
 		}
 		Vector3 v = Vector3.zero;
 		// A minimum impulse of 0.075 is set after the category is chosen. Even a graze pushes the
@@ -1274,36 +1274,36 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 	private void handleFatLadyCollision(FCollision _collision, int separator)
 	{
 		FatLadyLogic fatLadyLogic = (FatLadyLogic)entityEngine.m_entities[_collision.collidedWithId].logicObject;
-		float num = Vector3.Angle(m_networkObject.clientState.velocity, _collision.normal);
-		float num2 = Vector3.Dot(m_networkObject.clientState.velocity, new Vector3(_collision.normal.z, 0f, _collision.normal.x));
-		float num3 = 0.2f;
+		float hitAngle = Vector3.Angle(m_networkObject.clientState.velocity, _collision.normal);
+		float sideDot = Vector3.Dot(m_networkObject.clientState.velocity, new Vector3(_collision.normal.z, 0f, _collision.normal.x));
+		float impulseScale = 0.2f;
 		m_impactCategory = 0;
-		if (_collision.impulse > num3 * 0.9f)
+		if (_collision.impulse > impulseScale * 0.9f)
 		{
 			m_impactCategory = 4;
 		}
-		else if (_collision.impulse > num3 * 0.7f)
+		else if (_collision.impulse > impulseScale * 0.7f)
 		{
 			m_impactCategory = 3;
 		}
-		else if (_collision.impulse > num3 * 0.5f)
+		else if (_collision.impulse > impulseScale * 0.5f)
 		{
 			m_impactCategory = 2;
 		}
-		else if (_collision.impulse > num3 * 0.3f)
+		else if (_collision.impulse > impulseScale * 0.3f)
 		{
 			m_impactCategory = 1;
 		}
-		if (Mathf.Abs(num) == 90f)
+		if (Mathf.Abs(hitAngle) == 90f)
 		{
 		}
-		else if (Mathf.Abs(num) <= 45f)
+		else if (Mathf.Abs(hitAngle) <= 45f)
 		{
 			p_gameObject.animation.CrossFade("Pushed", 0.1f);
 		}
-		else if (Mathf.Abs(num) > 45f && Mathf.Abs(num) <= 135f)
+		else if (Mathf.Abs(hitAngle) > 45f && Mathf.Abs(hitAngle) <= 135f)
 		{
-			if (num2 < 0f)
+			if (sideDot < 0f)
 			{
 				p_gameObject.animation.CrossFade("Pushed-left", 0.1f);
 			}
@@ -1312,18 +1312,18 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 				p_gameObject.animation.CrossFade("Pushed-right", 0.1f);
 			}
 		}
-		else if (Mathf.Abs(num) > 135f)
+		else if (Mathf.Abs(hitAngle) > 135f)
 		{
 			p_gameObject.animation.CrossFade("Pushed-front", 0.1f);
 		}
 		if (separator == 2)
 		{
-			int num4 = m_impactCategory;
-			if (fatLadyLogic.getImpactCategory() > num4)
+			int loudestCategory = m_impactCategory;
+			if (fatLadyLogic.getImpactCategory() > loudestCategory)
 			{
-				num4 = fatLadyLogic.getImpactCategory();
+				loudestCategory = fatLadyLogic.getImpactCategory();
 			}
-			AudioManager.playCollisionSound(num4);
+			AudioManager.playCollisionSound(loudestCategory);
 		}
 		Vector3 v = Vector3.zero;
 		_collision.impulse = Mathf.Max(0.075f, _collision.impulse);
@@ -1353,12 +1353,12 @@ public class CharacterLogic : BasicLogic, IListenerDispatcher, IStatedObject, IC
 			m_networkObject.clientState.velocity = Vector3.zero;
 			return;
 		}
-		float num = m_networkObject.clientState.brakingForce() * BattleParams.TIMESCALE;
+		float brakingForce = m_networkObject.clientState.brakingForce() * BattleParams.TIMESCALE;
 		// The brake works against the direction of motion, scaled by TIMESCALE, and is applied to
 		// both velocity copies.
-		Vector3 vector = -m_networkObject.clientState.velocity.normalized * num;
-		entityEngine.m_entities[entityId].simplePhysicsData.velocity += vector;
-		m_networkObject.clientState.velocity += vector;
+		Vector3 brakeVelocity = -m_networkObject.clientState.velocity.normalized * brakingForce;
+		entityEngine.m_entities[entityId].simplePhysicsData.velocity += brakeVelocity;
+		m_networkObject.clientState.velocity += brakeVelocity;
 	}
 
 	public bool isDead()

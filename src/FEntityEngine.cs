@@ -408,8 +408,7 @@ public class FEntityEngine{
 	}
 	
 	public Color getGameObjectColor(GameObject _gameObject){
-		Color color = _gameObject.renderer.material.color; 
-		return color;
+		return _gameObject.renderer.material.color;
 	}
 	
 	public void setGameObjectColor(int id, GameObject _gameObject, Color color){

@@ -58,8 +58,7 @@ public class LadyFallLogic : BasicLogic
     {
         m_entityId = entityEngine.addEntity(EntityType.LevelEntity, Vector3.zero, false);
 
-        int eid = -1;
-        eid = entityEngine.createEntitySprite(m_entityId, BattleScene.p_gameSE, new Vector3(0, LadyFallLogic.SHADOW_HEIGHT, 0), Frames.getFrame(31));
+        int eid = entityEngine.createEntitySprite(m_entityId, BattleScene.p_gameSE, new Vector3(0, LadyFallLogic.SHADOW_HEIGHT, 0), Frames.getFrame(Frames.CharacterShadow));
         BattleScene.p_gameSE.setSpriteRotation(eid, new Vector3(90, 0, 0));
         BattleScene.p_gameSE.setSpriteScale(eid, LadyFallLogic.SHADOW_SCALE);
         // Starts at scale 0 so the shadow grows out of nothing.

@@ -201,14 +201,14 @@ public class MenuScene : IListenerDispatcher, IScene, IStatedObject
     {
         int textureSize = 1024;
         bool npo2 = false;
-        if (PmDeviceInfo.memoryCapacity >= 720)
+        if (PmDeviceInfo.memoryCapacity >= PmDeviceInfo.QUALITY_LOW_MEM_LIMIT)
         {
             m_levelCardSpriteEngine = new FSpriteEngine("graphics/LevelCardMaterial", p_uiCamera, 8, 200, 2048, 2048, false, true);
             m_backgroundSpriteEngine = new FSpriteEngine("graphics/esirippu", p_uiCamera, 8, 1000, textureSize, 1024, npo2, true);
             m_background2SpriteEngine = new FSpriteEngine("graphics/esirippu-yla", p_uiCamera, 8, 1000, textureSize, 1024, npo2, true);
             directorEngine = new FSpriteEngine("graphics/DirectorUIMaterial", p_uiCamera, 8, 1000, 1024, 1024, false, true);
         }
-        else if (PmDeviceInfo.memoryCapacity >= 512)
+        else if (PmDeviceInfo.memoryCapacity >= PmDeviceInfo.QUALITY_LOWEST_MEM_LIMIT)
         {
             m_levelCardSpriteEngine = new FSpriteEngine("graphics/LevelCardMaterial-low", p_uiCamera, 8, 200, 2048, 2048, false, true);
             m_backgroundSpriteEngine = new FSpriteEngine("graphics/esirippu-low", p_uiCamera, 8, 1000, textureSize, 1024, npo2, true);

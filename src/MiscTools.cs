@@ -13,9 +13,7 @@ public static class MiscTools
         newAngle.z = 0.0f;
         // Keeps only the yaw, so the rotation stays flat about the vertical axis.
         newAngle.x = 0;
-        Quaternion newRotation = Quaternion.Euler(newAngle);
-
-        return newRotation;
+        return Quaternion.Euler(newAngle);
     }//End getRandomRotationInZXPlane()
 
     public static Quaternion getRotationToTargetPointInZXPlane(Vector3 _fromPosition, Vector3 _targetPoint)
@@ -23,8 +21,7 @@ public static class MiscTools
         Vector3 difference = _targetPoint - _fromPosition;
         // Height difference is dropped; if the points match in x and z the look direction is zero.
         difference.y = 0.0f;
-        Quaternion rotation = Quaternion.LookRotation(difference);
-        return rotation;
+        return Quaternion.LookRotation(difference);
     }//End getRotationToTargetPoint()
 
 
@@ -53,7 +50,6 @@ public static class MiscTools
     public static Vector3 eulerRotationToDirectionVector(Vector3 _eulerRotation, Vector3 _relativeForward)
     {
         // Only the y angle is used; x and z in the rotation are ignored.
-        Vector3 directionVector = Quaternion.AngleAxis(_eulerRotation.y, Vector3.up) * _relativeForward;
-        return directionVector;
+        return Quaternion.AngleAxis(_eulerRotation.y, Vector3.up) * _relativeForward;
     }
 }

@@ -67,9 +67,9 @@ public class PowerupSpotlightLogic : SpotlightLogic
 	public override void update()
 	{
 		// Only the fixed height is passed, so the spot takes no steering input.
-		Vector3 lettheInputRuleTheDay = Vector3.zero;
-		lettheInputRuleTheDay.y = SPOT_HEIGHT;
-		entityEngine.moveEntity(m_entityId, lettheInputRuleTheDay);
+		Vector3 heightOnly = Vector3.zero;
+		heightOnly.y = SPOT_HEIGHT;
+		entityEngine.moveEntity(m_entityId, heightOnly);
 
 		Vector3 pos = entityEngine.m_entities[entityId].position;
 

@@ -116,9 +116,9 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
             size = 1.1f;
         }
 
-        // The constant 1.35 cancels out, so ratio is size / CURRENT_SCALE. With CURRENT_SCALE 1
+        // ORIGINAL_SCALE cancels out, so ratio is size / CURRENT_SCALE. With CURRENT_SCALE 1
         // and size 1.3, ratio is 1.3.
-        float ratio = (1.0f * (1.35f / BattleParams.CURRENT_SCALE) * 1.0f / 1.35f) * size;
+        float ratio = (1.0f * (BattleParams.ORIGINAL_SCALE / BattleParams.CURRENT_SCALE) * 1.0f / BattleParams.ORIGINAL_SCALE) * size;
 
         float min = -0.5f;
         float max = 0.5f;
@@ -447,11 +447,11 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
                 }
                 break;
             case "swaying":
-                float _xx = m_swayingPosition.x;
-                float _zz = m_swayingPosition.z;
+                float swayCentreX = m_swayingPosition.x;
+                float swayCentreZ = m_swayingPosition.z;
 
-                posX = Random.Range(_xx - 1.1f, _xx + 1.1f);
-                posZ = Random.Range(_zz - 1.1f, _zz + 1.1f);
+                posX = Random.Range(swayCentreX - 1.1f, swayCentreX + 1.1f);
+                posZ = Random.Range(swayCentreZ - 1.1f, swayCentreZ + 1.1f);
                 pos = new Vector3(posX, SPOT_HEIGHT, posZ);
 
                 m_targetPosition = pos;
@@ -743,7 +743,7 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
 
         // Target 4 is handled here as the lady rather than a player index, and is followed only
         // while isLadyObjectAlive() returns true.
-        if (m_target > -1 && m_target != 4)
+        if (m_target > -1 && m_target != FatLadyLogic.LADY_FAKE_PLAYER_ID)
         {
             targetPosition = BattleScene.m_players[m_target].getPosition();
             direction = targetPosition - currentPosition;
@@ -774,10 +774,10 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
         // while alpha stays above 0 and drops by 0.01 on every update.
         if (m_tweener.m_tweensAlive > 0)
         {
-            float val = m_tweener.m_tweens[fadeTween].currentVal.x;
-            entityEngine.setGameObjectColor(entityId, p_gameObject, new Color(1f, 1f, 1f, val));
-            entityEngine.setGameObjectColor(entityId, m_cone, new Color(1f, 1f, 1f, val));
-            if (val > 0)
+            float alpha = m_tweener.m_tweens[fadeTween].currentVal.x;
+            entityEngine.setGameObjectColor(entityId, p_gameObject, new Color(1f, 1f, 1f, alpha));
+            entityEngine.setGameObjectColor(entityId, m_cone, new Color(1f, 1f, 1f, alpha));
+            if (alpha > 0)
             {
                 fadeEndedDelay = fadeEndedMaxDelay;
             }
@@ -816,8 +816,8 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
         // The cone follows the entity's tweened scale, such as the bounce, multiplied by size.
         m_cone.transform.localScale = Vector3.one * entityEngine.m_entities[entityId].visualData.scale * size;
 
-        Vector3 currentPosition2 = getPosition();
-        float angle = Mathf.Atan2(currentPosition2.z, currentPosition2.x) * Mathf.Rad2Deg;
+        Vector3 spotPosition = getPosition();
+        float angle = Mathf.Atan2(spotPosition.z, spotPosition.x) * Mathf.Rad2Deg;
 
         if (!m_doNotTurnCone)
         {
@@ -932,7 +932,7 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
         BattleScene.m_stage.enlight();
         if (!BattleParams.LOW_END)
         {
-            BattleScene.m_rays.enlight(1, 0.5f);
+            BattleScene.m_rays.enlight(1, BattleParams.AUDIENCE_BRIGHTNESS);
         }
     }
 
@@ -976,8 +976,7 @@ public class SpotlightLogic : BasicLogic, IListenerDispatcher
                 lastFixedPointIndex = fixedPoints.Length - 1;
             }
         }
-        Vector3 fixedPoint = fixedPoints[lastFixedPointIndex];
-        return fixedPoint;
+        return fixedPoints[lastFixedPointIndex];
     }
 
     public void resetPhantom()

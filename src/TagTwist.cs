@@ -19,7 +19,7 @@ public class TagTwist : IBattleTwist {
             // set after it.
             BattleParams.STAGE_RADIUS = 8;
             // For a radius of 8, the scale is 8 / 5.5 * 1.35 ≈ 1.96.
-            BattleParams.CURRENT_SCALE = (BattleParams.STAGE_RADIUS / 5.5f) * 1.35f;
+            BattleParams.CURRENT_SCALE = (BattleParams.STAGE_RADIUS / BattleParams.ORIGINAL_RADIUS) * BattleParams.ORIGINAL_SCALE;
             // The offset shrinks as the stage grows. With the scale above it is about 0.0378.
             BattleParams.SPOTLIGHT_TEXTURE_OFFSET = 0.07425f / BattleParams.CURRENT_SCALE;
         }       

@@ -227,8 +227,7 @@ public class TwistToggle : BasicLogic, IListenerDispatcher
 
     private float getTargetScaleForCurrentState()
     {
-        var targetScale = toggleState ? ACTIVE_SCALE : INACTIVE_SCALE;
-        return targetScale;
+        return toggleState ? ACTIVE_SCALE : INACTIVE_SCALE;
     }
 
 	public void setButtonAlpha(float alpha)
