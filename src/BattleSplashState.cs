@@ -33,7 +33,7 @@ public class BattleSplashState : IListenerDispatcher, IState
         // Each message fires the next delayed one, making a chain of timed steps.
         if (eventObj.m_message == "prepareExit")
         {
-            EventManager.dispatchDelayedEvent(TLEventType.State, "exitSplashState", -1, -1f, (Vector3) Vector2.zero, .5f);
+            EventManager.dispatchDelayedEvent(TLEventType.State, "exitSplashState", -1, -1f, Vector2.zero, .5f);
         }
 
         if (eventObj.m_message == "exitSplashState")

@@ -176,7 +176,7 @@ namespace GameMode.DeathMatch
 			switch (newEvent.m_message) {
 
 				case "show clock":
-					m_pause1 = new ClockButton (null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+					m_pause1 = new ClockButton (null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
 					// Debug builds place the two clock buttons at the top and bottom. Other builds
 					// place them at the left and right edges, rotated to face each side.
 					if (Debug.isDebugBuild) {
@@ -187,7 +187,7 @@ namespace GameMode.DeathMatch
 					}
 					BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0.5f);
 
-					m_pause2 = new ClockButton (null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+					m_pause2 = new ClockButton (null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
 					if (Debug.isDebugBuild) {
 						BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0f, 0f, 180f));
 						BattleScene.m_uiEE.setEntityPosition(m_pause2.entityId, new Vector3(0f, BattleParams.SECONDARY_BUTTON_POSITION, 0f));
@@ -212,16 +212,16 @@ namespace GameMode.DeathMatch
 
 				case "highlight controllers":
 					for (int i = 0; i < BattleScene.m_activePlayers.Count; i++) {
-						int id2 = (int)BattleScene.m_activePlayers[i];
-						TouchControllerLogic controllerLogic = (TouchControllerLogic)BattleScene.m_players[id2].getController ();
+						int playerId = (int)BattleScene.m_activePlayers[i];
+						TouchControllerLogic controllerLogic = (TouchControllerLogic)BattleScene.m_players[playerId].getController ();
 						controllerLogic.highlight ();
 					}
 					break;
 
 				case "show score":
 					for (int i = 0; i < BattleScene.m_activePlayers.Count; i++) {
-						int id3 = (int)BattleScene.m_activePlayers[i];
-						TouchControllerLogic controllerLogic = (TouchControllerLogic)BattleScene.m_players[id3].getController ();
+						int playerId = (int)BattleScene.m_activePlayers[i];
+						TouchControllerLogic controllerLogic = (TouchControllerLogic)BattleScene.m_players[playerId].getController ();
 						controllerLogic.showScore();
 					}
 					break;

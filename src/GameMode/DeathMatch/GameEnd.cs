@@ -83,7 +83,7 @@ namespace GameMode.DeathMatch
 			// Index 1 of m_activeTwists decides whether the outro music is stopped after 11.5 s.
 			if (BattleScene.m_activeTwists[1]) {		// if LONGWINDED is active, don't wait for it (it doesn't come back missing final bells)
 			} else {
-				EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0f, Vector3.zero, 11.5f);
+				EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0f, Vector3.zero, BattleParams.OUTRO_LONG_WITHOUT_AUDIENCE_TIME);
 			}
 
 			BattleScene.stopChants();
@@ -168,7 +168,7 @@ namespace GameMode.DeathMatch
 				cachedWinnerPlayer = BattleScene.m_players[(int) m_results[m_bowCount]];
 
 				if (!BattleParams.LOW_END) {
-					BattleScene.m_rays.pulse(1f, 0.5f);
+					BattleScene.m_rays.pulse(1f, BattleParams.AUDIENCE_BRIGHTNESS);
 				}
 				if (m_bowCount == 0) {
 					// spawn spots on the winner player
@@ -261,12 +261,12 @@ namespace GameMode.DeathMatch
                     return;
                 }
 
-                m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "end");
+                m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "end");
                 BattleScene.m_uiEE.setEntityRotation(m_quit1.entityId, new Vector3(0f, 0f, -90f));
                 BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
                 BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
 
-                m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "end");
+                m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "end");
 
                 BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0f, 0f, 90f));
                 BattleScene.m_uiEE.setEntityPosition(m_quit2.entityId, new Vector3(BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));

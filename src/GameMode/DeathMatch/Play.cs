@@ -60,7 +60,7 @@ namespace GameMode.DeathMatch {
             
             // Create the pause button
             m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish,
-                                       Frames.getFrame(8));
+                                       Frames.getFrame(Frames.ButtonRing));
             // The two clock buttons are mirrored, rotated -90 and +90 degrees at opposite screen
             // edges, so players on either side of the shared screen can read one.
             BattleScene.m_uiEE.setEntityRotation(m_pause1.entityId, new Vector3(0.0f, 0.0f, -90.0f));
@@ -68,7 +68,7 @@ namespace GameMode.DeathMatch {
                                                  new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0.0f, 0.0f));
 
             m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish,
-                                       Frames.getFrame(8));
+                                       Frames.getFrame(Frames.ButtonRing));
             BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0.0f, 0.0f, 90.0f));
             BattleScene.m_uiEE.setEntityPosition(m_pause2.entityId,
                                                  new Vector3(BattleParams.SECONDARY_BUTTON_POSITION, 0.0f, 0.0f));

@@ -94,7 +94,7 @@ namespace GameMode.DeathMatch
 			if (BattleScene.m_activeTwists[1]) {
 				// Speed mode - let the music continue past the intermission
 			} else {
-				EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0, Vector3.zero, 6);
+				EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0, Vector3.zero, BattleParams.OUTRO_SHORT_WITHOUT_AUDIENCE_TIME);
 			}
 			
 			BattleScene.stopChants();
@@ -113,37 +113,37 @@ namespace GameMode.DeathMatch
 					if (m_bowCount < 4) {
 						if (m_results.Count > m_bowCount) {
 							
-							int character = (int)m_results[m_bowCount];
+							int puffID = (int)m_results[m_bowCount];
 							
-							ICharacter foo = BattleScene.m_players[character];
+							ICharacter puffee = BattleScene.m_players[puffID];
 							
-							if (foo != null) {
+							if (puffee != null) {
 
 								//don't care if the particle burst is scaled depending on the platform
 								new ParticleBurst(BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab,
-								                  foo.getPosition() + UnityEngine.Vector3.up * 1.25f, 0.9f);
+								                  puffee.getPosition() + UnityEngine.Vector3.up * 1.25f, 0.9f);
 
-								foo.hide();
-								foo.setCrown(false, false);
+								puffee.hide();
+								puffee.setCrown(false, false);
 							}
 						}
 					} else {
 						
-						ICharacter foo = BattleScene.m_players[4];
+						ICharacter puffee = BattleScene.m_players[4];
 						
-						if (foo != null) {
+						if (puffee != null) {
 
 							//don't care if the particle burst is scaled depending on the platform
 							new ParticleBurst(BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab,
-							                  foo.getPosition() + UnityEngine.Vector3.up * 1.25f, 0.9f);
+							                  puffee.getPosition() + UnityEngine.Vector3.up * 1.25f, 0.9f);
 							
-							foo.hide();
+							puffee.hide();
 						}
 					}
 					m_bowCount--;
 					
 					if (!BattleParams.LOW_END) {
-						BattleScene.m_rays.pulse(1.0f, 0.5f);
+						BattleScene.m_rays.pulse(1.0f, BattleParams.AUDIENCE_BRIGHTNESS);
 					}
 					
 					// Alternates the two disappear sounds on each step.
@@ -237,13 +237,13 @@ namespace GameMode.DeathMatch
 				
 				m_playButtonCluster.show();
 				
-				m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+				m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
 				BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new UnityEngine.Vector3(0.0f, -BattleParams.SECONDARY_BUTTON_POSITION, 0.0f));
 				
 				BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_bounce,
 				                                  UnityEngine.Vector3.zero, UnityEngine.Vector3.one, 0.5f, 0);
 				
-				m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+				m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
 				// The second quit button is turned 180 degrees at the top edge, for players on the
 				// opposite side.
 				BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new UnityEngine.Vector3(0.0f, 0.0f, 180.0f));

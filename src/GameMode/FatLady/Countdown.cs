@@ -185,7 +185,7 @@ namespace GameMode.FatLady
 			case "show clock":
 				//create the pause button.
 				m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE,
-				                           BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+				                           BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
 				// Debug builds put the clocks at the bottom and top edges instead of the left and
 				// right.
 				if (UnityEngine.Debug.isDebugBuild) {
@@ -200,7 +200,7 @@ namespace GameMode.FatLady
 				
 				//don't care if the label is initially set to something different than the screens time counter, as the update fix it soon
 				m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE,
-				                           BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+				                           BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
 
 				if (UnityEngine.Debug.isDebugBuild) {
 					BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new UnityEngine.Vector3(0.0f, 0.0f, 180.0f));

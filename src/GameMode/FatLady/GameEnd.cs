@@ -102,7 +102,7 @@ namespace GameMode.FatLady
             if (BattleScene.m_activeTwists[1]) {
                 // Event is posted at game start
             } else {
-                EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0f, Vector3.zero, 11.5f);
+                EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0f, Vector3.zero, BattleParams.OUTRO_LONG_WITHOUT_AUDIENCE_TIME);
             }
 			
 			BattleScene.stopChants();
@@ -206,7 +206,7 @@ namespace GameMode.FatLady
 				
 				// don't pulse on low-end because it does a weird glitch
 				if (!BattleParams.LOW_END) {
-					BattleScene.m_rays.pulse(1f, 0.5f);
+					BattleScene.m_rays.pulse(1f, BattleParams.AUDIENCE_BRIGHTNESS);
 				}
 				
                 // The winner ceremony runs only once, when the last loser is gone. It spotlights
@@ -304,12 +304,12 @@ namespace GameMode.FatLady
 			// the background tint. Any other index keeps white.
 			if (e.m_message == "create buttons" && !m_exiting)
 			{
-                m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "end");
+                m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "end");
 				BattleScene.m_uiEE.setEntityRotation(m_quit1.entityId, new Vector3(0f, 0f, -90f));
 				BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
 				BattleScene.m_uiEE.addEntityTween(m_quit1.entityId,  TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
 				
-                m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "end");
+                m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "end");
 				BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0f, 0f, 90f));
 				BattleScene.m_uiEE.setEntityPosition(m_quit2.entityId, new Vector3(BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
 				BattleScene.m_uiEE.addEntityTween(m_quit2.entityId,  TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);

@@ -49,7 +49,7 @@ namespace GameMode.FatLady
             
             int round = BattleScene.m_roundNumber;
 
-            AnalyticsManager.roundStart((int)round);
+            AnalyticsManager.roundStart(round);
             
             if (round == 1)
             {
@@ -57,11 +57,11 @@ namespace GameMode.FatLady
                 AnalyticsManager.speedSelected(BattleScene.m_activeTwists[1]);
             }
 
-            m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+            m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
 			BattleScene.m_uiEE.setEntityRotation(m_pause1.entityId, new Vector3(0f, 0f, -90f));
 			BattleScene.m_uiEE.setEntityPosition(m_pause1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
 			
-			m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+			m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
 			BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0f, 0f, 180f));
 			BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0f, 0f, 90f));
 			BattleScene.m_uiEE.setEntityPosition(m_pause2.entityId, new Vector3(BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
@@ -172,7 +172,7 @@ namespace GameMode.FatLady
 		private void scoringUpdate()
 		{
 			//If there is a winner...
-			if (BattleScene.m_highlightedPlayer != -1 && BattleScene.m_highlightedPlayer != 4)
+			if (BattleScene.m_highlightedPlayer != -1 && BattleScene.m_highlightedPlayer != FatLadyLogic.LADY_FAKE_PLAYER_ID)
             {                
 				//...and its time to award them points...
 				if (BattleScene.m_gameTime > BattleScene.m_lastPointsAwarded + 1.0f)

@@ -18,12 +18,12 @@ namespace GameMode
 	
 	        public void enter(IStatedObject parent)
 	        {
-	            m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+	            m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
 	            BattleScene.m_uiEE.setEntityRotation(m_quit1.entityId, new Vector3(0, 0, -90));
 	            BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0, 0));
 	            BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
 	
-	            m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+	            m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
 	            BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0, 0, 180));
 	            // This second rotation replaces the 180 set just above, so the button ends at 90
 	            // degrees, mirroring m_quit1 at -90.

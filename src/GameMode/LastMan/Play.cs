@@ -41,11 +41,11 @@ namespace GameMode
 	                AnalyticsManager.speedSelected(BattleScene.m_activeTwists[1]);
 	            }
 	
-	            m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+	            m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
 	            BattleScene.m_uiEE.setEntityRotation(m_pause1.entityId, new Vector3(0, 0, -90));
 	            BattleScene.m_uiEE.setEntityPosition(m_pause1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0, 0));
 	
-	            m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+	            m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
 	            BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0, 0, 90));
 	            BattleScene.m_uiEE.setEntityPosition(m_pause2.entityId, new Vector3(BattleParams.SECONDARY_BUTTON_POSITION, 0, 0));
 	

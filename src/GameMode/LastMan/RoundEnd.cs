@@ -66,7 +66,7 @@ namespace GameMode
 	            AudioManager.play("music2", BattleScene.m_sound_audienceMurmur, true, 1f);
 	            if (!BattleScene.m_activeTwists[1])
 	            {
-	                EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0, Vector3.zero, 6);
+	                EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0, Vector3.zero, BattleParams.OUTRO_SHORT_WITHOUT_AUDIENCE_TIME);
 	            }
 	            BattleScene.stopChants();
 	            m_exiting = false;
@@ -84,13 +84,13 @@ namespace GameMode
 	                {
 	                    if (m_results.Count > m_bowCount)
 	                    {
-	                        int index = (int)m_results[m_bowCount];
-	                        ICharacter winner = BattleScene.m_players[index];
-	                        if (winner != null)
+	                        int puffID = (int)m_results[m_bowCount];
+	                        ICharacter puffee = BattleScene.m_players[puffID];
+	                        if (puffee != null)
 	                        {
-	                            new ParticleBurst(BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, winner.getPosition() + Vector3.up * 1.25f, 0.9f);
-	                            winner.hide();
-	                            winner.setCrown(false, false);
+	                            new ParticleBurst(BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, puffee.getPosition() + Vector3.up * 1.25f, 0.9f);
+	                            puffee.hide();
+	                            puffee.setCrown(false, false);
 	                        }
 	                    }
 	                }
@@ -98,17 +98,17 @@ namespace GameMode
 	                {
 	                    // Counts of 4 or more use player slot 4 directly instead of the results
 	                    // list.
-	                    ICharacter winner = BattleScene.m_players[4];
-	                    if (winner != null)
+	                    ICharacter puffee = BattleScene.m_players[4];
+	                    if (puffee != null)
 	                    {
-	                        new ParticleBurst(BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, winner.getPosition() + Vector3.up * 1.25f, 0.9f);
-	                        winner.hide();
+	                        new ParticleBurst(BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, puffee.getPosition() + Vector3.up * 1.25f, 0.9f);
+	                        puffee.hide();
 	                    }
 	                }
 	                m_bowCount--;
 	                if (!BattleParams.LOW_END)
 	                {
-	                    BattleScene.m_rays.pulse(1, 0.5f);
+	                    BattleScene.m_rays.pulse(1, BattleParams.AUDIENCE_BRIGHTNESS);
 	                }
 	                // Alternates between two disappear sounds on successive bows.
 	                if (m_disappearLoop == 0)
@@ -177,11 +177,11 @@ namespace GameMode
 	            {
 	                ExtraStatistics.signalCommonRoundEnd();
 	                m_playButtonCluster.show();
-	                m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+	                m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
 	                BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new Vector3(0, -BattleParams.SECONDARY_BUTTON_POSITION, 0));
 	                BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
 	
-	                m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+	                m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
 	                BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0, 0, 180));
 	                BattleScene.m_uiEE.setEntityPosition(m_quit2.entityId, new Vector3(0, BattleParams.SECONDARY_BUTTON_POSITION, 0));
 	                BattleScene.m_uiEE.addEntityTween(m_quit2.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);

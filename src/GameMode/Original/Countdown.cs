@@ -190,7 +190,7 @@ namespace GameMode
 	                    {
 	                        // In debug builds the clocks sit top and bottom; otherwise they sit
 	                        // left and right, matching the Play state's layout.
-	                        m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+	                        m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
 	                        if (Debug.isDebugBuild)
 	                        {
 	                            BattleScene.m_uiEE.setEntityPosition(m_pause1.entityId, new Vector3(0, -BattleParams.SECONDARY_BUTTON_POSITION, 0));
@@ -201,7 +201,7 @@ namespace GameMode
 	                            BattleScene.m_uiEE.setEntityPosition(m_pause1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0, 0));
 	                        }
 	                        BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0.5f);
-	                        m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+	                        m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
 	                        if (Debug.isDebugBuild)
 	                        {
 	                            BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0, 0, 180));
@@ -274,10 +274,10 @@ namespace GameMode
 	                    }
 	                case ("count"):
 	                    {
-	                        int cleverVariable = cEvent.m_int;
+	                        int count = cEvent.m_int;
 	                        // The count value arrives in m_int; the phantom laugh plays only on
 	                        // the first count, 3.
-	                        if (cleverVariable == 3 && BattleScene.isPhantomMode())
+	                        if (count == 3 && BattleScene.isPhantomMode())
 	                        {
 	                            BattleScene.playRandomPhantomLongLaugh();
 	                        }

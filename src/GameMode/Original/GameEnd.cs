@@ -105,7 +105,7 @@ namespace GameMode.Original
             else
             {
                 // Stops the outro music 11.5 seconds after entry unless the state is left first.
-                EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0, Vector3.zero, 11.5f);
+                EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0, Vector3.zero, BattleParams.OUTRO_LONG_WITHOUT_AUDIENCE_TIME);
             }
 
             BattleScene.stopChants();
@@ -225,7 +225,7 @@ namespace GameMode.Original
 
                 if (!BattleParams.LOW_END)
                 {
-                    BattleScene.m_rays.pulse(1, .5f);
+                    BattleScene.m_rays.pulse(1, BattleParams.AUDIENCE_BRIGHTNESS);
                 }
 
                 if (m_bowCount == 0)
@@ -327,12 +327,12 @@ namespace GameMode.Original
             {
                 // Both end buttons send "end"; they face opposite screen sides for players sitting
                 // across from each other.
-                m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "end");
+                m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "end");
                 BattleScene.m_uiEE.setEntityRotation(m_quit1.entityId, new Vector3(0, 0, -90));
                 BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0, 0));
                 BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, .5f, 0);
 
-                m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "end");
+                m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "end");
                 BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0, 0, 90));
                 BattleScene.m_uiEE.setEntityPosition(m_quit2.entityId, new Vector3(BattleParams.SECONDARY_BUTTON_POSITION, 0, 0));
                 BattleScene.m_uiEE.addEntityTween(m_quit2.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, .5f, 0);

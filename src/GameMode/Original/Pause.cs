@@ -22,12 +22,12 @@ namespace GameMode.Original
 
         public void enter(IStatedObject parent)
         {
-            m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+            m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
             BattleScene.m_uiEE.setEntityRotation(m_quit1.entityId, new Vector3(0, 0, -90));
             BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0, 0));
             BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, .5f, 0);
 
-            m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+            m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
             BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0, 0, 180));
             // The second rotation overwrites the first, so the button ends at 90 degrees,
             // mirroring m_quit1.
@@ -127,7 +127,7 @@ namespace GameMode.Original
         {
             AudioManager.playEffect(BattleScene.m_sound_gui1, 1f);
             // Resume is delayed 1.5 s so the buttons finish tweening out before Play restarts.
-            EventManager.dispatchDelayedEvent(TLEventType.State, "resume game", -1, -1f, (Vector3)Vector2.zero, 1.5f);
+            EventManager.dispatchDelayedEvent(TLEventType.State, "resume game", -1, -1f, Vector2.zero, 1.5f);
         }
     }
 }

@@ -43,11 +43,11 @@ namespace GameMode.Original
                 AnalyticsManager.speedSelected(BattleScene.m_activeTwists[1]);
             }
             
-            m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+            m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
             BattleScene.m_uiEE.setEntityRotation(m_pause1.entityId, new Vector3(0, 0, -90));
             BattleScene.m_uiEE.setEntityPosition(m_pause1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0, 0));
 
-            m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+            m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
             BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0, 0, 180));
             BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0, 0, 90) );
             BattleScene.m_uiEE.setEntityPosition(m_pause2.entityId, new Vector3(BattleParams.SECONDARY_BUTTON_POSITION, 0, 0));
@@ -179,7 +179,7 @@ namespace GameMode.Original
                     // Awards 1000 points at most once per second while a player colour is lit;
                     // nobody (-1) and the lady's slot (4) score nothing. Falling behind by over a
                     // second resets the stamp to now.
-                    if (BattleScene.m_highlightedPlayer != -1 && BattleScene.m_highlightedPlayer != 4 && BattleScene.m_gameTime > BattleScene.m_lastPointsAwarded + 1)
+                    if (BattleScene.m_highlightedPlayer != -1 && BattleScene.m_highlightedPlayer != FatLadyLogic.LADY_FAKE_PLAYER_ID && BattleScene.m_gameTime > BattleScene.m_lastPointsAwarded + 1)
                     {
                         BattleScene.awardPoints(1000);
                         BattleScene.m_lastPointsAwarded += 1;

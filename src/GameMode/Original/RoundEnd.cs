@@ -66,7 +66,7 @@ namespace GameMode.Original
 			}
 			else
 			{
-				EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0, Vector3.zero, 6f);
+				EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0, Vector3.zero, BattleParams.OUTRO_SHORT_WITHOUT_AUDIENCE_TIME);
 			}
 
 			BattleScene.stopChants();
@@ -105,7 +105,7 @@ namespace GameMode.Original
 				m_bowCount --;
 				if (!BattleParams.LOW_END)
 				{
-					BattleScene.m_rays.pulse(1, 0.5f);
+					BattleScene.m_rays.pulse(1, BattleParams.AUDIENCE_BRIGHTNESS);
 				}
 				
 				// Alternates the two disappear sounds on each vanish.
@@ -185,13 +185,13 @@ namespace GameMode.Original
 				ExtraStatistics.signalCommonRoundEnd();
 				m_playButtonCluster.show();
 				
-				m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+				m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
 				BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new Vector3(0f, -BattleParams.SECONDARY_BUTTON_POSITION, 0f));
 				BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0);
 				
 				// The second quit button is turned 180° and mirrored for the player across the
 				// device.
-				m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+				m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
 				BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0f, 0f, 180f));
 				BattleScene.m_uiEE.setEntityPosition(m_quit2.entityId, new Vector3(0f, BattleParams.SECONDARY_BUTTON_POSITION, 0f));
 				BattleScene.m_uiEE.addEntityTween(m_quit2.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0);

@@ -41,20 +41,20 @@ namespace GameMode.Powerups
 			BattleScene.m_mainSpotlight.resetSpotlightDefault();
 			
 			for (int i = 0; i < BattleScene.m_activePlayers.Count; i++) {
-				int j = (int)BattleScene.m_activePlayers[i];
+				int playerId = (int)BattleScene.m_activePlayers[i];
 				// Players hidden by the last round end are reset before they perform again.
-				if (!BattleScene.m_players[j].isShown()) {
-					BattleScene.resetPlayer(j);
+				if (!BattleScene.m_players[playerId].isShown()) {
+					BattleScene.resetPlayer(playerId);
 				}
-				BattleScene.m_players[j].perform(AnimationType.AIMING);
-				new ParticleBurst(BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, BattleScene.m_players[j].getPosition()+Vector3.up*1.25f, 0.9f);
-				if (j == BattleScene.m_leadingPlayerID) {
-					BattleScene.m_players[j].setCrown(true, false);
+				BattleScene.m_players[playerId].perform(AnimationType.AIMING);
+				new ParticleBurst(BattleScene.m_gameEE, BattleScene.m_puffEffectPrefab, BattleScene.m_players[playerId].getPosition()+Vector3.up*1.25f, 0.9f);
+				if (playerId == BattleScene.m_leadingPlayerID) {
+					BattleScene.m_players[playerId].setCrown(true, false);
 				}
 				// Helmet checks happen only in round 3.
 				if (BattleScene.m_roundNumber == 3)
 				{
-					BattleScene.checkHelmet(j);
+					BattleScene.checkHelmet(playerId);
 				}
 			}
 			
@@ -163,7 +163,7 @@ namespace GameMode.Powerups
 			CEvent _event = EventManager.m_events[_eventIndex];
 			switch (_event.m_message) {
 			case "show clock":
-				m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+				m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
 				// Debug builds place the pause buttons top and bottom; release builds put them on
 				// the left and right edges, rotated to face each side.
 				if (Debug.isDebugBuild)
@@ -178,7 +178,7 @@ namespace GameMode.Powerups
 				
 				BattleScene.m_uiEE.addEntityTween(m_pause1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0.5f);
 				
-				m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+				m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
 				if (Debug.isDebugBuild)
 				{
 					BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0f, 0f, 180f));

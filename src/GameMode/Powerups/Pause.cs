@@ -32,11 +32,11 @@ namespace GameMode.Powerups
         {
             // Both quit buttons send "quit"; the play cluster sends "play", both on the Level
             // channel this state listens to.
-            m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+            m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
             BattleScene.m_uiEE.setEntityRotation(m_quit1.entityId, new Vector3(0f, 0f, -90f));
             BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
             BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
-            m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+            m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
             // The 180 rotation is overwritten straight away by the 90 rotation, so only 90 takes
             // effect.
             BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0f, 0f, 180f));
@@ -191,10 +191,10 @@ namespace GameMode.Powerups
                 AnalyticsManager.speedSelected(BattleScene.m_activeTwists[1]);
             }
 
-            m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+            m_pause1 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
             BattleScene.m_uiEE.setEntityRotation(m_pause1.entityId, new Vector3(0f, 0f, -90f));
             BattleScene.m_uiEE.setEntityPosition(m_pause1.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION, 0f, 0f));
-            m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(8));
+            m_pause2 = new ClockButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, BattleScene.m_fontEngine_Stylish, Frames.getFrame(Frames.ButtonRing));
             BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0f, 0f, 180f));
             // As in Pause, the 180 rotation is replaced at once by the 90 rotation.
             BattleScene.m_uiEE.setEntityRotation(m_pause2.entityId, new Vector3(0f, 0f, 90f));
@@ -227,10 +227,10 @@ namespace GameMode.Powerups
                     m_intervalStamp = BattleScene.m_gameTime;
                 }
                 // Seconds left; e.g. round length 60 at tick 55 shows "5".
-                int i = BattleScene.m_roundLength - BattleScene.m_currentRoundTime;
+                int timeLeft = BattleScene.m_roundLength - BattleScene.m_currentRoundTime;
 
-                m_pause1.changeLabel1(i.ToString());
-                m_pause2.changeLabel1(i.ToString());
+                m_pause1.changeLabel1(timeLeft.ToString());
+                m_pause2.changeLabel1(timeLeft.ToString());
                 // Cues at 30, 20 and 10 seconds left, then a count sound every second from 5 down
                 // to 1.
                 if (BattleScene.m_currentRoundTime == BattleScene.m_roundLength - 30)
@@ -284,7 +284,7 @@ namespace GameMode.Powerups
         private void scoringUpdate()
         {
             // Was there a player highlighted during this execute() step
-            if (BattleScene.m_highlightedPlayer != -1 && BattleScene.m_highlightedPlayer != 4)
+            if (BattleScene.m_highlightedPlayer != -1 && BattleScene.m_highlightedPlayer != FatLadyLogic.LADY_FAKE_PLAYER_ID)
             {
                 // Same drift-free one-second cadence as the clock: 1000 points per second held,
                 // resetting the stamp after a stall of more than a second.

@@ -78,7 +78,7 @@ namespace GameMode.Powerups
             AudioManager.play("music2", BattleScene.m_sound_audienceMurmur, true, 1f);
             if (!BattleScene.m_activeTwists[1])
             {
-                EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0f, Vector3.zero, 6f);
+                EventManager.dispatchDelayedEvent(TLEventType.Level, "stop outro music", 0, 0f, Vector3.zero, BattleParams.OUTRO_SHORT_WITHOUT_AUDIENCE_TIME);
             }
             BattleScene.stopChants();
             m_exiting = false;
@@ -118,7 +118,7 @@ namespace GameMode.Powerups
                 m_bowCount--;
                 if ( !BattleParams.LOW_END)
                 {
-                    BattleScene.m_rays.pulse(1f, 0.5f);
+                    BattleScene.m_rays.pulse(1f, BattleParams.AUDIENCE_BRIGHTNESS);
                 }
                 // Alternates between two disappear sounds.
                 if (m_disappearLoop == 0)
@@ -190,10 +190,10 @@ namespace GameMode.Powerups
                 ExtraStatistics.signalCommonRoundEnd();
 
                 m_playButtonCluster.show();
-                m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+                m_quit1 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
                 BattleScene.m_uiEE.setEntityPosition(m_quit1.entityId, new Vector3(0f, -BattleParams.SECONDARY_BUTTON_POSITION, 0f));
                 BattleScene.m_uiEE.addEntityTween(m_quit1.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
-                m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(16), "quit");
+                m_quit2 = new BasicButton(null, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIHomeButton), "quit");
                 BattleScene.m_uiEE.setEntityRotation(m_quit2.entityId, new Vector3(0f, 0f, 180f));
                 BattleScene.m_uiEE.setEntityPosition(m_quit2.entityId, new Vector3(0f, BattleParams.SECONDARY_BUTTON_POSITION, 0f));
                 BattleScene.m_uiEE.addEntityTween(m_quit2.entityId, TweenProperty.scale, TweenStyle.out_bounce, Vector3.zero, Vector3.one, 0.5f, 0f);
