@@ -16,14 +16,14 @@ public class BriefingCard : ScrollableItem
 		m_entityId = p_ee.addEntity(EntityType.Button);
 		p_ee.setEntityPosition(m_entityId, MenuUILayout.scrollableItemStartPosition);
 		
-		int sprite = p_ee.createEntitySprite(m_entityId, p_se, MenuUILayout.briefingCardPosition, MenuUIFrames.getFrame(45));
+		int sprite = p_ee.createEntitySprite(m_entityId, p_se, MenuUILayout.briefingCardPosition, MenuUIFrames.getFrame(MenuUIFrames.BriefingIcon));
 		p_se.setSpriteScale(sprite, 1.0f);
 		p_se.setSpriteOrder(sprite, 1, false);
 	}
 	
 	public override Vector2 getItemDimensions()
 	{
-		return new Vector2(MenuUIFrames.getFrameWidthScaled(45), MenuUIFrames.getFrameHeightScaled(45));
+		return new Vector2(MenuUIFrames.getFrameWidthScaled(MenuUIFrames.BriefingIcon), MenuUIFrames.getFrameHeightScaled(MenuUIFrames.BriefingIcon));
 	}
 	
 	

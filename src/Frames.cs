@@ -6,14 +6,14 @@ using UnityEngine;
 public static class Frames
 {
 	//Id Access
-	public const int ControllerLobby = 0;//not used
+	public const int ControllerLobby = 0;
 	public const int ControllerLobbyLit = 1;
-	public const int ControllerGame = 2;//not used
-	public const int ControllerGameLit = 3;//not used
+	public const int ControllerGame = 2;
+	public const int ControllerGameLit = 3;
 	public const int ControllerLobbyButton = 4;
 	public const int ControllerLobbyButtonLit = 5;
-	public const int ControllerGameButton = 6;//not used
-	public const int ControllerGameButtonLit = 7;//not used
+	public const int ControllerGameButton = 6;
+	public const int ControllerGameButtonLit = 7;
 	public const int ButtonRing = 8;
 
 	public const int ControllerArrow = 10;

@@ -45,8 +45,8 @@ public class InfoCard : BasicLogic, IListenerDispatcher
 		entityEngine.setEntityTouchCircle(m_entityId, 1024f, true);
 		entityEngine.setEntityoldRadius(m_entityId);
 		
-		m_cardFront = Frames.getFrame(60);
-		m_cardBack = Frames.getFrame(60);
+		m_cardFront = Frames.getFrame(Frames.InfoMovement);
+		m_cardBack = Frames.getFrame(Frames.InfoMovement);
 		
 		m_frame = p_menuSE.addSprite(Vector3.zero, m_cardFront);
 		p_menuSE.setSpriteScale(m_frame, 1.15f);

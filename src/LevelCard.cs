@@ -39,25 +39,25 @@ public class LevelCard : ScrollableItem
 		if(atlasFrameID == -1){
 			switch(gameMode){
 				case Modes.Original:
-					atlasFrameID = 26;
+					atlasFrameID = MenuUIFrames.OriginalPlayCard;
 					break;
 				case Modes.Phantom:
-					atlasFrameID = 27;
+					atlasFrameID = MenuUIFrames.PhantomPlayCard;
 					break;
 				case Modes.FatLady:
-					atlasFrameID = 28;
+					atlasFrameID = MenuUIFrames.FatLadyPlayCard;
 					break;
 				case Modes.RoyalRumble:
-					atlasFrameID = 71;
+					atlasFrameID = MenuUIFrames.BattlePlayCard;
 					break;
 				case Modes.LastManStanding:
-					atlasFrameID = 72;
+					atlasFrameID = MenuUIFrames.LastManStandingCard;
 					break;
 				case Modes.Powerups:
-					atlasFrameID = 73;
+					atlasFrameID = MenuUIFrames.PowerupsCard;
 					break;
 				default:
-					atlasFrameID = 26;
+					atlasFrameID = MenuUIFrames.OriginalPlayCard;
 					break;
 			}
 		}
@@ -80,12 +80,12 @@ public class LevelCard : ScrollableItem
 		// Overlays use order 2 so they render above the mode picture at order 1.
 		if(cardState == CardState.Locked)
 		{
-			sprite = p_ee.createEntitySprite(m_entityId, p_se, LevelCardLayout.backgroundPos + new Vector3(0, yOffsetAdd, 0), MenuUIFrames.getFrame(79));
+			sprite = p_ee.createEntitySprite(m_entityId, p_se, LevelCardLayout.backgroundPos + new Vector3(0, yOffsetAdd, 0), MenuUIFrames.getFrame(MenuUIFrames.LevelLockedBanderoll));
 			p_se.setSpriteOrder(sprite, 2, false);
 		}
 		else if(cardState == CardState.TrialEnabled)
 		{
-			sprite = p_ee.createEntitySprite(m_entityId, p_se, LevelCardLayout.backgroundPos + new Vector3(0, yOffsetAdd, 0), MenuUIFrames.getFrame(80));
+			sprite = p_ee.createEntitySprite(m_entityId, p_se, LevelCardLayout.backgroundPos + new Vector3(0, yOffsetAdd, 0), MenuUIFrames.getFrame(MenuUIFrames.LevelCardOnTrialStamp));
 			p_se.setSpriteOrder(sprite, 2, false);
 		}
 	}

@@ -107,19 +107,19 @@ public class MutatorSelectState: IListenerDispatcher, IState {
 			{
 			case GameModeMutator.None:
 			default:
-				frame = 81;
+				frame = MenuUIFrames.MutatorCardNormal;
 				break;
 			case GameModeMutator.Santa:
-				frame = 82;
+				frame = MenuUIFrames.MutatorCardSanta;
 				break;
 			case GameModeMutator.Penguin:
-				frame = 83;
+				frame = MenuUIFrames.MutatorCardPenguin;
 				break;
 			case GameModeMutator.SumoDash:
-				frame = 84;
+				frame = MenuUIFrames.MutatorCardSumo;
 				break;
 			case GameModeMutator.BounceBowl:
-				frame = 85;
+				frame = MenuUIFrames.MutatorCardBounce;
 				break;
 			}
 			
@@ -173,7 +173,7 @@ public class MutatorSelectState: IListenerDispatcher, IState {
 			// The lock badge goes on cards that are playable but only available this week (not
 			// None), marking them as rotating.
 			if( !Main.IS_FULL_GAME && !isLocked && temp_mode != GameModeMutator.None ) {
-				FFrame lockFrame = MenuUIFrames.getFrame(87);
+				FFrame lockFrame = MenuUIFrames.getFrame(MenuUIFrames.PlayStyleCardOnTrialStamp);
 				
 				Vector3 lockPosition = new Vector3(27, -45, 0);
 				
@@ -238,7 +238,7 @@ public class MutatorSelectState: IListenerDispatcher, IState {
 		FEntityEngine entityEngine = menuScene.entityEngine;
 		FSpriteEngine spriteEngine = menuScene.directorSpriteEngine;
 		
-		FFrame buttonFrame = MenuUIFrames.getFrame(60);
+		FFrame buttonFrame = MenuUIFrames.getFrame(MenuUIFrames.DirectorAtlasBackButton);
 		
 		SpriteButton newSprite = new SpriteButton(menuScene, entityEngine, spriteEngine, buttonFrame, EVENT_BACK, -1);
 		

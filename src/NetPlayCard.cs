@@ -14,7 +14,7 @@ public class NetPlayCard : ScrollableItem
 	{
 		m_entityId = p_ee.addEntity(EntityType.Button);
 		
-		int sprite = p_ee.createEntitySprite(m_entityId, p_se, Vector3.zero, MenuUIFrames.getFrame(42));
+		int sprite = p_ee.createEntitySprite(m_entityId, p_se, Vector3.zero, MenuUIFrames.getFrame(MenuUIFrames.RCPromo));
 		p_se.setSpriteScale(sprite, 0.5f);
 		p_se.setSpriteOrder(sprite, 1, false);
 	}
@@ -22,7 +22,7 @@ public class NetPlayCard : ScrollableItem
 	public override Vector2 getItemDimensions()
 	{
 		// Unlike the other cards this uses the unscaled frame size, so hit testing differs.
-		return new Vector2(MenuUIFrames.getFrame(42).width, MenuUIFrames.getFrame(42).height);
+		return new Vector2(MenuUIFrames.getFrame(MenuUIFrames.RCPromo).width, MenuUIFrames.getFrame(MenuUIFrames.RCPromo).height);
 	}
 	
 	public override void tapped()

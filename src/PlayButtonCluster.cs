@@ -10,7 +10,7 @@ public class PlayButtonCluster : BasicLogic
   private int edge;
   private Vector3 background_rotate;
   private Vector3 image_rotate;
-  private Vector3 m_startC_rotate;
+  private Vector3 edge_rotate;
   private float m_string_rotate;
   private float scaleMultiplier = 0.9f;
   private PlayClusterItemButton[] m_twistButtons;
@@ -45,18 +45,18 @@ public class PlayButtonCluster : BasicLogic
   {
     if (this.m_exiting && this.m_buttonType == PlayButtonClusterType.BattleModeStart)
       {
-          float num = 1f + 3.5f * Time.deltaTime;
-          this.background_rotate *= num;
-          this.image_rotate *= num;
-          this.m_startC_rotate *= num;
-          this.m_string_rotate *= num;
+          float spinGrowth = 1f + 3.5f * Time.deltaTime;
+          this.background_rotate *= spinGrowth;
+          this.image_rotate *= spinGrowth;
+          this.edge_rotate *= spinGrowth;
+          this.m_string_rotate *= spinGrowth;
       }
     BattleScene.m_fontEngine_Basic.rotateString(this.m_mainAnchor, this.m_string_rotate);
     BattleScene.m_fontEngine_Basic.rotateString(this.m_infoAnchor, this.m_string_rotate);
     BattleScene.p_splashSE.rotateSprite(this.background, this.background_rotate);
     // The image is turned with background_rotate, not image_rotate.
     BattleScene.p_splashSE.rotateSprite(this.image, this.background_rotate);
-    BattleScene.p_splashSE.rotateSprite(this.edge, this.m_startC_rotate);
+    BattleScene.p_splashSE.rotateSprite(this.edge, this.edge_rotate);
   }
   private void initialize(int _round)
   {
@@ -69,64 +69,64 @@ public class PlayButtonCluster : BasicLogic
     this.round = _round;
     this.background_rotate = new Vector3(0f, 0f, -0.2f);
     this.image_rotate = new Vector3(0f, 0f, -0.8f);
-    this.m_startC_rotate = new Vector3(0f, 0f, -0.5f);
+    this.edge_rotate = new Vector3(0f, 0f, -0.5f);
     this.m_string_rotate = -0.5f;
     // The artwork branches are checked in order and the first match wins. Phantom mode in round 1
     // comes before the FatLady and RoyalRumble round-1 cases, and the LastManStanding cases come
     // before the plain round checks.
     if (this.round == 1 && BattleScene.isPhantomMode())
       {
-          this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(63));
-          this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(62));
-          this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(61));
+          this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonEdgePhantom));
+          this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonImagePhantom));
+          this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonBackgroundInvisibleEmptyFrame));
       }
     else
       {
           if (this.round == 1 && BattleScene.m_currentMode == Modes.FatLady)
             {
-                this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(67));
-                this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(66));
-                this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(61));
+                this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonEdgeFatLady));
+                this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonImageFatLady));
+                this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonBackgroundInvisibleEmptyFrame));
             }
           else
             {
                 if (this.round == 1 && BattleScene.m_currentMode == Modes.RoyalRumble)
                   {
-                      this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(43));
-                      this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(69));
-                      this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(41));
+                      this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonEdgeYellowNotes));
+                      this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonImageRoyalRumble));
+                      this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonBackgroundBlueAudience));
                   }
                 else
                   {
                       if (BattleScene.m_currentMode == Modes.LastManStanding && this.m_buttonType == PlayButtonClusterType.BattleModeStart)
                         {
-                            this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(43));
-                            this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(70));
-                            this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(71));
+                            this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonEdgeYellowNotes));
+                            this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonImageLastManStanding));
+                            this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonBackgroundStarsOnCyan));
                         }
                       else
                         {
                             if (BattleScene.m_currentMode == Modes.LastManStanding && this.m_buttonType == PlayButtonClusterType.BattleModeGameEnd)
                               {
-                                  this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(48));
-                                  this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(44));
-                                  this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(40));
+                                  this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonEdgeRoses));
+                                  this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonImageSmileyTenor));
+                                  this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonBackgroundGradientSphere));
                               }
                             else
                               {
                                   if (this.round == 1)
                                     {
-                                        this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(43));
-                                        this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(42));
-                                        this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(41));
+                                        this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonEdgeYellowNotes));
+                                        this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonImageYellowTenorInSpotlight));
+                                        this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonBackgroundBlueAudience));
                                     }
                                   else
                                     {
                                         if (this.round == 2)
                                           {
-                                              this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(47));
-                                              this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(46));
-                                              this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(45));
+                                              this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonEdgeBlackNotes));
+                                              this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonImageMaestroWithEdge));
+                                              this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonBackgroundTrippyInstrumentsPink));
                                           }
                                         else
                                           {
@@ -134,9 +134,9 @@ public class PlayButtonCluster : BasicLogic
                                               // LastManStanding game-end branch.
                                               if (this.round == 3 && this.m_buttonType == PlayButtonClusterType.BattleModeGameEnd)
                                                 {
-                                                    this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(48));
-                                                    this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(44));
-                                                    this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(40));
+                                                    this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonEdgeRoses));
+                                                    this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonImageSmileyTenor));
+                                                    this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonBackgroundGradientSphere));
                                                 }
                                               else
                                                 {
@@ -145,9 +145,9 @@ public class PlayButtonCluster : BasicLogic
                                                     // default of 0.
                                                     if (this.round == 3)
                                                       {
-                                                          this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(51));
-                                                          this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(50));
-                                                          this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(49));
+                                                          this.edge = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonEdgeStars));
+                                                          this.image = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonImageBullTenor));
+                                                          this.background = BattleScene.p_splashSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ButtonBackgroundStarsAndMoon));
                                                       }
                                                 }
                                           }

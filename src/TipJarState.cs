@@ -189,8 +189,8 @@ public class TipJarState : IListenerDispatcher, IState
 			backgroundPositioningPlus = BriefingStateLayout.bossStartPositionPlus2;
 		}
 
-		backgroundSpriteID = p_scene.entityEngine.createEntitySprite( backgroundEntityID, p_scene.directorSpriteEngine, BriefingStateLayout.bossStartPosition + backgroundPositioningPlus, MenuUIFrames.getFrame(44) );
-		titleBanderollSpriteID = p_scene.entityEngine.createEntitySprite( titleBanderollEntityID, p_scene.directorSpriteEngine, BriefingStateLayout.banderollPositionAdd + BriefingStateLayout.bossStartPosition + backgroundPositioningPlus, MenuUIFrames.getFrame(59) );
+		backgroundSpriteID = p_scene.entityEngine.createEntitySprite( backgroundEntityID, p_scene.directorSpriteEngine, BriefingStateLayout.bossStartPosition + backgroundPositioningPlus, MenuUIFrames.getFrame(MenuUIFrames.AnnouncerBoss) );
+		titleBanderollSpriteID = p_scene.entityEngine.createEntitySprite( titleBanderollEntityID, p_scene.directorSpriteEngine, BriefingStateLayout.banderollPositionAdd + BriefingStateLayout.bossStartPosition + backgroundPositioningPlus, MenuUIFrames.getFrame(MenuUIFrames.BanderollTitleTipJar) );
 		// The wide aspect shrinks the art to 88.2% and every other screen to 95%.
 		if ( BattleParams.IPHONE_ASPECT_RATIO )
 		{

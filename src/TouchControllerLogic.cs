@@ -96,15 +96,15 @@ public class TouchControllerLogic : BasicLogic, IListenerDispatcher, IController
 		// corner, so only the quarter circle on screen can be touched.
 		entityEngine.setEntityTouchCircle(m_entityId, 220.0f, false);
 		
-		m_lobbyBase = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(110.0f, -110.0f, 0.0f), Frames.getFrame(0));
-		m_lobbyBaseLit = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(110.0f, -110.0f, 0.0f), Frames.getFrame(1));
+		m_lobbyBase = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(110.0f, -110.0f, 0.0f), Frames.getFrame(Frames.ControllerLobby));
+		m_lobbyBaseLit = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(110.0f, -110.0f, 0.0f), Frames.getFrame(Frames.ControllerLobbyLit));
 		
-		m_gameBase = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(110.0f, 110.0f, 0.0f), Frames.getFrame(2));
-		m_gameBaseLit = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(110.0f, 110.0f, 0.0f), Frames.getFrame(3));
+		m_gameBase = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(110.0f, 110.0f, 0.0f), Frames.getFrame(Frames.ControllerGame));
+		m_gameBaseLit = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(110.0f, 110.0f, 0.0f), Frames.getFrame(Frames.ControllerGameLit));
 		// The temp game base uses the same frames as the game base. It is parked off-corner below
 		// and only slides in on the IDLE to AI transition.
-		m_tempGameBase = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(110.0f, 110.0f, 0.0f), Frames.getFrame(2));
-		m_tempGameBaseLit = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(110.0f, 110.0f, 0.0f), Frames.getFrame(3));
+		m_tempGameBase = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(110.0f, 110.0f, 0.0f), Frames.getFrame(Frames.ControllerGame));
+		m_tempGameBaseLit = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(110.0f, 110.0f, 0.0f), Frames.getFrame(Frames.ControllerGameLit));
 		p_uiSE.setSpriteRotation(m_gameBase, new Vector3(0.0f, 0.0f, 90.0f));
 		p_uiSE.setSpriteRotation(m_gameBaseLit, new Vector3(0.0f, 0.0f, 90.0f));
 		
@@ -112,8 +112,8 @@ public class TouchControllerLogic : BasicLogic, IListenerDispatcher, IController
 		p_uiSE.setSpriteVisibility(m_gameBaseLit, false, false);
 		p_uiSE.setSpriteVisibility(m_tempGameBaseLit, false, false);
 		
-		m_crown = p_uiSE.addSprite(new Vector3(50.0f, 50.0f, 0.0f), Frames.getFrame(13));
-		m_helmet = p_uiSE.addSprite(new Vector3(50.0f, 50.0f, 0.0f), Frames.getFrame(14));
+		m_crown = p_uiSE.addSprite(new Vector3(50.0f, 50.0f, 0.0f), Frames.getFrame(Frames.ControllerCrown));
+		m_helmet = p_uiSE.addSprite(new Vector3(50.0f, 50.0f, 0.0f), Frames.getFrame(Frames.ControllerHelmet));
 		
 		// The crown and helmet are children of the game base, so they follow it through every
 		// slide and rotation.
@@ -127,16 +127,16 @@ public class TouchControllerLogic : BasicLogic, IListenerDispatcher, IController
 		p_uiSE.setSpriteVisibility(m_helmet, false, false);
 		
 		// Create Lobby Buttons
-		m_lobbyButton = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(-80.0f, 80.0f, 0.0f), Frames.getFrame(4));
-		m_lobbyButtonLit = p_uiSE.addSprite(Vector3.zero, Frames.getFrame(5));
-		m_triangle = p_uiSE.addSprite(new Vector3(-3.0f, 3.0f, 0.0f), Frames.getFrame(11));
+		m_lobbyButton = entityEngine.createEntitySprite(m_entityId, p_uiSE, new Vector3(-80.0f, 80.0f, 0.0f), Frames.getFrame(Frames.ControllerLobbyButton));
+		m_lobbyButtonLit = p_uiSE.addSprite(Vector3.zero, Frames.getFrame(Frames.ControllerLobbyButtonLit));
+		m_triangle = p_uiSE.addSprite(new Vector3(-3.0f, 3.0f, 0.0f), Frames.getFrame(Frames.ControllerTriangle));
 		p_uiSE.addChildToSprite(m_lobbyButton, m_lobbyButtonLit, true, true, true, true);
 		p_uiSE.addChildToSprite(m_lobbyButton, m_triangle, true, true, false, true);
 		p_uiSE.setSpriteVisibility(m_lobbyButtonLit, false, false);
 		
-		m_lobbyButton2 = p_uiSE.addSprite(new Vector3(-30.0f, 30.0f, 0.0f), Frames.getFrame(4));
-		m_lobbyButtonLit2 = p_uiSE.addSprite(new Vector3(-30.0f, 30.0f, 0.0f), Frames.getFrame(5));
-		m_triangle2 = p_uiSE.addSprite(new Vector3(-27.0f, 27.0f, 0.0f), Frames.getFrame(11));
+		m_lobbyButton2 = p_uiSE.addSprite(new Vector3(-30.0f, 30.0f, 0.0f), Frames.getFrame(Frames.ControllerLobbyButton));
+		m_lobbyButtonLit2 = p_uiSE.addSprite(new Vector3(-30.0f, 30.0f, 0.0f), Frames.getFrame(Frames.ControllerLobbyButtonLit));
+		m_triangle2 = p_uiSE.addSprite(new Vector3(-27.0f, 27.0f, 0.0f), Frames.getFrame(Frames.ControllerTriangle));
 		p_uiSE.setSpriteRotation(m_triangle2, new Vector3(0.0f, 0.0f, 180.0f));
 		p_uiSE.addChildToSprite(m_lobbyBase, m_lobbyButtonLit2, true, true, true, true);
 		p_uiSE.addChildToSprite(m_lobbyBase, m_lobbyButton2, true, true, true, true);
@@ -144,11 +144,11 @@ public class TouchControllerLogic : BasicLogic, IListenerDispatcher, IController
 		p_uiSE.setSpriteVisibility(m_lobbyButtonLit2, false, false);
 		
 		// Create Game Buttons
-		m_gameButton = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(6));
-		m_gameButtonLit = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(7));
-		m_attractButton = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(15));
-		m_arrow = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(10));
-		m_gear = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(12));
+		m_gameButton = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(Frames.ControllerGameButton));
+		m_gameButtonLit = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(Frames.ControllerGameButtonLit));
+		m_attractButton = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(Frames.ControllerAttractButton));
+		m_arrow = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(Frames.ControllerArrow));
+		m_gear = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(Frames.ControllerGear));
 		p_uiSE.addChildToSprite(m_gameBase, m_gameButton, true, true, true, true);
 		p_uiSE.addChildToSprite(m_gameButton, m_gameButtonLit, true, true, true, true);
 		p_uiSE.addChildToSprite(m_gameButton, m_attractButton, true, true, true, true);
@@ -158,10 +158,10 @@ public class TouchControllerLogic : BasicLogic, IListenerDispatcher, IController
 		p_uiSE.setSpriteVisibility(m_gear, false, false);
 		p_uiSE.setSpriteVisibility(m_attractButton, false, false);
 		
-		m_tempGameButton = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(6));
-		m_tempGameButtonLit = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(7));
-		m_arrow2 = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(10));
-		m_gear2 = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(12));
+		m_tempGameButton = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(Frames.ControllerGameButton));
+		m_tempGameButtonLit = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(Frames.ControllerGameButtonLit));
+		m_arrow2 = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(Frames.ControllerArrow));
+		m_gear2 = p_uiSE.addSprite(new Vector3(-38.0f, -38.0f, 0.0f), Frames.getFrame(Frames.ControllerGear));
 		p_uiSE.addChildToSprite(m_tempGameBase, m_tempGameButton, true, true, true, true);
 		p_uiSE.addChildToSprite(m_tempGameButton, m_tempGameButtonLit, true, true, true, true);
 		p_uiSE.addChildToSprite(m_tempGameButton, m_arrow2, true, true, false, true);

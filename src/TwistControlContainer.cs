@@ -10,7 +10,7 @@ public class TwistControlContainer
     /// The panel sits half a frame-63 width in from the right half-screen edge when shown, and 300
     /// scaled units past the screen's right edge when hidden.
     /// </summary>
-    private static Vector3 containerBGShowPosition = new Vector3(PmDeviceInfo.screenWidthUIScaled * 0.5f - 0.5f*MenuUIFrames.getFrameWidthScaled(63), 0, 0);
+    private static Vector3 containerBGShowPosition = new Vector3(PmDeviceInfo.screenWidthUIScaled * 0.5f - 0.5f*MenuUIFrames.getFrameWidthScaled(MenuUIFrames.ToggleControlContainer), 0, 0);
     private static Vector3 containerBGHidePosition = new Vector3(PmDeviceInfo.screenWidthUIScaled + 300 * BattleParams.SCREENSIZE_MULTIPLIER, 0, 0);
 
     private TwistToggle robotToggle;
@@ -27,10 +27,10 @@ public class TwistControlContainer
         // is index 3.
         robotToggle = new TwistToggle(_scene, _entityEngine, _spriteEngine,
                                  TwistType.AI,
-                                 MenuUIFrames.getFrame(65), MenuUIFrames.getFrame(66),
+                                 MenuUIFrames.getFrame(MenuUIFrames.RobotToggleIcon), MenuUIFrames.getFrame(MenuUIFrames.ToggleActiveBackground),
                                  "aitwist", "noaitwist", BattleScene.m_activeTwists[2]);
 
-        var robotPosition = new Vector3(PmDeviceInfo.screenWidthUIScaled * 0.5f - 0.6f*MenuUIFrames.getFrameWidthScaled(64), 0, 0);
+        var robotPosition = new Vector3(PmDeviceInfo.screenWidthUIScaled * 0.5f - 0.6f*MenuUIFrames.getFrameWidthScaled(MenuUIFrames.SpeedToggleIcon), 0, 0);
         robotToggle.moveTo(robotPosition);
         // Toggles wait for the panel slide, containerTweenTime, before they scale in.
         robotToggle.setTweenInDelay(containerTweenTime);
@@ -38,19 +38,19 @@ public class TwistControlContainer
         
         speedToggle = new TwistToggle(_scene, _entityEngine, _spriteEngine,
                                  TwistType.FAST,
-                                 MenuUIFrames.getFrame(64), MenuUIFrames.getFrame(66),
+                                 MenuUIFrames.getFrame(MenuUIFrames.SpeedToggleIcon), MenuUIFrames.getFrame(MenuUIFrames.ToggleActiveBackground),
                                  "fasttwist", "slowtwist", BattleScene.m_activeTwists[1]);
 
-        var speedPosition = new Vector3(PmDeviceInfo.screenWidthUIScaled * 0.5f - 1.5f*MenuUIFrames.getFrameWidthScaled(64), 0, 0);
+        var speedPosition = new Vector3(PmDeviceInfo.screenWidthUIScaled * 0.5f - 1.5f*MenuUIFrames.getFrameWidthScaled(MenuUIFrames.SpeedToggleIcon), 0, 0);
         speedToggle.moveTo(speedPosition);
         speedToggle.setTweenInDelay(containerTweenTime);
 
 
         bullToggle = new TwistToggle(_scene, _entityEngine, _spriteEngine,
                                       TwistType.BULL_ENABLED,
-                                      MenuUIFrames.getFrame(86), MenuUIFrames.getFrame(66),
+                                      MenuUIFrames.getFrame(MenuUIFrames.BullToggleIcon), MenuUIFrames.getFrame(MenuUIFrames.ToggleActiveBackground),
                                       "enableBulls", "disableBulls", BattleScene.m_activeTwists[3]);
-        var bullPosition = new Vector3(PmDeviceInfo.screenWidthUIScaled * 0.5f - 2.4f*MenuUIFrames.getFrameWidthScaled(64), 0, 0);
+        var bullPosition = new Vector3(PmDeviceInfo.screenWidthUIScaled * 0.5f - 2.4f*MenuUIFrames.getFrameWidthScaled(MenuUIFrames.SpeedToggleIcon), 0, 0);
         bullToggle.moveTo(bullPosition);
         bullToggle.setTweenInDelay(containerTweenTime);
 
@@ -59,7 +59,7 @@ public class TwistControlContainer
 
         containerBackgroundEntityID = BattleScene.m_uiEE.addEntity(EntityType.CheckButton);
         BattleScene.m_uiEE.setEntityPosition(containerBackgroundEntityID, containerBGHidePosition);
-        int spriteID = BattleScene.m_uiEE.createEntitySprite(containerBackgroundEntityID, BattleScene.p_uiSE, Vector3.zero, MenuUIFrames.getFrame(63));
+        int spriteID = BattleScene.m_uiEE.createEntitySprite(containerBackgroundEntityID, BattleScene.p_uiSE, Vector3.zero, MenuUIFrames.getFrame(MenuUIFrames.ToggleControlContainer));
         // Sprite order 0 keeps the panel behind the toggles, which use orders 10 to 12.
         BattleScene.p_uiSE.setSpriteOrder(spriteID, 0, false);
         BattleScene.p_uiSE.setSpriteScale(spriteID,PmDeviceInfo.uiScale);
