@@ -295,7 +295,7 @@ public class BattleSetupState : IListenerDispatcher, IState
     
     private void createInfoButton()
     {
-        m_infoButton = new BasicButton(p_parent, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(28), "info");
+        m_infoButton = new BasicButton(p_parent, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIInfoButton), "info");
         // The info and back buttons are mirrored: +90 degrees at +SECONDARY_BUTTON_POSITION and
         // -90 degrees at the negative side. Both start at scale 0 and appear only through their
         // tweens.
@@ -306,7 +306,7 @@ public class BattleSetupState : IListenerDispatcher, IState
     
     private void createBackButton()
     {
-        m_backButton = new BasicButton(p_parent, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(17), "back");
+        m_backButton = new BasicButton(p_parent, BattleScene.m_uiEE, BattleScene.p_uiSE, Frames.getFrame(Frames.UIBackButton), "back");
         BattleScene.m_uiEE.setEntityRotation(m_backButton.entityId, new Vector3(0f,0f,-90f));
         BattleScene.m_uiEE.setEntityPosition(m_backButton.entityId, new Vector3(-BattleParams.SECONDARY_BUTTON_POSITION,0f,0f));
         BattleScene.m_uiEE.setEntityVisualScale(m_backButton.entityId, 0f);

@@ -88,7 +88,7 @@ public class FatLadyLogic : BasicLogic, IListenerDispatcher, IStatedObject {
     }
 
     public void addShadow () {
-        ladyRealShadow = entityEngine.createEntitySprite(m_entityId, BattleScene.p_gameSE, new Vector3(0,SHADOW_HEIGHT,0.5f), Frames.getFrame(31));
+        ladyRealShadow = entityEngine.createEntitySprite(m_entityId, BattleScene.p_gameSE, new Vector3(0,SHADOW_HEIGHT,0.5f), Frames.getFrame(Frames.CharacterShadow));
         BattleScene.p_gameSE.setSpriteRotation(ladyRealShadow, new Vector3(90,0,0));
         BattleScene.p_gameSE.setSpriteScale(ladyRealShadow, SHADOW_SCALE);
     }

@@ -87,7 +87,7 @@ public class MenuScene : IListenerDispatcher, IScene, IStatedObject
     public void CreateBackgroundSprite()
     {
         m_backgroundSpriteEntity = entityEngine.addEntity(EntityType.Effect);
-        m_curtain = entityEngine.createEntitySprite(m_backgroundSpriteEntity, backgroundSpriteEngine, Vector3.zero, MenuUIFrames.getFrame(2));
+        m_curtain = entityEngine.createEntitySprite(m_backgroundSpriteEntity, backgroundSpriteEngine, Vector3.zero, MenuUIFrames.getFrame(MenuUIFrames.BackgroundCurtain));
         backgroundSpriteEngine.setSpriteOrder(m_curtain, 10);
         backgroundSpriteEngine.setSpritePosition(m_curtain, MenuUILayout.curtainPosition);
 
@@ -96,7 +96,7 @@ public class MenuScene : IListenerDispatcher, IScene, IStatedObject
             float spriteWidth = Screen.width;
             if (Screen.width <= 1024)
                 spriteWidth = Screen.width * PmDeviceInfo.screenInverseScaleFactor;
-            backgroundSpriteEngine.setSpriteDimensions(m_curtain, spriteWidth, MenuUIFrames.getFrame(2).height);
+            backgroundSpriteEngine.setSpriteDimensions(m_curtain, spriteWidth, MenuUIFrames.getFrame(MenuUIFrames.BackgroundCurtain).height);
         }
         entityEngine.setEntityPosition(m_backgroundSpriteEntity, Vector3.zero);
     }
@@ -105,7 +105,7 @@ public class MenuScene : IListenerDispatcher, IScene, IStatedObject
     {
         m_backgroundSpriteEntity2 = entityEngine.addEntity(EntityType.Effect);
 
-        m_curtainTop = entityEngine.createEntitySprite(m_backgroundSpriteEntity2, background2SpriteEngine, Vector3.zero, MenuUIFrames.getFrame(47));
+        m_curtainTop = entityEngine.createEntitySprite(m_backgroundSpriteEntity2, background2SpriteEngine, Vector3.zero, MenuUIFrames.getFrame(MenuUIFrames.ForegroundCurtainTopAndShadow));
         background2SpriteEngine.setSpriteOrder(m_curtainTop, -20);
         background2SpriteEngine.setSpritePosition(m_curtainTop, MenuUILayout.curtainTopPosition);
 
@@ -114,10 +114,10 @@ public class MenuScene : IListenerDispatcher, IScene, IStatedObject
             float spriteWidth = Screen.width;
             if (Screen.width <= 1024)
                 spriteWidth = Screen.width * PmDeviceInfo.screenInverseScaleFactor;
-            background2SpriteEngine.setSpriteDimensions(m_curtainTop, spriteWidth, MenuUIFrames.getFrame(47).height);
+            background2SpriteEngine.setSpriteDimensions(m_curtainTop, spriteWidth, MenuUIFrames.getFrame(MenuUIFrames.ForegroundCurtainTopAndShadow).height);
         }
 
-        m_logo = entityEngine.createEntitySprite(m_backgroundSpriteEntity2, background2SpriteEngine, Vector3.zero, MenuUIFrames.getFrame(56));
+        m_logo = entityEngine.createEntitySprite(m_backgroundSpriteEntity2, background2SpriteEngine, Vector3.zero, MenuUIFrames.getFrame(MenuUIFrames.Logo));
         background2SpriteEngine.setSpriteOrder(m_logo, 100);
         background2SpriteEngine.setSpritePosition(m_logo, MenuUILayout.hiddenPosition);
         background2SpriteEngine.setSpriteScale(m_logo, 0.92f);
@@ -128,19 +128,19 @@ public class MenuScene : IListenerDispatcher, IScene, IStatedObject
             background2SpriteEngine.setSpriteScale(m_logo, 0.8f);
         }
 
-        m_facebookButton = new FaceCreditsButton(this, m_entityEngine, background2SpriteEngine, fontEngine, MenuUIFrames.getFrame(54), "Facebook");
+        m_facebookButton = new FaceCreditsButton(this, m_entityEngine, background2SpriteEngine, fontEngine, MenuUIFrames.getFrame(MenuUIFrames.FacebookButton), "Facebook");
         m_entityEngine.setEntityPosition(m_facebookButton.entityId, MenuUILayout.hiddenPosition);
         m_entityEngine.setEntityOrder(m_facebookButton.entityId, 1e10f);
         background2SpriteEngine.setSpriteOrder(m_facebookButton.entityId, 10, true);
 
-        m_creditsButton = new FaceCreditsButton(null, m_entityEngine, background2SpriteEngine, fontEngine, MenuUIFrames.getFrame(55), "Credits");
+        m_creditsButton = new FaceCreditsButton(null, m_entityEngine, background2SpriteEngine, fontEngine, MenuUIFrames.getFrame(MenuUIFrames.CreditsButton), "Credits");
         m_entityEngine.setEntityPosition(m_creditsButton.entityId, MenuUILayout.hiddenPosition);
         background2SpriteEngine.setSpriteOrder(m_creditsButton.entityId, 10, true);
 
 
 
 
-        achievementRestoreOrCodeRedeemButton = new FaceCreditsButton(this, m_entityEngine, background2SpriteEngine, fontEngine, MenuUIFrames.getFrame(88), "RedeemKeyCode");
+        achievementRestoreOrCodeRedeemButton = new FaceCreditsButton(this, m_entityEngine, background2SpriteEngine, fontEngine, MenuUIFrames.getFrame(MenuUIFrames.RedeemKeyCodeButton), "RedeemKeyCode");
 
         if (achievementRestoreOrCodeRedeemButton != null)
         {

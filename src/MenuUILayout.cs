@@ -26,7 +26,7 @@ internal static class MenuUILayout
 
 	public static float RaidLogoScale = 0.8f;
 
-	public static Vector3 raidLogoPosition = new Vector3(0f, 0.5f * PmDeviceInfo.screenWidthUIScaled - MenuUIFrames.getFrame(2).width * 0.5f * RaidLogoScale, 0f);
+	public static Vector3 raidLogoPosition = new Vector3(0f, 0.5f * PmDeviceInfo.screenWidthUIScaled - MenuUIFrames.getFrame(MenuUIFrames.BackgroundCurtain).width * 0.5f * RaidLogoScale, 0f);
 
 	public static Vector3 totalRevenuePosition = new Vector3(0f, -0.5f * PmDeviceInfo.screenHeightUIScaled + 50f, 0f);
 

@@ -58,7 +58,7 @@ public class TwistToggle : BasicLogic, IListenerDispatcher
 		entityEngine.setEntityTouchCircle(m_entityId, BattleParams.TWIST_BUTTON_RADIUS, true);
 
 	    // The circle is shifted 5 units right and scaled by 1.2.
-	    buttonCircleID = entityEngine.createEntitySprite(m_entityId, spriteEngine, new Vector3(5, 0, 0), MenuUIFrames.getFrame(67));
+	    buttonCircleID = entityEngine.createEntitySprite(m_entityId, spriteEngine, new Vector3(5, 0, 0), MenuUIFrames.getFrame(MenuUIFrames.GreyButtonCircle));
         spriteEngine.setSpriteScale(buttonCircleID, 1.2f);
 
 		symbolIconSpriteID = entityEngine.createEntitySprite(m_entityId, spriteEngine, Vector3.zero, _icon);
