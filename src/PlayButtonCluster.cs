@@ -339,13 +339,13 @@ public class PlayButtonCluster : BasicLogic
       {
           _startScale = this.entityEngine.m_entities[this.entityId].visualData.scale;
       }
-    this.entityEngine.removeEntityTweensWithProperty(this.entityId, TweenProperty.scale);
-    // The current scale tweens are removed before this check, so a touch on a hidden or exiting
-    // button still stops its scale tweens.
+    // Checked before the scale tweens are removed, so a touch on an exiting button leaves its
+    // shrink running.
     if (!this.m_isVisible || this.m_exiting)
       {
           return;
       }
+    this.entityEngine.removeEntityTweensWithProperty(this.entityId, TweenProperty.scale);
     switch (_type)
       {
           case TouchEventType.press:

@@ -173,9 +173,15 @@ public class OriginalMatchTests
 		int roundTime = BattleScene.m_currentRoundTime;
 		player.wait(3f);
 		Assert.Equal(roundTime, BattleScene.m_currentRoundTime);
-		// RESUME in the middle
+		// RESUME in the middle; a second tap while it leaves does not stop it shrinking away
+		PlayButtonCluster resume = ((Pause)current()).m_playButtonCluster;
 		player.tap(LobbyTests.MIDDLE_X, LobbyTests.MIDDLE_Y);
-		player.wait(2f);
+		player.wait(0.1f);
+		player.tap(LobbyTests.MIDDLE_X, LobbyTests.MIDDLE_Y);
+		player.wait(0.5f);
+		Assert.IsType<Pause>(current());
+		Assert.Equal(0f, BattleScene.m_uiEE.m_entities[resume.entityId].visualData.scale);
+		player.wait(1.4f);
 		Assert.IsType<Play>(current());
 		player.wait(2f);
 		Assert.True(BattleScene.m_currentRoundTime > roundTime);
