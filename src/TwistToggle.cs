@@ -246,13 +246,13 @@ public class TwistToggle : BasicLogic, IListenerDispatcher
 		CEvent theEvent = EventManager.m_events[index];
 		if (theEvent.m_message == activateEventName)
 		{
-			if (toggleState)
+			if (!toggleState)
 			{			
 				toggleButton();
 			}
 		} else if (theEvent.m_message == deactivateEventName)
 		{
-			if (!toggleState)
+			if (toggleState)
 			{
 				toggleButton();
 			}
