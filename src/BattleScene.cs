@@ -1840,7 +1840,11 @@ public class BattleScene : IListenerDispatcher, IScene, IStatedObject
 
 	public void destroy()
 	{
-		m_stateMachine.getCurrentState().exit();
+		// The menu leaves the scene with no current state.
+		if (m_stateMachine.getCurrentState() != null)
+		{
+			m_stateMachine.getCurrentState().exit();
+		}
 		BattleScene.shockwave.destroy();
 		BattleScene.eventObserver.destroy();
 	}
